@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty behaviour; it adds no logic to the object it is on.
+/// </summary>
+public class Vacuum : MonoBehaviour
+{
+}
