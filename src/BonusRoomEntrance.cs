@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.Assertions;
 
 /// <summary>
 /// Base for bonus-room entrances; each subclass decides what opening for a door does.

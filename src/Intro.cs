@@ -2,7 +2,6 @@ using DG.Tweening;
 using GAF.Core;
 using System.Collections;
 using System.Collections.Generic;
-using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using DG.Tweening;
-using TapjoyUnity;
 
 // ------------------------------------ ONLINE LEVEL
 public class OnlineLevel : MonoBehaviour

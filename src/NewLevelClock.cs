@@ -1,7 +1,6 @@
 using UnityEngine;
 using DG.Tweening;
 using System;
-using GAF.Filters;
 using LeapDay;
 using UnityEngine.UI;
 

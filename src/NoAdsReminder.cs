@@ -3,7 +3,6 @@ using UnityEngine.Analytics;
 using LeapDay;
 
 using UnityEngine.UI;
-using UnityEngine.Advertisements;
 
 using DG.Tweening;
 

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using UnityStandardAssets._2D;
 using DG.Tweening;
 using UnityEngine.Events;
        

@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
 using DG.Tweening;
-using I2.Loc;
 
 /// <summary>
 /// Trophy point values for the point animation; premium doubles the range and the multiplier while

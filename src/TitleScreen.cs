@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using DG.Tweening;
 using System;
 using GAF.Core;
-using GAF.Assets;
-using GAF.Events;
 using GAFInternal.Core;
 
 /// <summary>

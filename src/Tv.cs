@@ -1,4 +1,3 @@
-using Level;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -39,8 +38,8 @@ public class Tv : MonoBehaviour {
         DateTime selectedDate = Globals.lastClickedDay;
         selectedDate = selectedDate.AddDays(1);
 
-        Theme theme = Level.Level.instance.CalculateTheme(selectedDate);
-        string themePrefix = Level.Level.instance.GetThemePrefix(theme);
+        Level.Theme theme = Level.instance.CalculateTheme(selectedDate);
+        string themePrefix = Level.instance.GetThemePrefix(theme);
         // Falls back to the first channel when no name matches the prefix, so channels must not be
         // empty.
         int channelIndex = 0;

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 
 using DG.Tweening;
-using DG.Tweening.Core;
 
 /// <summary>
 /// Subscription upsell popup with fade transitions, random colours and analytics on each button

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.Events;
 using Sirenix.OdinInspector;
-using Dino;
 
 namespace LeapDay {
     /// <summary>
