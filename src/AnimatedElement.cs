@@ -71,7 +71,7 @@ public class AnimatedElement : MonoBehaviour
         }
     }
 
-    public void init( Sprite[] sprites, int fps, bool looping )
+    public void init( Sprite[] sprites, int fps, bool looping = false )
     {
 		sr = GetComponent<SpriteRenderer>();
 

@@ -336,7 +336,7 @@ public class Calendar : MonoBehaviour {
                             ++perfectCountGold;
                             perfectCountFruit = 0;
 
-                            // force this unlocked so it wont unlock the gold mile achievement if unlocking fruit run
+                            // force this unlocked so it wont unlock the fruit salad achievement
                             unlockFruitSalad = true;
 
                             temp.GetComponent<CalendarDay>().setBackgroundSprite(unlockedDay);
@@ -399,7 +399,7 @@ public class Calendar : MonoBehaviour {
             // special achievement for got fruit salad
             Achievements.unlockAchievement(Achievements.ACHIEVEMENT.FRUIT_SALAD);
 
-            // also golden mile achievement for all days gaining at least silver
+            // also golden mile achievement, as every day got gold or better
             Achievements.unlockAchievement(Achievements.ACHIEVEMENT.GOLDEN_MILE);
         }
 
@@ -407,7 +407,7 @@ public class Calendar : MonoBehaviour {
         // for a fully played past month.
         if (!unlockGoldMile)
         {
-            // special achievement for reaching gold mile , silver and above every day
+            // special achievement for reaching gold mile , gold and above every day
             Achievements.unlockAchievement(Achievements.ACHIEVEMENT.GOLDEN_MILE);
         }
     }

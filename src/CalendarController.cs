@@ -642,10 +642,10 @@ public class CalendarController : MonoBehaviour
             Destroy(transform.parent.gameObject);
         }
 
-        if (FireworksManager.instance != null && FireworksManager.instance.started)
+        if (NewyearFireworks.instance != null && NewyearFireworks.instance.started)
         {
             Debug.Log("READY TO PLAY");
-            FireworksManager.instance.ready = true;
+            NewyearFireworks.instance.ready = true;
         }
     }
     #region Checkpoint

@@ -17,16 +17,18 @@ public class CalendarPopUp : MonoBehaviour
     public Callback closedCallback;
 
     /// <summary>
-    /// Values index the prizes array, so the sprite order must match, with NONE at index 0.
+    /// Values are those a day's saved result holds (1 bronze, 2 silver, 3 gold, 4 fruit), so
+    /// Calendar compares a saved value with them directly. They also index the prizes array, so
+    /// the sprite order follows the values, with NONE at index 0.
     /// </summary>
     public enum PRIZE
     {
         NONE = 0,
-        FRUIT,
-        GOLD,
-        SILVER,
-        BROWN,
-        LOCKED,
+        FRUIT = 4,
+        GOLD = 3,
+        SILVER = 2,
+        BROWN = 1,
+        LOCKED = 5,
     }
 
 
@@ -284,7 +286,7 @@ public class CalendarPopUp : MonoBehaviour
         Globals.FORCE_LEVEL_RELOAD = false;
 
 
-        if (CharacterManager.instance.LatestUnlocked == CharacterManager.CHARACTER.BASIC)
+        if (CharacterManager.instance.LatestUnlocked == CharacterManager.PresentType.CHARACTER)
         {
             PlayerPrefs.SetInt("newcharacters", 1);
             Globals.displayWarning = true;

@@ -55,7 +55,7 @@ public class DayCanvas : MonoBehaviour
             return;
         }
 
-        if (!CustomLeaderboard.IsEnabled())
+        if (!SpeedrunLeaderboard.IsEnabled())
         {
             return;
         }

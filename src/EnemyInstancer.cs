@@ -493,8 +493,8 @@ public class EnemyInstancer : MonoBehaviour {
     }
 
     /// <summary>
-    /// Fixed fields are checked before enemyFullList; both GhostPotRight and GhostPotUp map to
-    /// GhostPotR. Returns null when nothing matches.
+    /// Fixed fields are checked before enemyFullList; GhostPotRight maps to GhostPotR and GhostPotUp
+    /// to GhostPotU. Returns null when nothing matches.
     /// </summary>
     public GameObject findEnemyObject(string name) {
         if (name == "woolyTrunkySr") {
@@ -511,8 +511,10 @@ public class EnemyInstancer : MonoBehaviour {
             return wallplantR;
         } else if ( name == "fruitMimicNoStop" ) {
             return FruitMimicNoStop;
-        } else if ( name == "GhostPotRight" || name == "GhostPotUp" ) {
+        } else if ( name == "GhostPotRight" ) {
             return GhostPotR;
+        } else if ( name == "GhostPotUp" ) {
+            return GhostPotU;
         } else if ( name == "GhostPotLeftBig" ) {
             return GhostPotBigL;
         } else if ( name == "GhostPotRightBig" ) {

@@ -27,7 +27,7 @@ public class FrameAnimation {
 
     int lastIndex = 0;
 
-    public void Init(Sprite[] sprites, float framesPerSecond, bool loop)
+    public void Init(Sprite[] sprites, float framesPerSecond, bool loop = false)
     {
         this.sprites = sprites;
         this.framesPerSecond = framesPerSecond;

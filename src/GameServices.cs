@@ -525,7 +525,7 @@ public class GameServices : MonoBehaviour
     private static void ExitRewardedAd(bool completed)
     {
         AdTransitionDisplay.instance.action = completed ?
-            AdTransitionDisplay.ACTION.REWARDED_AD : AdTransitionDisplay.ACTION.ERROR;
+            AdTransitionDisplay.ACTION.VIDEO_WATCHED : AdTransitionDisplay.ACTION.VIDE_NOT_WATCHED;
         AdTransitionDisplay.instance.endTransition(false);
         DebugLogAds("-EasyMobile Rewarded Ad EXIT");
 

@@ -76,7 +76,7 @@ public class Globals
 	/// </summary>
 	public static bool IsLeaderboardSubmitComplete()
 	{
-		if (!CustomLeaderboard.IsEnabled())
+		if (!SpeedrunLeaderboard.IsEnabled())
 		{
 			return true;
 		}

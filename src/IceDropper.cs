@@ -80,7 +80,7 @@ public class IceDropper : MonoBehaviour
 
 	private void Shine()
 	{
-		if (!GetComponent<NewEnemyBase>().dead && GetComponent<AppearDisappear>().state == AppearDisappear.STATE.STABLE)
+		if (!GetComponent<NewEnemyBase>().dead && GetComponent<AppearDisappear>().state == AppearDisappear.EFFECT_STATE.FINISHED)
 		{
 			if (state == STATE.LEFT || state == STATE.RIGHT)
 			{

@@ -60,7 +60,7 @@ public class IngameCog : MonoBehaviour
             {
                 SoundManager.instance.fadeOutAllSounds();
             }, true);
-            FireworksManager.instance.ready = false;
+            NewyearFireworks.instance.ready = false;
             Globals.ResetTestPowerUp();
             // The calendar opens only once the fade-out finishes and calls startCalendar.
             fadeoutObject.callback = startCalendar;

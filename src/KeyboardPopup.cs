@@ -282,10 +282,10 @@ public class KeyboardPopup : MonoBehaviour {
 
             StartCoroutine(unlockDays());
         }
-        else if(t.Substring(0,Math.Min(UNLOCK_CHARS_RANGE.Length,t.Length)) == UNLOCK_CHARS_RANGE)
+        else if(t != UNLOCK_ALL_CHARS && t.Substring(0,Math.Min(UNLOCK_CHARS_RANGE.Length,t.Length)) == UNLOCK_CHARS_RANGE)
         {
             // The rest of the input after "chars" must equal a characterName exactly, case
-            // included; an unknown name does nothing.
+            // included; an unknown name does nothing. "chars" alone unlocks all, further down.
             string cn = t.Substring(UNLOCK_CHARS_RANGE.Length);
 
             int index = -1;

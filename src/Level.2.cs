@@ -600,7 +600,7 @@ public partial class Level : MonoBehaviour
             {
               enemyNameFinal = "ABBlueBot";
               if(!EnemyInstancer.instance.isEnemyPreselected("ABRedBot") && EnemyInstancer.instance.isEnemyPreselected("ABBlueBot"))
-                EnemyInstancer.instance.preselectedEnemies.Add(EnemyInstancer.instance.cactussmall);
+                EnemyInstancer.instance.preselectedEnemies.Add(EnemyInstancer.instance.ABRedBot);
             }
 
             // One chosen enemy in the tag is enough to keep the piece; the piece is dropped only

@@ -2,6 +2,7 @@ using UnityEngine;
 
 public class NewyearFireworks : MonoBehaviour
 {
+    public static NewyearFireworks instance;
     public GameObject[] fireworkPrefabs;
     float startTime;
     float lastTime;
@@ -9,6 +10,11 @@ public class NewyearFireworks : MonoBehaviour
     public bool ready = false;
     Camera cachedCamera;
     Color[] colors = new Color[] { new Color(234f / 255f, 1f, 0f / 255f), new Color(1f, 0f, 211 / 255f), new Color(89f / 255f, 245f / 255f, 246f / 255f), new Color(67f / 255f, 182f / 255f, 18f / 255f) };
+    void Awake()
+    {
+        instance = this;
+    }
+
     // Start is called before the first frame update
     void Start()
     {

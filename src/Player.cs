@@ -4677,7 +4677,7 @@ public class Player : MonoBehaviour {
 	/// A stomp sets the bounce height, keeps running at 100 in the current direction and refills
 	/// jumps. Only a big Muscle Yolk gets the freeze.
 	/// </summary>
-	public void Stomp(float bounceForce, bool enemyStompFreeze = true)
+	public void Stomp(float bounceForce = 300, bool enemyStompFreeze = true)
     {
 		Vector3 vel = rb.velocity;
 		vel.y = bounceForce;

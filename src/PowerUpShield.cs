@@ -48,7 +48,7 @@ public class PowerUpShield : MonoBehaviour
         SoundManager.instance.playSound("shield_start", 0.8f, false);
     }
 
-    public void init(int livesAvail)
+    public void init(int livesAvail = 1)
     {
         _livesAvail = livesAvail;
         _destroy = false;

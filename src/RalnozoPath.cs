@@ -500,7 +500,7 @@ public class RalnozoPath
         return new Segment();
 	}
 
-    public Vector2 getPositionOnSegment(float t, int i, bool goingForward)
+    public Vector2 getPositionOnSegment(float t, int i, bool goingForward = true)
     {
         Segment s = segments[i];
         float length = s.endLength - s.startLength;
@@ -525,7 +525,7 @@ public class RalnozoPath
         return (s.endLength - s.startLength);
     }
 
-    public bool isPositionOnSegmentFinished(float t, int i, bool goingForward)
+    public bool isPositionOnSegmentFinished(float t, int i, bool goingForward = true)
     {
         Segment s = segments[i];
         float length = s.endLength - s.startLength;

@@ -67,7 +67,7 @@ public class RotatingBlock : MonoBehaviour {
             // rotation.
             horizontalSpikes.SetActive(horizontal);
             verticalSpikes.SetActive(!horizontal);
-        } else if (GetComponent<EnemyAnimBase>().playingAppear == EnemyAnimBase.EFFECT_STATE.NONE) {
+        } else if (GetComponent<EnemyAnimBase>().playingAppear == EnemyAnimBase.EFFECT_STATE.FINISHED) {
             anim.nextState = EnemyBase.STATE.WALKING;
             idleClock += Time.deltaTime;
         }

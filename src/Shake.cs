@@ -29,10 +29,10 @@ public class Shake : MonoBehaviour
     /// </summary>
     /// <param name="duration">How long do you want the shake effect</param>
     /// <param name="strength">How strong is the shake</param>
-    /// <param name="vibrato">How much will the shake vibrate</param>
-    public void DoShakeRotation(float duration, float strength, int vibrato)
+    /// <param name="damping">How much will the shake vibrate (the tween's vibrato)</param>
+    public void DoShakeRotation(float duration = 0.2f, float strength = 3.0f, int damping = 100)
     {
         if(!DOTween.IsTweening(transform))
-            transform.DOShakeRotation(duration, new Vector3(strength, strength, 0), vibrato: vibrato);
+            transform.DOShakeRotation(duration, new Vector3(strength, strength, 0), vibrato: damping);
     }
 }

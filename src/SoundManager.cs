@@ -253,7 +253,8 @@ public class SoundManager : MonoBehaviour
         }
     }
 
-    public void playSound(string clipName, float pitchShift, float v = 0.8f, bool loop = false, float duck_music = 1.0f, int priority = 128)
+    // No default volume here, so a call with one number (a volume) goes to the overload above.
+    public void playSound(string clipName, float pitchShift, float v, bool loop = false, float duck_music = 1.0f, int priority = 128)
     {
         if (this.sfxEnabled == 0)
         {

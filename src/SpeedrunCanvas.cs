@@ -504,7 +504,7 @@ public class SpeedrunCanvas : MonoBehaviour
 
     // Name Prompt
     private bool IsNamePromptActive() {
-        return CustomLeaderboard.IsEnabled();
+        return SpeedrunLeaderboard.IsEnabled();
     }
 
     private void ShowNamePrompt() {

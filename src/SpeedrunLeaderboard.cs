@@ -113,9 +113,9 @@ public static class SpeedrunLeaderboard
     //Show the leaderboard corresponding to the first event
     public static void ShowLeaderboard()
     {
-        string defaultID = GetLeaderboardID(GetDefaultDateString());
+        string defaultDateString = GetDefaultDateString();
 
-        ShowLeaderboard(defaultID);
+        ShowLeaderboard(defaultDateString);
     }
 
     public static void ShowLeaderboard(string dateString)

@@ -56,7 +56,7 @@ public class SpeedrunTime : MonoBehaviour
             return;
         }
 
-        if (!CustomLeaderboard.IsEnabled())
+        if (!SpeedrunLeaderboard.IsEnabled())
         {
             return;
         }

@@ -67,6 +67,6 @@ public class SpeedrunWatch : MonoBehaviour
     private bool ShouldDisplayFirstName()
     {
         // Converts the Unity object to bool, so a destroyed manager counts as absent.
-        return CustomLeaderboard.IsEnabled() && LeaderboardManager.instance;
+        return SpeedrunLeaderboard.IsEnabled() && LeaderboardManager.instance;
     }
 }

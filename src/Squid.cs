@@ -67,12 +67,12 @@ public class Squid : MonoBehaviour {
             rb.velocity = jumpForce * facingUpright;
         }
 
-        else if (ew.state == EnemyBase.STATE.MOVING && deltaState == EnemyBase.STATE.TURNING) {
+        else if (ew.state == EnemyBase.STATE.WALKING && deltaState == EnemyBase.STATE.TURNING) {
             ew.leftBumper.enabled = true;
             StartCoroutine(DelayedRotation());
         }
 
-        else if (ew.state == EnemyBase.STATE.MOVING) {
+        else if (ew.state == EnemyBase.STATE.WALKING) {
 
             rotationDone = true;
             ew.leftBumper.enabled = false;

@@ -129,7 +129,7 @@ public class SwitchDebugButtonCanvas : MonoBehaviour {
         }
         if (buttonType == TYPE.CUSTOM_LEADERBOARD)
         {
-            if (CustomLeaderboard.IsEnabled())
+            if (SpeedrunLeaderboard.IsEnabled())
                 image.sprite = buttonOn;
             else
                 image.sprite = buttonOff;
@@ -242,10 +242,10 @@ public class SwitchDebugButtonCanvas : MonoBehaviour {
 
         if (buttonType == TYPE.CUSTOM_LEADERBOARD)
         {
-            if (CustomLeaderboard.IsEnabled())
-                CustomLeaderboard.SetLeaderboardPrefs(false);
+            if (SpeedrunLeaderboard.IsEnabled())
+                SpeedrunLeaderboard.SetLeaderboardPrefs(false);
             else
-                CustomLeaderboard.SetLeaderboardPrefs(true);
+                SpeedrunLeaderboard.SetLeaderboardPrefs(true);
 
             PlayerPrefs.Save();
         }

@@ -346,7 +346,7 @@ public class Trophy : MonoBehaviour {
 
     public void startFireworks()
     {
-        FireworksManager.instance.startFireworks();
+        NewyearFireworks.instance.startFireworks();
         ConfettiManager.instance.explodeConfetti();
     }
 

@@ -246,7 +246,7 @@ namespace LeapDay {
                 return false;
             }
 
-            if (showOnlyWhenCustomLeaderboardEnabled && !CustomLeaderboard.IsEnabled()) {
+            if (showOnlyWhenCustomLeaderboardEnabled && !SpeedrunLeaderboard.IsEnabled()) {
                 return false;
             }
 
