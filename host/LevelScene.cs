@@ -14,7 +14,7 @@ using UnityEngine;
 /// of EnemyInstancer.fruitsToSpawn). Later builders replace a placeholder through SetTilePrefab or
 /// SetEnemyPrefab before the level wakes, or add to the scene after Build's steps.
 /// </summary>
-public static class LevelScene
+public static partial class LevelScene
 {
     public const float TILE = 16f;
 
@@ -54,12 +54,39 @@ public static class LevelScene
         Prefabs.SetActive(false);
         BuildTilePrefabs();
         BuildEnemyPrefabs();
+        PlayPrefabs();
+        EnemyPrefabsReal();
+        BonusRoomPrefabs();
         BuildLevel();
         BuildEnemyInstancer();
         new GameObject("SpawnedEnemies");
         new GameObject("EnemiesTracker").AddComponent<EnemiesTracker>();
         BuildCamera();
+        Level level = UnityEngine.Object.FindObjectOfType<Level>();
+        PlayObjects(level);
+        EnemyObjects(level);
+        BonusRoomObjects(level);
+        CalendarObjects(level);
+        SpeedrunObjects(level);
+        PremiumObjects(level);
+        AdsObjects(level);
+        SettingsObjects(level);
     }
+
+    // Each part of the scene that a job needs is built in its own file (LevelScene.<Part>.cs):
+    // the prefab steps replace placeholders before the level and the instancer read them, the
+    // object steps add to the scene once the level object exists.
+    static partial void PlayPrefabs();
+    static partial void EnemyPrefabsReal();
+    static partial void BonusRoomPrefabs();
+    static partial void PlayObjects(Level level);
+    static partial void EnemyObjects(Level level);
+    static partial void BonusRoomObjects(Level level);
+    static partial void CalendarObjects(Level level);
+    static partial void SpeedrunObjects(Level level);
+    static partial void PremiumObjects(Level level);
+    static partial void AdsObjects(Level level);
+    static partial void SettingsObjects(Level level);
 
     /// <summary>Managers the level reads that the start scenes normally create (kept across loads).</summary>
     static void EnsureManagers()

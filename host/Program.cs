@@ -54,14 +54,19 @@ public static class Program
 		foreach (string[] k in keys) Engine.QueueKey(ParseFloat(k[0]), (KeyCode)Enum.Parse(typeof(KeyCode), k[1], true));
 		foreach (string[] t in types) Engine.QueueType(ParseFloat(t[0]), t.Length > 1 ? t[1] : "");
 
-		Engine.RegisterScene("Intro", IntroScene.Build);
-		Engine.RegisterScene("TitleScreen", TitleScreenScene.Build);
-		Engine.RegisterScene("Level", LevelScene.Build);
-
+		RegisterScenes();
 		Engine.Start("Intro");
 		Engine.RunSeconds(seconds);
 		Engine.Shutdown();
 		return 0;
+	}
+
+	/// <summary>One builder per scene that the code loads.</summary>
+	public static void RegisterScenes()
+	{
+		Engine.RegisterScene("Intro", IntroScene.Build);
+		Engine.RegisterScene("TitleScreen", TitleScreenScene.Build);
+		Engine.RegisterScene("Level", LevelScene.Build);
 	}
 
 	static float ParseFloat(string s) { return float.Parse(s, NumberStyles.Float, CultureInfo.InvariantCulture); }

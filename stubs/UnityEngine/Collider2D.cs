@@ -6,9 +6,7 @@ namespace UnityEngine
 	public class Collider2D : Behaviour
 	{
 		public Vector2 offset { get; set; }
-		internal Box m_Snap;     // box at the last physics snapshot (to tell moving colliders)
-		internal bool m_HasSnap;
-		internal Rigidbody2D m_Body; // body found by the last snapshot
+		internal Rigidbody2D m_Body; // body found by the last physics snapshot
 		public bool isTrigger { get; set; }
 
 		/// <summary>The Rigidbody2D on this object or the nearest parent that has one.</summary>

@@ -38,7 +38,6 @@ namespace StandIn
 		class TapEntry { public float time; public float x, y; public int stage; }
 
 		// ---------------------------------------------------------------- host API
-		public static System.Diagnostics.Stopwatch PhysSw = new System.Diagnostics.Stopwatch(), FixSw = new System.Diagnostics.Stopwatch(), UpdSw = new System.Diagnostics.Stopwatch();
 		public static void RegisterScene(string name, Action build) { s_Scenes[name] = build; }
 
 		public static void Start(string firstScene)
@@ -62,13 +61,13 @@ namespace StandIn
 					Time.s_InFixed = true;
 					try
 					{
-						FixSw.Start(); ForEachActive("FixedUpdate"); FixSw.Stop();
-						try { PhysSw.Start(); Physics2D.Simulate(Time.fixedDeltaTime); PhysSw.Stop(); } catch (Exception e) { Debug.LogException(e); }
+						ForEachActive("FixedUpdate");
+						try { Physics2D.Simulate(Time.fixedDeltaTime); } catch (Exception e) { Debug.LogException(e); }
 					}
 					finally { Time.s_InFixed = false; }
 				}
 			}
-			UpdSw.Start(); ForEachActive("Update"); UpdSw.Stop();
+			ForEachActive("Update");
 			RunInvokes();
 			RunCoroutines(false);
 			ForEachActive("LateUpdate");

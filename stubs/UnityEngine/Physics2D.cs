@@ -19,28 +19,27 @@ namespace UnityEngine
 		const int MaxSubsteps = 64;
 
 		// ------------------------------------------------------------------ world snapshot
-		// The colliders of active objects that were enabled, with world boxes, bodies and layer bits, and the bodies.
-		// Taken once a frame (at the first query or step) and reused within the frame, as Unity's world syncs at
-		// steps: a collider made or activated later in the same frame is found from the next frame on. Entries are
-		// checked again (destroyed, enabled, active, layer, trigger) when they hit; boxes of colliders with a body or
-		// that moved since the previous snapshot are taken afresh each time. Still boxes sit in a grid.
+		// The colliders on active objects (enabled or not: that is asked when used), with world boxes, bodies and layer
+		// bits, and the bodies. Taken again when the engine's object set changes (StandIn.Engine.s_Version: objects
+		// made, destroyed, activated, reparented, components added); the boxes are taken again once a frame (every
+		// query before the first frame), and boxes of colliders with a body or that moved are taken afresh at each use.
+		// Still boxes sit in a list sorted by their bottom edge.
 		static Collider2D[] s_Cols = new Collider2D[0];
 		static Box[] s_Boxes = new Box[0];
 		static Rigidbody2D[] s_Bodies = new Rigidbody2D[0];
 		static bool[] s_Live = new bool[0];
 		static int[] s_Mask = new int[0];
 		static bool[] s_On = new bool[0];
-		static int[] s_Seen = new int[0];
-		static int s_Count, s_SeenStamp;
+		static int s_Count;
 		static Rigidbody2D[] s_BodyList = new Rigidbody2D[0];
-		static int s_Frame = -1;
+		static int s_Frame = -1, s_Version = -1;
 		static bool s_Stale = true;
 		static readonly List<int> s_LiveIdx = new List<int>();
 
 		static readonly List<Collider2D> s_Found = new List<Collider2D>();
 		static readonly List<Rigidbody2D> s_FoundBodies = new List<Rigidbody2D>();
 
-		// Every enabled collider and every body on active objects, each collider with the nearest body at or above it.
+		// Every collider and every body on active objects, each collider with the nearest body at or above it.
 		static void Walk(GameObject go, Rigidbody2D body)
 		{
 			if (go.m_Destroyed || !go.m_ActiveSelf) return;
@@ -53,7 +52,7 @@ namespace UnityEngine
 			for (int k = 0; k < cs.Count; k++)
 			{
 				Collider2D c = cs[k] as Collider2D;
-				if (ReferenceEquals(c, null) || c.m_Destroyed || !c.m_Enabled) continue;
+				if (ReferenceEquals(c, null) || c.m_Destroyed) continue;
 				c.m_Body = body;
 				s_Found.Add(c);
 			}
@@ -63,6 +62,7 @@ namespace UnityEngine
 
 		static void Gather()
 		{
+			s_Version = StandIn.Engine.s_Version;
 			s_Found.Clear(); s_FoundBodies.Clear();
 			foreach (GameObject go in StandIn.Engine.LiveGameObjects())
 				if (ReferenceEquals(go.m_Transform.m_Parent, null)) Walk(go, null);
@@ -71,39 +71,51 @@ namespace UnityEngine
 			{
 				int n = Math.Max(count, s_Cols.Length * 2);
 				s_Cols = new Collider2D[n]; s_Boxes = new Box[n]; s_Bodies = new Rigidbody2D[n];
-				s_Live = new bool[n]; s_Mask = new int[n]; s_On = new bool[n]; s_Seen = new int[n];
+				s_Live = new bool[n]; s_Mask = new int[n]; s_On = new bool[n];
 			}
-			s_LiveIdx.Clear();
 			for (int i = 0; i < count; i++)
 			{
 				Collider2D c = s_Found[i];
-				Box b = c.WorldBox();
-				Rigidbody2D rb = c.m_Body;
 				s_Cols[i] = c;
-				s_Boxes[i] = b;
-				s_Bodies[i] = rb;
+				s_Boxes[i] = c.WorldBox();
+				s_Bodies[i] = c.m_Body;
 				s_Mask[i] = 1 << c.m_GameObject.m_Layer;
 				s_On[i] = true;
-				s_Live[i] = !ReferenceEquals(rb, null) || !c.m_HasSnap || !c.m_Snap.Same(b);
-				if (s_Live[i]) s_LiveIdx.Add(i);
-				c.m_Snap = b; c.m_HasSnap = true;
 			}
 			for (int i = count; i < s_Cols.Length && !ReferenceEquals(s_Cols[i], null); i++) { s_Cols[i] = null; s_Bodies[i] = null; }
 			s_Count = count;
 			s_BodyList = s_FoundBodies.ToArray();
-			s_Found.Clear();
-			BuildGrid();
+			s_Found.Clear(); s_FoundBodies.Clear();
+			BuildIndex();
 			s_Frame = Time.frameCount;
 			s_Stale = false;
 		}
 
-		// Before the first frame (a scene being built, a test setting up) every query takes a new snapshot.
-		static void EnsureSnapshot()
+		// Boxes taken again; colliders that moved are from now on read afresh (the index is remade when many did).
+		static void Refresh()
 		{
-			if (s_Stale || s_Frame != Time.frameCount || Time.frameCount == 0 || (s_Count > 0 && !s_Cols[0])) Gather();
+			int moved = 0;
+			for (int i = 0; i < s_Count; i++)
+			{
+				if (s_Live[i] || !s_Cols[i]) continue;
+				Box b = s_Cols[i].WorldBox();
+				if (b.Same(s_Boxes[i])) continue;
+				s_Boxes[i] = b;
+				s_Live[i] = true;
+				s_LiveIdx.Add(i);
+				moved++;
+			}
+			if (moved > 0 && s_LiveIdx.Count > 64 + s_BodyList.Length) BuildIndex();
+			s_Frame = Time.frameCount;
 		}
 
-		// Entry i still usable (not destroyed, enabled, active, on the mask, a trigger only when queries take them).
+		static void EnsureSnapshot()
+		{
+			if (s_Stale || s_Version != StandIn.Engine.s_Version) Gather();
+			else if (s_Frame != Time.frameCount || Time.frameCount == 0) Refresh();
+		}
+
+		// Entry i still usable (not destroyed, enabled, on the mask, a trigger only when queries take them).
 		// A destroyed entry marks the snapshot stale, so that the query is run again on a new one.
 		static bool Usable(int i, int layerMask, bool forQuery)
 		{
@@ -111,7 +123,7 @@ namespace UnityEngine
 			if (!c) { s_Stale = true; return false; }
 			if (!c.enabled || (layerMask & (1 << c.gameObject.layer)) == 0) return false;
 			if (forQuery && !queriesHitTriggers && c.isTrigger) return false;
-			return c.gameObject.activeInHierarchy;
+			return true;
 		}
 
 		// Box of entry i now.
@@ -121,98 +133,55 @@ namespace UnityEngine
 			return s_Boxes[i];
 		}
 
-		// ------------------------------------------------------------------ grid of still boxes
-		static float s_GX, s_GY, s_Cell = 1f;
-		static int s_GW, s_GH;
-		static int[] s_CellStart = new int[1];
-		static int[] s_CellItems = new int[0];
-		static readonly List<int> s_BigIdx = new List<int>();   // still boxes spanning many cells
+		// ------------------------------------------------------------------ index of still boxes
+		static float[] s_SortY = new float[0];   // bottom edges, ascending
+		static int[] s_SortIdx = new int[0];
+		static int s_SortCount;
+		static float s_MaxH;                     // tallest box in the sorted list
+		static readonly List<int> s_BigIdx = new List<int>();   // very tall still boxes, always looked at
 
-		static void BuildGrid()
+		static void BuildIndex()
 		{
-			s_BigIdx.Clear();
-			s_GW = s_GH = 0;
-			float x0 = float.MaxValue, y0 = float.MaxValue, x1 = float.MinValue, y1 = float.MinValue, sum = 0f;
+			s_LiveIdx.Clear(); s_BigIdx.Clear();
+			if (s_SortY.Length < s_Count) { s_SortY = new float[s_Cols.Length]; s_SortIdx = new int[s_Cols.Length]; }
+			float sumH = 0f;
 			int n = 0;
 			for (int i = 0; i < s_Count; i++)
 			{
-				if (s_Live[i]) continue;
-				Box b = s_Boxes[i];
-				x0 = Math.Min(x0, b.x0); y0 = Math.Min(y0, b.y0); x1 = Math.Max(x1, b.x1); y1 = Math.Max(y1, b.y1);
-				sum += Math.Max(b.x1 - b.x0, b.y1 - b.y0);
-				n++;
+				s_Live[i] = !ReferenceEquals(s_Bodies[i], null);
+				if (s_Live[i]) s_LiveIdx.Add(i);
+				else { sumH += s_Boxes[i].y1 - s_Boxes[i].y0; n++; }
 			}
-			if (n == 0) return;
-			float w = Math.Max(x1 - x0, 1e-3f), h = Math.Max(y1 - y0, 1e-3f);
-			s_Cell = Math.Max(Math.Max(sum / n, 1e-3f), (float)Math.Sqrt(w * h / 16384.0));
-			s_Cell = Math.Max(s_Cell, Math.Max(w, h) / 4096f);
-			s_GX = x0; s_GY = y0;
-			s_GW = (int)(w / s_Cell) + 1; s_GH = (int)(h / s_Cell) + 1;
-			int cells = s_GW * s_GH;
-			if (s_CellStart.Length < cells + 1) s_CellStart = new int[cells + 1];
-			Array.Clear(s_CellStart, 0, cells + 1);
-			int total = 0;
-			for (int pass = 0; pass < 2; pass++)
+			float tall = n > 0 ? Math.Max(8f * sumH / n, 1e-3f) : 0f;
+			s_SortCount = 0; s_MaxH = 0f;
+			for (int i = 0; i < s_Count; i++)
 			{
-				for (int i = 0; i < s_Count; i++)
-				{
-					if (s_Live[i]) continue;
-					int cx0, cy0, cx1, cy1;
-					CellRange(s_Boxes[i], out cx0, out cy0, out cx1, out cy1);
-					if ((cx1 - cx0 + 1) * (cy1 - cy0 + 1) > 16)
-					{
-						if (pass == 0) s_BigIdx.Add(i);
-						continue;
-					}
-					for (int cy = cy0; cy <= cy1; cy++)
-						for (int cx = cx0; cx <= cx1; cx++)
-						{
-							int cell = cy * s_GW + cx;
-							if (pass == 0) { s_CellStart[cell + 1]++; total++; }
-							else s_CellItems[s_CellStart[cell] + (--s_Fill[cell])] = i;
-						}
-				}
-				if (pass == 0)
-				{
-					for (int c = 0; c < cells; c++) s_CellStart[c + 1] += s_CellStart[c];
-					if (s_CellItems.Length < total) s_CellItems = new int[total];
-					if (s_Fill.Length < cells) s_Fill = new int[cells];
-					for (int c = 0; c < cells; c++) s_Fill[c] = s_CellStart[c + 1] - s_CellStart[c];
-				}
+				if (s_Live[i]) continue;
+				float h = s_Boxes[i].y1 - s_Boxes[i].y0;
+				if (h > tall) { s_BigIdx.Add(i); continue; }
+				s_MaxH = Math.Max(s_MaxH, h);
+				s_SortY[s_SortCount] = s_Boxes[i].y0;
+				s_SortIdx[s_SortCount] = i;
+				s_SortCount++;
 			}
+			Array.Sort(s_SortY, s_SortIdx, 0, s_SortCount);
 		}
-		static int[] s_Fill = new int[0];
 
-		static void CellRange(Box b, out int cx0, out int cy0, out int cx1, out int cy1)
-		{
-			cx0 = Clamp((int)Math.Floor((b.x0 - s_GX) / s_Cell), s_GW); cx1 = Clamp((int)Math.Floor((b.x1 - s_GX) / s_Cell), s_GW);
-			cy0 = Clamp((int)Math.Floor((b.y0 - s_GY) / s_Cell), s_GH); cy1 = Clamp((int)Math.Floor((b.y1 - s_GY) / s_Cell), s_GH);
-		}
-		static int Clamp(int v, int n) { return v < 0 ? 0 : v >= n ? n - 1 : v; }
-
-		// Every entry whose box may meet the area (each once): still ones from the grid, the big and the live ones.
+		// Every entry whose box may meet the area, each once: still ones from the sorted list, then big and live ones.
 		static readonly List<int> s_Near = new List<int>();
 		static List<int> Near(Box area)
 		{
 			List<int> list = s_Near;
 			list.Clear();
-			if (++s_SeenStamp == int.MaxValue) { Array.Clear(s_Seen, 0, s_Seen.Length); s_SeenStamp = 1; }
-			if (s_GW > 0 && area.x1 >= s_GX && area.y1 >= s_GY && area.x0 <= s_GX + s_GW * s_Cell && area.y0 <= s_GY + s_GH * s_Cell)
+			float lo = area.y0 - s_MaxH;
+			int a = 0, b = s_SortCount;
+			while (a < b) { int m = (a + b) >> 1; if (s_SortY[m] < lo) a = m + 1; else b = m; }
+			for (int k = a; k < s_SortCount && s_SortY[k] <= area.y1; k++)
 			{
-				int cx0, cy0, cx1, cy1;
-				CellRange(area, out cx0, out cy0, out cx1, out cy1);
-				for (int cy = cy0; cy <= cy1; cy++)
-					for (int cx = cx0; cx <= cx1; cx++)
-					{
-						int cell = cy * s_GW + cx;
-						for (int k = s_CellStart[cell]; k < s_CellStart[cell + 1]; k++)
-						{
-							int i = s_CellItems[k];
-							if (s_Seen[i] == s_SeenStamp) continue;
-							s_Seen[i] = s_SeenStamp;
-							list.Add(i);
-						}
-					}
+				int i = s_SortIdx[k];
+				if (s_Live[i]) continue;
+				Box bx = s_Boxes[i];
+				if (bx.x1 >= area.x0 && bx.x0 <= area.x1 && bx.y1 >= area.y0) list.Add(i);
 			}
 			list.AddRange(s_BigIdx);
 			list.AddRange(s_LiveIdx);
@@ -278,7 +247,7 @@ namespace UnityEngine
 			for (int i = 0; i < s_Count; i++)
 			{
 				Collider2D c = s_Cols[i];
-				s_On[i] = c && c.enabled && c.gameObject.activeInHierarchy;
+				s_On[i] = c && c.m_Enabled;
 				if (s_On[i] && s_Live[i]) s_Boxes[i] = c.WorldBox();
 			}
 			Dictionary<Rigidbody2D, List<int>> own = new Dictionary<Rigidbody2D, List<int>>();
@@ -291,7 +260,7 @@ namespace UnityEngine
 				l.Add(i);
 			}
 			List<Rigidbody2D> bodies = new List<Rigidbody2D>();
-			foreach (Rigidbody2D rb in s_BodyList) if (rb && rb.gameObject.activeInHierarchy) bodies.Add(rb);
+			foreach (Rigidbody2D rb in s_BodyList) if (rb) bodies.Add(rb);
 			foreach (Rigidbody2D rb in bodies) if (rb.bodyType == RigidbodyType2D.Kinematic) MoveKinematic(rb, step, Owned(own, rb));
 			foreach (Rigidbody2D rb in bodies) if (rb.bodyType == RigidbodyType2D.Dynamic) MoveDynamic(rb, step, Owned(own, rb));
 			foreach (Rigidbody2D rb in bodies) if (rb.bodyType == RigidbodyType2D.Static) { rb.m_HasMove = rb.m_HasRotate = false; rb.m_Force = Vector2.zero; }
@@ -621,13 +590,7 @@ namespace UnityEngine
 				best = new RaycastHit2D();
 				float bestT = float.PositiveInfinity;
 				// the area the cast sweeps (an endless ray: as far as the grid reaches)
-				float reach = maxT;
-				if (float.IsInfinity(reach) || reach > 1e7f)
-				{
-					float far = Math.Max(Math.Abs(o.x - s_GX), Math.Abs(o.y - s_GY)) + (s_GW + s_GH) * s_Cell;
-					reach = Math.Min(reach, far);
-				}
-				Vector2 e = o + d * reach;
+				Vector2 e = o + d * Math.Min(maxT, 1e7f);
 				Box area = Grow(new Box(Math.Min(o.x, e.x), Math.Min(o.y, e.y), Math.Max(o.x, e.x), Math.Max(o.y, e.y)), hx, hy);
 				foreach (int i in Near(area))
 				{
