@@ -91,6 +91,7 @@ public static partial class LevelScene
     /// <summary>Managers the level reads that the start scenes normally create (kept across loads).</summary>
     static void EnsureManagers()
     {
+        Managers.Ensure();
         if (GlobalDebug.instance == null) new GameObject("GlobalDebug").AddComponent<GlobalDebug>();
         if (BonusRoomChecker.instance == null) new GameObject("BonusRoomChecker").AddComponent<BonusRoomChecker>();
     }

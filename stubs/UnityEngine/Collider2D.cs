@@ -6,7 +6,6 @@ namespace UnityEngine
 	public class Collider2D : Behaviour
 	{
 		public Vector2 offset { get; set; }
-		internal Rigidbody2D m_Body; // body found by the last physics snapshot
 		public bool isTrigger { get; set; }
 
 		/// <summary>The Rigidbody2D on this object or the nearest parent that has one.</summary>
@@ -28,24 +27,18 @@ namespace UnityEngine
 		{
 			get
 			{
-				Box b = WorldBox();
+				PhysicsBox b = WorldBox();
 				return new Bounds(new Vector3((b.x0 + b.x1) * 0.5f, (b.y0 + b.y1) * 0.5f, 0f), new Vector3(b.x1 - b.x0, b.y1 - b.y0, 0f));
 			}
 		}
 
 		public bool IsTouching(Collider2D collider) { return Physics2D.Touching(this, collider); }
-		public bool IsTouchingLayers() { return IsTouchingLayers(Physics2D.AllLayers); }
 		public bool IsTouchingLayers(int layerMask) { return Physics2D.TouchingLayers(this, layerMask); }
-		public bool OverlapPoint(Vector2 point)
-		{
-			Box b = WorldBox();
-			return point.x >= b.x0 && point.x <= b.x1 && point.y >= b.y0 && point.y <= b.y1;
-		}
 
 		/// <summary>Local box: centre and size before the transform.</summary>
 		internal virtual void LocalBox(out Vector2 center, out Vector2 size) { center = offset; size = Vector2.zero; }
 
-		internal Box WorldBox()
+		internal PhysicsBox WorldBox()
 		{
 			Vector2 c, s;
 			LocalBox(out c, out s);
@@ -67,7 +60,7 @@ namespace UnityEngine
 				px += t.m_LocalPosition.x; py += t.m_LocalPosition.y;
 			}
 			float hx = Math.Abs(ax) + Math.Abs(bx), hy = Math.Abs(ay) + Math.Abs(by);
-			return new Box(px - hx, py - hy, px + hx, py + hy);
+			return new PhysicsBox(px - hx, py - hy, px + hx, py + hy);
 		}
 
 		internal static void PointsBox(Vector2[] points, Vector2 offset, out Vector2 center, out Vector2 size)
@@ -108,14 +101,14 @@ namespace UnityEngine
 	}
 
 	/// <summary>A world box used by the stand-in physics.</summary>
-	internal struct Box
+	internal struct PhysicsBox
 	{
 		public float x0, y0, x1, y1;
-		public Box(float x0, float y0, float x1, float y1) { this.x0 = x0; this.y0 = y0; this.x1 = x1; this.y1 = y1; }
+		public PhysicsBox(float x0, float y0, float x1, float y1) { this.x0 = x0; this.y0 = y0; this.x1 = x1; this.y1 = y1; }
 		public float Min(int axis) { return axis == 0 ? x0 : y0; }
 		public float Max(int axis) { return axis == 0 ? x1 : y1; }
-		public bool Same(Box b) { return x0 == b.x0 && y0 == b.y0 && x1 == b.x1 && y1 == b.y1; }
-		public Box Shift(float dx, float dy) { return new Box(x0 + dx, y0 + dy, x1 + dx, y1 + dy); }
+		public bool Same(PhysicsBox b) { return x0 == b.x0 && y0 == b.y0 && x1 == b.x1 && y1 == b.y1; }
+		public PhysicsBox Shift(float dx, float dy) { return new PhysicsBox(x0 + dx, y0 + dy, x1 + dx, y1 + dy); }
 		public float CenterX { get { return (x0 + x1) * 0.5f; } }
 		public float CenterY { get { return (y0 + y1) * 0.5f; } }
 	}

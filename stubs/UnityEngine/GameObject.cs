@@ -70,6 +70,7 @@ namespace UnityEngine
 				Engine.s_Version++;
 				return nt;
 			}
+			if (c is MonoBehaviour) SerializedFields.Init(c);
 			m_Components.Add(c);
 			Engine.ComponentAdded(c);
 			return c;

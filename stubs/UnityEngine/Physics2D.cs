@@ -15,6 +15,24 @@ namespace UnityEngine
 		public static bool queriesStartInColliders = true;
 		public static bool queriesHitTriggers = true;
 
+		// Layer pairs that do not collide. Every layer meets every other, but for what the game's comments say of its
+		// project: a defeated enemy moved to "passableEnemy" lets the player (and its heels) pass through it.
+		static readonly int[] s_Ignore = new int[32];
+		static Physics2D()
+		{
+			int passable = LayerMask.NameToLayer("passableEnemy");
+			foreach (string other in new string[] { "player", "heels" })
+				if (passable >= 0 && LayerMask.NameToLayer(other) >= 0) IgnoreLayerCollision(passable, LayerMask.NameToLayer(other), true);
+		}
+
+		public static void IgnoreLayerCollision(int layer1, int layer2) { IgnoreLayerCollision(layer1, layer2, true); }
+		public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore)
+		{
+			if (ignore) { s_Ignore[layer1] |= 1 << layer2; s_Ignore[layer2] |= 1 << layer1; }
+			else { s_Ignore[layer1] &= ~(1 << layer2); s_Ignore[layer2] &= ~(1 << layer1); }
+		}
+		static bool Ignored(Collider2D a, Collider2D b) { return (s_Ignore[a.m_GameObject.m_Layer] & (1 << b.m_GameObject.m_Layer)) != 0; }
+
 		const float Skin = 0.01f;       // gap within which two boxes still touch (contacts, IsTouching)
 		const int MaxSubsteps = 64;
 
@@ -25,7 +43,7 @@ namespace UnityEngine
 		// query before the first frame), and boxes of colliders with a body or that moved are taken afresh at each use.
 		// Still boxes sit in a list sorted by their bottom edge.
 		static Collider2D[] s_Cols = new Collider2D[0];
-		static Box[] s_Boxes = new Box[0];
+		static PhysicsBox[] s_Boxes = new PhysicsBox[0];
 		static Rigidbody2D[] s_Bodies = new Rigidbody2D[0];
 		static bool[] s_Live = new bool[0];
 		static int[] s_Mask = new int[0];
@@ -37,6 +55,7 @@ namespace UnityEngine
 		static readonly List<int> s_LiveIdx = new List<int>();
 
 		static readonly List<Collider2D> s_Found = new List<Collider2D>();
+		static readonly List<Rigidbody2D> s_FoundOwner = new List<Rigidbody2D>();   // body of each found collider
 		static readonly List<Rigidbody2D> s_FoundBodies = new List<Rigidbody2D>();
 
 		// Every collider and every body on active objects, each collider with the nearest body at or above it.
@@ -53,8 +72,8 @@ namespace UnityEngine
 			{
 				Collider2D c = cs[k] as Collider2D;
 				if (ReferenceEquals(c, null) || c.m_Destroyed) continue;
-				c.m_Body = body;
 				s_Found.Add(c);
+				s_FoundOwner.Add(body);
 			}
 			List<Transform> ch = go.m_Transform.m_Children;
 			for (int k = 0; k < ch.Count; k++) Walk(ch[k].m_GameObject, body);
@@ -63,14 +82,14 @@ namespace UnityEngine
 		static void Gather()
 		{
 			s_Version = StandIn.Engine.s_Version;
-			s_Found.Clear(); s_FoundBodies.Clear();
+			s_Found.Clear(); s_FoundOwner.Clear(); s_FoundBodies.Clear();
 			foreach (GameObject go in StandIn.Engine.LiveGameObjects())
 				if (ReferenceEquals(go.m_Transform.m_Parent, null)) Walk(go, null);
 			int count = s_Found.Count;
 			if (s_Cols.Length < count)
 			{
 				int n = Math.Max(count, s_Cols.Length * 2);
-				s_Cols = new Collider2D[n]; s_Boxes = new Box[n]; s_Bodies = new Rigidbody2D[n];
+				s_Cols = new Collider2D[n]; s_Boxes = new PhysicsBox[n]; s_Bodies = new Rigidbody2D[n];
 				s_Live = new bool[n]; s_Mask = new int[n]; s_On = new bool[n];
 			}
 			for (int i = 0; i < count; i++)
@@ -78,27 +97,29 @@ namespace UnityEngine
 				Collider2D c = s_Found[i];
 				s_Cols[i] = c;
 				s_Boxes[i] = c.WorldBox();
-				s_Bodies[i] = c.m_Body;
+				s_Bodies[i] = s_FoundOwner[i];
 				s_Mask[i] = 1 << c.m_GameObject.m_Layer;
 				s_On[i] = true;
 			}
 			for (int i = count; i < s_Cols.Length && !ReferenceEquals(s_Cols[i], null); i++) { s_Cols[i] = null; s_Bodies[i] = null; }
 			s_Count = count;
 			s_BodyList = s_FoundBodies.ToArray();
-			s_Found.Clear(); s_FoundBodies.Clear();
+			s_Found.Clear(); s_FoundOwner.Clear(); s_FoundBodies.Clear();
 			BuildIndex();
 			s_Frame = Time.frameCount;
 			s_Stale = false;
 		}
 
-		// Boxes taken again; colliders that moved are from now on read afresh (the index is remade when many did).
+		// Boxes and layers taken again; colliders that moved are from now on read afresh (the index is remade when many did).
 		static void Refresh()
 		{
 			int moved = 0;
 			for (int i = 0; i < s_Count; i++)
 			{
-				if (s_Live[i] || !s_Cols[i]) continue;
-				Box b = s_Cols[i].WorldBox();
+				if (!s_Cols[i]) continue;
+				s_Mask[i] = 1 << s_Cols[i].m_GameObject.m_Layer;
+				if (s_Live[i]) continue;
+				PhysicsBox b = s_Cols[i].WorldBox();
 				if (b.Same(s_Boxes[i])) continue;
 				s_Boxes[i] = b;
 				s_Live[i] = true;
@@ -127,7 +148,7 @@ namespace UnityEngine
 		}
 
 		// Box of entry i now.
-		static Box BoxOf(int i)
+		static PhysicsBox BoxOf(int i)
 		{
 			if (s_Live[i] && s_Cols[i]) s_Boxes[i] = s_Cols[i].WorldBox();
 			return s_Boxes[i];
@@ -169,7 +190,7 @@ namespace UnityEngine
 
 		// Every entry whose box may meet the area, each once: still ones from the sorted list, then big and live ones.
 		static readonly List<int> s_Near = new List<int>();
-		static List<int> Near(Box area)
+		static List<int> Near(PhysicsBox area)
 		{
 			List<int> list = s_Near;
 			list.Clear();
@@ -180,7 +201,7 @@ namespace UnityEngine
 			{
 				int i = s_SortIdx[k];
 				if (s_Live[i]) continue;
-				Box bx = s_Boxes[i];
+				PhysicsBox bx = s_Boxes[i];
 				if (bx.x1 >= area.x0 && bx.x0 <= area.x1 && bx.y1 >= area.y0) list.Add(i);
 			}
 			list.AddRange(s_BigIdx);
@@ -190,24 +211,24 @@ namespace UnityEngine
 
 		// ------------------------------------------------------------------ boxes
 		// tolerance for float error at large coordinates
-		static float Eps(Box b) { return 0.001f + 1e-6f * Math.Max(Math.Max(Math.Abs(b.x0), Math.Abs(b.x1)), Math.Max(Math.Abs(b.y0), Math.Abs(b.y1))); }
+		static float Eps(PhysicsBox b) { return 0.001f + 1e-6f * Math.Max(Math.Max(Math.Abs(b.x0), Math.Abs(b.x1)), Math.Max(Math.Abs(b.y0), Math.Abs(b.y1))); }
 
-		static float OverlapX(Box a, Box b) { return Math.Min(a.x1, b.x1) - Math.Max(a.x0, b.x0); }
-		static float OverlapY(Box a, Box b) { return Math.Min(a.y1, b.y1) - Math.Max(a.y0, b.y0); }
-		static bool Penetrates(Box a, Box b, float eps) { return OverlapX(a, b) > eps && OverlapY(a, b) > eps; }
-		static float SkinOf(Box a) { return Math.Max(Skin, 2f * Eps(a)); }
-		static bool Touches(Box a, Box b)
+		static float OverlapX(PhysicsBox a, PhysicsBox b) { return Math.Min(a.x1, b.x1) - Math.Max(a.x0, b.x0); }
+		static float OverlapY(PhysicsBox a, PhysicsBox b) { return Math.Min(a.y1, b.y1) - Math.Max(a.y0, b.y0); }
+		static bool Penetrates(PhysicsBox a, PhysicsBox b, float eps) { return OverlapX(a, b) > eps && OverlapY(a, b) > eps; }
+		static float SkinOf(PhysicsBox a) { return Math.Max(Skin, 2f * Eps(a)); }
+		static bool Touches(PhysicsBox a, PhysicsBox b)
 		{
 			float ox = OverlapX(a, b), oy = OverlapY(a, b), skin = SkinOf(a);
 			return ox >= -skin && oy >= -skin && Math.Max(ox, oy) > skin;
 		}
-		static Box Grow(Box b, float x, float y) { return new Box(b.x0 - x, b.y0 - y, b.x1 + x, b.y1 + y); }
+		static PhysicsBox Grow(PhysicsBox b, float x, float y) { return new PhysicsBox(b.x0 - x, b.y0 - y, b.x1 + x, b.y1 + y); }
 
 		// Do these two colliders interact at all (Unity needs a body on one side), and as trigger or as collision?
 		static bool Interacts(Collider2D a, Rigidbody2D ra, Collider2D b, Rigidbody2D rb, out bool trigger)
 		{
 			trigger = a.isTrigger || b.isTrigger;
-			if (ra != null && ReferenceEquals(ra, rb)) return false;
+			if ((ra != null && ReferenceEquals(ra, rb)) || Ignored(a, b)) return false;
 			if (trigger) return (ra != null && ra.bodyType != RigidbodyType2D.Static) || (rb != null && rb.bodyType != RigidbodyType2D.Static);
 			return (ra != null && ra.bodyType == RigidbodyType2D.Dynamic) || (rb != null && rb.bodyType == RigidbodyType2D.Dynamic);
 		}
@@ -222,7 +243,7 @@ namespace UnityEngine
 		internal static bool TouchingLayers(Collider2D a, int layerMask)
 		{
 			if (a == null || !a.isActiveAndEnabled) return false;
-			Box ab = a.WorldBox();
+			PhysicsBox ab = a.WorldBox();
 			Rigidbody2D ra = a.attachedRigidbody;
 			for (int attempt = 0; attempt < 2; attempt++)
 			{
@@ -335,12 +356,12 @@ namespace UnityEngine
 			else
 			{
 				// the solids near the whole move
-				Box reach = s_Boxes[solid[0]];
+				PhysicsBox reach = s_Boxes[solid[0]];
 				float w = float.MaxValue, h = float.MaxValue;
 				foreach (int i in solid)
 				{
-					Box b = s_Boxes[i];
-					reach = new Box(Math.Min(reach.x0, b.x0), Math.Min(reach.y0, b.y0), Math.Max(reach.x1, b.x1), Math.Max(reach.y1, b.y1));
+					PhysicsBox b = s_Boxes[i];
+					reach = new PhysicsBox(Math.Min(reach.x0, b.x0), Math.Min(reach.y0, b.y0), Math.Max(reach.x1, b.x1), Math.Max(reach.y1, b.y1));
 					w = Math.Min(w, b.x1 - b.x0);
 					h = Math.Min(h, b.y1 - b.y0);
 				}
@@ -378,11 +399,12 @@ namespace UnityEngine
 			{
 				foreach (int c in others)
 				{
-					Box ab = s_Boxes[a], cb = s_Boxes[c];
+					if (Ignored(s_Cols[a], s_Cols[c])) continue;
+					PhysicsBox ab = s_Boxes[a], cb = s_Boxes[c];
 					float eps = Eps(ab);
 					if (!Penetrates(ab, cb, eps)) continue;
 					float px = 0f, py = 0f;
-					Box prev = axis == 0 ? ab.Shift(-d, 0f) : ab.Shift(0f, -d);
+					PhysicsBox prev = axis == 0 ? ab.Shift(-d, 0f) : ab.Shift(0f, -d);
 					if (d != 0f && !Penetrates(prev, cb, eps))
 					{
 						float push = d > 0f ? cb.Min(axis) - ab.Max(axis) : cb.Max(axis) - ab.Min(axis);
@@ -426,7 +448,7 @@ namespace UnityEngine
 			public Collider2D a, b;
 			public Rigidbody2D ra, rb;
 			public bool trigger;
-			public Box boxA, boxB;
+			public PhysicsBox boxA, boxB;
 			public int seen;
 		}
 
@@ -457,7 +479,7 @@ namespace UnityEngine
 			{
 				Rigidbody2D ri = s_Bodies[i];
 				if (!s_On[i] || !Mobile(ri)) continue;
-				Box bi = s_Boxes[i];
+				PhysicsBox bi = s_Boxes[i];
 				float g = SkinOf(bi) * 2f;
 				foreach (int j in Near(Grow(bi, g, g)))
 				{
@@ -516,7 +538,7 @@ namespace UnityEngine
 		static Vector2 Velocity(Rigidbody2D rb) { return rb != null ? rb.velocity : Vector2.zero; }
 
 		// The collision as seen by 'self': collider is the other side, the normal points from the other box towards this one.
-		static Collision2D MakeCollision(Collider2D self, Rigidbody2D selfBody, Box me, Collider2D other, Rigidbody2D otherBody, Box them, bool exit)
+		static Collision2D MakeCollision(Collider2D self, Rigidbody2D selfBody, PhysicsBox me, Collider2D other, Rigidbody2D otherBody, PhysicsBox them, bool exit)
 		{
 			Collision2D c = new Collision2D();
 			c.m_Collider = other; c.m_OtherCollider = self;
@@ -548,7 +570,7 @@ namespace UnityEngine
 
 		// ------------------------------------------------------------------ queries
 		// Ray o + t*d (d unit) against box b for t in [0, maxT]; a ray starting inside (or on the face, going in) hits at 0.
-		static bool RayBox(Vector2 o, Vector2 d, float maxT, Box b, out float t, out Vector2 n)
+		static bool RayBox(Vector2 o, Vector2 d, float maxT, PhysicsBox b, out float t, out Vector2 n)
 		{
 			t = 0f; n = Vector2.zero;
 			float tEnter = float.NegativeInfinity, tExit = float.PositiveInfinity;
@@ -591,11 +613,11 @@ namespace UnityEngine
 				float bestT = float.PositiveInfinity;
 				// the area the cast sweeps (an endless ray: as far as the grid reaches)
 				Vector2 e = o + d * Math.Min(maxT, 1e7f);
-				Box area = Grow(new Box(Math.Min(o.x, e.x), Math.Min(o.y, e.y), Math.Max(o.x, e.x), Math.Max(o.y, e.y)), hx, hy);
+				PhysicsBox area = Grow(new PhysicsBox(Math.Min(o.x, e.x), Math.Min(o.y, e.y), Math.Max(o.x, e.x), Math.Max(o.y, e.y)), hx, hy);
 				foreach (int i in Near(area))
 				{
 					if ((s_Mask[i] & layerMask) == 0 && !s_Live[i]) continue;
-					Box b = BoxOf(i);
+					PhysicsBox b = BoxOf(i);
 					float t; Vector2 n;
 					if (!RayBox(o, d, maxT, Grow(b, hx, hy), out t, out n) || t >= bestT || !Usable(i, layerMask, true)) continue;
 					bestT = t;
@@ -637,7 +659,6 @@ namespace UnityEngine
 		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance) { return Raycast(origin, direction, distance, DefaultRaycastLayers); }
 		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance, int layerMask) { return RayQuery(origin, direction, distance, 0f, 0f, layerMask); }
 
-		public static RaycastHit2D Linecast(Vector2 start, Vector2 end) { return Linecast(start, end, DefaultRaycastLayers); }
 		public static RaycastHit2D Linecast(Vector2 start, Vector2 end, int layerMask)
 		{
 			Vector2 d = end - start;
@@ -652,7 +673,7 @@ namespace UnityEngine
 			return RayQuery(origin, direction, distance, Math.Abs(size.x) * 0.5f, Math.Abs(size.y) * 0.5f, layerMask);
 		}
 
-		static List<Collider2D> Overlaps(Box area, Vector2 circle, float radius, bool isCircle, int layerMask, bool first)
+		static List<Collider2D> Overlaps(PhysicsBox area, Vector2 circle, float radius, bool isCircle, int layerMask, bool first)
 		{
 			List<Collider2D> list = new List<Collider2D>();
 			for (int attempt = 0; attempt < 2; attempt++)
@@ -662,7 +683,7 @@ namespace UnityEngine
 				foreach (int i in Near(area))
 				{
 					if ((s_Mask[i] & layerMask) == 0 && !s_Live[i]) continue;
-					Box b = BoxOf(i);
+					PhysicsBox b = BoxOf(i);
 					bool hit;
 					if (isCircle)
 					{
@@ -680,26 +701,22 @@ namespace UnityEngine
 			return list;
 		}
 
-		static Box Area(Vector2 a, Vector2 b) { return new Box(Math.Min(a.x, b.x), Math.Min(a.y, b.y), Math.Max(a.x, b.x), Math.Max(a.y, b.y)); }
+		static PhysicsBox Area(Vector2 a, Vector2 b) { return new PhysicsBox(Math.Min(a.x, b.x), Math.Min(a.y, b.y), Math.Max(a.x, b.x), Math.Max(a.y, b.y)); }
 
-		public static Collider2D OverlapArea(Vector2 pointA, Vector2 pointB) { return OverlapArea(pointA, pointB, DefaultRaycastLayers); }
 		public static Collider2D OverlapArea(Vector2 pointA, Vector2 pointB, int layerMask)
 		{
 			List<Collider2D> l = Overlaps(Area(pointA, pointB), Vector2.zero, 0f, false, layerMask, true);
 			return l.Count > 0 ? l[0] : null;
 		}
-		public static Collider2D[] OverlapAreaAll(Vector2 pointA, Vector2 pointB) { return OverlapAreaAll(pointA, pointB, DefaultRaycastLayers); }
 		public static Collider2D[] OverlapAreaAll(Vector2 pointA, Vector2 pointB, int layerMask) { return Overlaps(Area(pointA, pointB), Vector2.zero, 0f, false, layerMask, false).ToArray(); }
 
-		static Box CircleArea(Vector2 p, float r) { return new Box(p.x - r, p.y - r, p.x + r, p.y + r); }
+		static PhysicsBox CircleArea(Vector2 p, float r) { return new PhysicsBox(p.x - r, p.y - r, p.x + r, p.y + r); }
 
-		public static Collider2D OverlapCircle(Vector2 point, float radius) { return OverlapCircle(point, radius, DefaultRaycastLayers); }
 		public static Collider2D OverlapCircle(Vector2 point, float radius, int layerMask)
 		{
 			List<Collider2D> l = Overlaps(CircleArea(point, radius), point, radius, true, layerMask, true);
 			return l.Count > 0 ? l[0] : null;
 		}
-		public static Collider2D[] OverlapCircleAll(Vector2 point, float radius) { return OverlapCircleAll(point, radius, DefaultRaycastLayers); }
 		public static Collider2D[] OverlapCircleAll(Vector2 point, float radius, int layerMask) { return Overlaps(CircleArea(point, radius), point, radius, true, layerMask, false).ToArray(); }
 	}
 }

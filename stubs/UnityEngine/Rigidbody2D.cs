@@ -56,13 +56,11 @@ namespace UnityEngine
 
 		/// <summary>Ignored: bodies do not rotate.</summary>
 		public void AddTorque(float torque) { }
-		public void AddTorque(float torque, ForceMode2D mode) { }
 
 		public void MovePosition(Vector2 position) { m_HasMove = true; m_MoveTarget = position; }
 		public void MoveRotation(float angle) { m_HasRotate = true; m_RotateTarget = angle; }
 
-		/// <summary>Clears the body's motion and pending forces (it wakes on the next force or velocity).</summary>
+		/// <summary>Clears the body's motion and pending forces (there is no sleeping state: the next step moves it again).</summary>
 		public void Sleep() { velocity = Vector2.zero; angularVelocity = 0f; m_Force = Vector2.zero; }
-		public void WakeUp() { }
 	}
 }

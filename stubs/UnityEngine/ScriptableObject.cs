@@ -17,6 +17,7 @@ namespace UnityEngine
 		{
 			ScriptableObject o = (ScriptableObject)Activator.CreateInstance(type, true);
 			o.m_Name = "";
+			StandIn.SerializedFields.Init(o);
 			return o;
 		}
 	}
