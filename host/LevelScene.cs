@@ -28,7 +28,7 @@ public static partial class LevelScene
         "homingcannonUp", "candleSoldier", "candleSoldierOff", "balloonWithSoldier", "GhostPotLeft", "GhostPotRight", "GhostPotUp",
         "GhostPotLeftBig", "GhostPotRightBig", "GhostPotUpBig", "eelVertFirst", "eelHoriFirst", "eelTopLeftFirst", "eelBtmRightFirst",
         "eelTopRightFirst", "eelBtmLeftFirst", "ABBlueBot", "ABRedBot" };
-    public static readonly string[] FruitNames = { "fruit_strawberry", "fruit_apple", "fruit_banana", "fruit_cherry", "fruit_kiwi", "fruit_orange" };
+    public static readonly string[] FruitNames = { "fruit0_strawberry", "fruit1_apple", "fruit2_banana", "fruit3_cherry", "fruit4_kiwi", "fruit5_orange" };
     /// <summary>Chunks placed by name, never drawn from the pools.</summary>
     static readonly string[] NotScanned = { "checkpoint", "finish", "end_", "test_", "tom_tv", "cake_tv" };
 

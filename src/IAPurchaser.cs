@@ -125,6 +125,7 @@ public class IAPurchaser : MonoBehaviour, IStoreListener
         Debug.Log("[iap] Store initialized");
         storeController = controller;
 
+        LoadPrices();
         CheckReceipts();
     }
 
@@ -168,6 +169,25 @@ public class IAPurchaser : MonoBehaviour, IStoreListener
     {
         Debug.Log("[iap] Purchase failed: " + (product != null ? product.definition.id : "?") + ", reason: " + failureReason);
         InAppPurchaseListener.PurchaseFailed();
+    }
+
+    // The prices the store gives, shown on the chest and the character screen
+    private void LoadPrices()
+    {
+        foreach (Product product in storeController.products.all)
+        {
+            if (product.metadata == null || string.IsNullOrEmpty(product.metadata.localizedPriceString)) continue;
+
+            string productId = product.definition.id;
+            Globals.characterPrices[productId] = product.metadata.localizedPriceString;
+            Globals.characterPricesCodes[productId] = product.metadata.isoCurrencyCode;
+
+            if (GameServices.IsRemoveAdsID(productId))
+            {
+                Globals.removeAdsPrice = product.metadata.localizedPriceString;
+                Globals.currencySymbol = product.metadata.isoCurrencyCode;
+            }
+        }
     }
 
     //

@@ -347,6 +347,12 @@ public partial class Level : MonoBehaviour
         }
 
         CreateLevel();
+        // The level is ready: the player's taps count from now on (the calendar and pop-ups take
+        // input away and give it back).
+        if (player != null)
+        {
+            player.AllowInput = true;
+        }
         LevelEventStart(false);
         levelLoadedBefore = true;
     }

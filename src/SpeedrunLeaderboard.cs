@@ -33,7 +33,7 @@ public static class SpeedrunLeaderboard
 
     public static bool IsEnabled()
     {
-        return IS_ENABLED && BUILTIN_LEADERBOARD_REMOTE_VALUE;
+        return IS_ENABLED && (BUILTIN_LEADERBOARD_REMOTE_VALUE || IsPrefsActive());
     }
 
     public static bool IsPrefsActive()

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Reflection;
+using System.Reflection.Emit;
 using System.Runtime.CompilerServices;
 using StandIn;
 using UnityEngine;
@@ -57,6 +58,16 @@ public static class GameRun
 
 	public static string Scene { get { return UnityEngine.SceneManagement.SceneManager.GetActiveScene().name; } }
 
+	/// <summary>Runs a static constructor again (the runtime runs it only once by itself).</summary>
+	static void RunAgain(ConstructorInfo cctor)
+	{
+		DynamicMethod m = new DynamicMethod("cctor", null, Type.EmptyTypes, cctor.DeclaringType.Module, true);
+		ILGenerator il = m.GetILGenerator();
+		il.Emit(OpCodes.Call, cctor);
+		il.Emit(OpCodes.Ret);
+		((Action)m.CreateDelegate(typeof(Action)))();
+	}
+
 	/// <summary>Every static field of the game's own classes back to what a new process holds.</summary>
 	static void ResetStatics(Assembly assembly)
 	{
@@ -68,7 +79,7 @@ public static class GameRun
 				if (f.IsLiteral) continue;
 				try { f.SetValue(null, f.FieldType.IsValueType ? RuntimeHelpers.GetUninitializedObject(f.FieldType) : null); } catch (FieldAccessException) { }
 			}
-			if (type.TypeInitializer != null) type.TypeInitializer.Invoke(null, null);
+			if (type.TypeInitializer != null) RunAgain(type.TypeInitializer);
 		}
 	}
 }

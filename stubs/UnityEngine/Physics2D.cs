@@ -651,7 +651,8 @@ namespace UnityEngine
 		static RaycastHit2D RayQuery(Vector2 origin, Vector2 direction, float distance, float hx, float hy, int layerMask)
 		{
 			float len = direction.magnitude;
-			if (len == 0f || distance < 0f) return new RaycastHit2D();
+			if (distance < 0f) return new RaycastHit2D();
+			if (len == 0f) return Cast(origin, Vector2.zero, 0f, hx, hy, layerMask, 0f);   // as Unity: the collider that holds the origin
 			return Cast(origin, direction / len, distance, hx, hy, layerMask, distance);
 		}
 

@@ -1,4 +1,4 @@
-// Stand-in for Unity IAP (UnityEngine.Purchasing): a store that initialises with the products asked for, none owned, and fails every purchase; only a test may mark a product owned (TestStore).
+// Stand-in for Unity IAP (UnityEngine.Purchasing): a store that initialises with the products asked for (plain prices), none owned, and fails every purchase; only a test may mark a product owned (TestStore).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -69,9 +69,19 @@ namespace UnityEngine.Purchasing
 		public ProductDefinition(string id, ProductType type) { this.id = id; this.type = type; }
 	}
 
+	// The price as the store reports it for the player's country (plain values here).
+	public class ProductMetadata
+	{
+		public string localizedPriceString { get; private set; }
+		public string isoCurrencyCode { get; private set; }
+
+		internal ProductMetadata(string price, string currency) { localizedPriceString = price; isoCurrencyCode = currency; }
+	}
+
 	public class Product
 	{
 		public ProductDefinition definition { get; private set; }
+		public ProductMetadata metadata { get; private set; }
 		// Owned only when a test has called TestStore.MarkOwned for this id.
 		public bool hasReceipt { get { return TestStore.IsOwned(definition.id); } }
 		public string receipt { get { return hasReceipt ? "{\"Store\":\"StandIn\",\"TransactionID\":\"test-" + definition.id + "\",\"Payload\":\"\"}" : null; } }
@@ -79,6 +89,7 @@ namespace UnityEngine.Purchasing
 		internal Product(ProductDefinition definition)
 		{
 			this.definition = definition;
+			metadata = new ProductMetadata(definition.type == ProductType.Subscription ? "$1.99" : "$0.99", "USD");
 		}
 	}
 

@@ -1,0 +1,498 @@
+// Builds the Level scene's real enemies and traps: the prefabs EnemyInstancer spawns from the chunks'
+// ennemy0 cells and the trap tiles the chunks place, each with the components, children, colliders,
+// bodies, layers and tags their scripts look up.
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Enemy prefabs have their pivot at the feet, in the middle (EnemyWalking casts its rays from
+/// there; turning mirrors localScale.x about it); the tile maps put that pivot on the top left
+/// corner of the enemy's cell, and the body falls to the floor. Bodies are solid boxes on the
+/// "enemy" layer, so the player's body meets them (EnemyBase/NewEnemyBase decide stomp or death
+/// from the contact); shots and hazards are "Spike" triggers on "deadly", which kill the player on
+/// contact. Sprites are blank frames.
+/// </summary>
+public static partial class LevelScene
+{
+	static partial void EnemyPrefabsReal()
+	{
+		EnemyKit.Build();
+	}
+}
+
+/// <summary>The builders of the enemy and trap prefabs (a class of their own, so their helpers
+/// don't meet the other scene parts' ones).</summary>
+static class EnemyKit
+{
+	const float EnemyGravity = 100f;
+
+	internal static void Build()
+	{
+		GameObject stomp = StompEffectPrefab();
+
+		Walker("cactusmed", stomp, 12f, 14f, 20f);
+		Walker("cactussmall", stomp, 10f, 10f, 25f);
+		Walker("cactusbig", stomp, 14f, 20f, 15f);
+		Ghost("ghostL", false);
+		Ghost("ghostR", true);
+		WallPlant("wallplantL", stomp, false);
+		WallPlant("wallplantR", stomp, true);
+		Wooly("woolyTrunky", stomp, 20f);
+		Wooly("woolyTrunkySr", stomp, 30f);
+		TonguePlant("tonguePlantL", true);
+		TonguePlant("tonguePlantR", false);
+		Mimic("fruitMimic", stomp, true);
+		Mimic("fruitMimicNoStop", stomp, false);
+
+		Saw();
+		Spring();
+		BreakBlock();
+
+		// A fruit mimic takes the look of the chunk's fruit: its kind from the digit after "fruit"
+		// in the fruit's name, its frame from the fruit's AnimatedElement.
+		foreach (string n in LevelScene.FruitNames)
+		{
+			GameObject fruit;
+			if (!LevelScene.TilePrefabs.TryGetValue(n, out fruit) || fruit.GetComponent<AnimatedElement>() != null) continue;
+			AnimatedElement spin = fruit.AddComponent<AnimatedElement>();
+			spin.animationSprites = new List<Sprite>(Frames(n + "_spin", 4));
+			spin.animationFPS = 8;
+		}
+	}
+
+	// ------------------------------------------------------------------ pieces
+	/// <summary>A new prefab under the holder, replacing the placeholder of that name.</summary>
+	static GameObject NewPrefab(string name, string layer, string tag = null)
+	{
+		GameObject old;
+		if (LevelScene.EnemyPrefabs.TryGetValue(name, out old) && old != null) Object.Destroy(old);
+		else if (LevelScene.TilePrefabs.TryGetValue(name, out old) && old != null) Object.Destroy(old);
+		GameObject go = new GameObject(name);
+		go.transform.SetParent(LevelScene.Prefabs.transform, false);
+		if (layer != null) go.layer = LayerMask.NameToLayer(layer);
+		if (tag != null) go.tag = tag;
+		go.AddComponent<SpriteRenderer>().sprite = Frame(name, new Vector2(0.5f, 0f));
+		return go;
+	}
+
+	static GameObject Child(GameObject parent, string name, Vector3 localPosition, string layer = null, string tag = null)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.SetParent(parent.transform, false);
+		go.transform.localPosition = localPosition;
+		go.layer = layer != null ? LayerMask.NameToLayer(layer) : parent.layer;
+		if (tag != null) go.tag = tag;
+		go.AddComponent<SpriteRenderer>().sprite = Frame(name, new Vector2(0.5f, 0.5f));
+		return go;
+	}
+
+	/// <summary>A blank 16 pixel frame (one pixel a unit, as the tiles have).</summary>
+	static Sprite Frame(string name, Vector2 pivot)
+	{
+		Texture2D tex = new Texture2D(16, 16);
+		tex.name = name;
+		return Sprite.Create(tex, new Rect(0f, 0f, 16f, 16f), pivot, 1f);
+	}
+
+	static Sprite[] Frames(string name, int count)
+	{
+		Sprite[] frames = new Sprite[count];
+		for (int i = 0; i < count; i++) frames[i] = Frame(name + "_" + i, new Vector2(0.5f, 0f));
+		return frames;
+	}
+
+	/// <summary>A box standing on the pivot (w wide, h high).</summary>
+	static BoxCollider2D Box(GameObject go, float w, float h, bool trigger, float y = 0f)
+	{
+		BoxCollider2D box = go.AddComponent<BoxCollider2D>();
+		box.size = new Vector2(w, h);
+		box.offset = new Vector2(0f, y + h * 0.5f);
+		box.isTrigger = trigger;
+		return box;
+	}
+
+	static Rigidbody2D Body(GameObject go, float gravity, RigidbodyType2D type = RigidbodyType2D.Dynamic)
+	{
+		Rigidbody2D rb = go.AddComponent<Rigidbody2D>();
+		rb.bodyType = type;
+		rb.gravityScale = gravity;
+		rb.constraints = RigidbodyConstraints2D.FreezeRotation;
+		return rb;
+	}
+
+	/// <summary>The puff left where an enemy was stomped: plays once and goes.</summary>
+	static GameObject StompEffectPrefab()
+	{
+		GameObject go = NewPrefab("stompEffect", null);
+		StompEffect fx = go.AddComponent<StompEffect>();
+		fx.effectSprites = Frames("stompEffect", 4);
+		fx.effectFPS = 20;
+		return go;
+	}
+
+	/// <summary>The appear and disappear puffs every EnemyBase enemy plays (EnemyAnimBase).</summary>
+	static void AppearEffect(EnemyAnimBase anim, string name)
+	{
+		anim.appearingSprites = Frames(name + "_appear", 6);
+		anim.appearingFPS = 12;
+		anim.disappearingSprites = Frames(name + "_disappear", 8);
+		anim.disappearingFPS = 12;
+		anim.appearTime = 0.5f;
+		anim.appearEffectSpriteRenderer = Child(anim.gameObject, "appearEffect", new Vector3(0f, 8f, 0f)).GetComponent<SpriteRenderer>();
+	}
+
+	// ------------------------------------------------------------------ enemies
+	/// <summary>
+	/// The cactus family: walks its floor, turns at walls and ledges (through the turning frames of
+	/// EnemyAnimWalking), is stomped flat and dies; a touch from the side kills the player.
+	/// </summary>
+	static void Walker(string name, GameObject stomp, float w, float h, float speed)
+	{
+		GameObject go = NewPrefab(name, "enemy");
+		Box(go, w, h, false);
+		Body(go, EnemyGravity);
+
+		EnemyWalking walker = go.AddComponent<EnemyWalking>();
+		walker.velocity = speed;
+		walker.stompable = true;
+		walker.killOnTouch = true;
+		walker.goingRight = true;
+		walker.wallCheckDistance = w * 0.5f + 3f;
+		walker.cliffCheckAhead = w * 0.5f + 2f;
+
+		EnemyAnimWalking anim = go.AddComponent<EnemyAnimWalking>();
+		AppearEffect(anim, name);
+		anim.walkingSprites = Frames(name + "_walk", 4);
+		anim.walkingFPS = 8;
+		anim.turningSprites = Frames(name + "_turn", 3);
+		anim.turningFPS = 15;
+		anim.stompedSprites = Frames(name + "_stomped", 3);
+		anim.stompedFPS = 10;
+		anim.dyingSprites = Frames(name + "_dying", 2);
+		anim.dyingFPS = 8;
+		anim.idleSprites = Frames(name + "_idle", 2);
+		anim.idleFPS = 4;
+		anim.dizzySprites = Frames(name + "_dizzy", 2);
+		anim.dizzyFPS = 8;
+		anim.dizzyWakeSprites = Frames(name + "_wake", 2);
+		anim.dizzyWakeFPS = 8;
+		anim.nextState = EnemyBase.STATE.WALKING;
+		anim.stompEffectPrefab = stomp;
+		anim.stompEffectOffset = new Vector3(0f, h * 0.5f, 0f);
+		LevelScene.SetEnemyPrefab(go);
+	}
+
+	/// <summary>
+	/// The ghosts drift across the tower through everything (ghostL right to left, ghostR left to
+	/// right), fade out past the edge and come back from the other side; touching one kills.
+	/// </summary>
+	static void Ghost(string name, bool leftToRight)
+	{
+		GameObject go = NewPrefab(name, "enemy", "Spike");
+		go.GetComponent<SpriteRenderer>().sprite = Frame(name, new Vector2(0.5f, 0.5f));
+		Box(go, 12f, 12f, true, -6f);
+		Body(go, 0f, RigidbodyType2D.Kinematic);
+		go.AddComponent<SpikeIsEnemy>();
+		NewEnemyBase neb = go.AddComponent<NewEnemyBase>();
+		neb.passableEnemyTargets = new GameObject[] { go };
+		Appear(go, name, true);
+
+		Ghost ghost = go.AddComponent<Ghost>();
+		ghost.leftToRight = leftToRight;
+		ghost.ghostSprites = Frames(name + "_float", 4);
+		ghost.overlaySprites = Frames(name + "_overlay", 4);
+		ghost.ghostFPS = 8;
+		ghost.enemyFrame = ghost.ghostSprites[0];
+		ghost.deadSprite = Frame(name + "_dead", new Vector2(0.5f, 0.5f));
+		ghost.overlay = Child(go, "overlay", Vector3.zero).GetComponent<SpriteRenderer>();
+		LevelScene.SetEnemyPrefab(go);
+	}
+
+	/// <summary>AppearDisappear with its puff frames (played on a child), for the newer enemies.</summary>
+	static AppearDisappear Appear(GameObject go, string name, bool play)
+	{
+		AppearDisappear ad = go.AddComponent<AppearDisappear>();
+		ad.shouldPlayAppear = play;
+		ad.appearingSprites = Frames(name + "_appear", 6);
+		ad.appearingFPS = 12;
+		ad.disappearingSprites = Frames(name + "_disappear", 8);
+		ad.disappearingFPS = 12;
+		ad.appearTime = 0.5f;
+		ad.targetSpriteRenderer = Child(go, "appearEffect", Vector3.zero).GetComponent<SpriteRenderer>();
+		return ad;
+	}
+
+	/// <summary>
+	/// A shot: a "Spike" trigger on the deadly layer that flies as it was thrown and goes after a
+	/// while.
+	/// </summary>
+	static GameObject Shot(string name, float size, float life)
+	{
+		GameObject go = NewPrefab(name, "deadly", "Spike");
+		go.GetComponent<SpriteRenderer>().sprite = Frame(name, new Vector2(0.5f, 0.5f));
+		Box(go, size, size, true, -size * 0.5f);
+		Body(go, 0f);
+		go.AddComponent<DestroyAfterTime>().time = life;
+		return go;
+	}
+
+	/// <summary>
+	/// The wall plants hang on a side wall (StickToWall keeps them there: wallplantL on the left
+	/// one, looking right) and spit a seed along the row when the player is in front of them.
+	/// </summary>
+	static void WallPlant(string name, GameObject stomp, bool onRightWall)
+	{
+		GameObject go = NewPrefab(name, "enemy");
+		Box(go, 12f, 14f, false);
+		Body(go, 0f, RigidbodyType2D.Kinematic);
+
+		EnemyWalking plant = go.AddComponent<EnemyWalking>();
+		plant.velocity = 0f;
+		plant.autoRotate = false;
+		plant.shouldJumpOffCliffs = true;
+		plant.goingRight = !onRightWall;
+		plant.stompable = true;
+		plant.shooting = true;
+		plant.inFrontOnly = true;
+		plant.objectToShoot = Shot(name + "_seed", 6f, 2f);
+
+		StickToWall stick = go.AddComponent<StickToWall>();
+		stick.nearestRight = onRightWall;
+		stick.nearestLeft = !onRightWall;
+
+		EnemyAnimShooting anim = go.AddComponent<EnemyAnimShooting>();
+		AppearEffect(anim, name);
+		anim.walkingSprites = Frames(name + "_idle", 4);
+		anim.walkingFPS = 6;
+		anim.shootingSprites = Frames(name + "_shoot", 6);
+		anim.shootingFPS = 10;
+		anim.SHOOT_FRAME = 3;
+		anim.stompedSprites = Frames(name + "_stomped", 3);
+		anim.stompedFPS = 10;
+		anim.dyingSprites = Frames(name + "_dying", 2);
+		anim.dyingFPS = 8;
+		anim.stompEffectPrefab = stomp;
+		anim.stompEffectOffset = new Vector3(0f, 7f, 0f);
+		LevelScene.SetEnemyPrefab(go);
+	}
+
+	/// <summary>
+	/// The wooly trunks walk their ledge and turn at its ends; when the player is ahead on their row
+	/// (PlayerTrigger's cast) they stop and blow a snowball that way. A stomp kills them.
+	/// </summary>
+	static void Wooly(string name, GameObject stomp, float speed)
+	{
+		GameObject go = NewPrefab(name, "enemy");
+		Box(go, 12f, 14f, false);
+		Body(go, EnemyGravity);
+		NewEnemyBase neb = go.AddComponent<NewEnemyBase>();
+		neb.passableEnemyTargets = new GameObject[] { go };
+		Appear(go, name, true);
+
+		WoolyTrunky wooly = go.AddComponent<WoolyTrunky>();
+		wooly.Speed = speed;
+		wooly.SnowballSpeed = 150f;
+		wooly.halfWidth = 6f;
+		wooly.groundDistance = 4f;
+		wooly.SnowballSpawn = new Vector2(10f, 8f);
+		wooly.Snowball = Shot(name + "_snowball", 8f, 2f);
+		wooly.stompEffectPrefab = stomp;
+		wooly.walkingSprites = Frames(name + "_walk", 4);
+		wooly.walkingFPS = 8;
+		wooly.shootingSprites = Frames(name + "_shoot", 6);
+		wooly.shootingFPS = 8;
+		wooly.deadSprite = Frame(name + "_dead", new Vector2(0.5f, 0f));
+
+		PlayerTrigger trigger = go.AddComponent<PlayerTrigger>();
+		trigger.m_CastMask = LayerMask.GetMask("player", "scenery");
+		trigger.m_TargetLayer = "player";
+		trigger.m_CastDirection = new Vector2(1f, 0f);
+		trigger.m_CastDistance = 120f;
+		trigger.m_CastWidth = 8f;
+		trigger.m_CastOffset = new Vector2(10f, 0f);
+		trigger.m_Event = new UnityEngine.Events.UnityEvent();
+		trigger.m_Event.AddListener(wooly.ShootWait);
+		LevelScene.SetEnemyPrefab(go);
+	}
+
+	/// <summary>
+	/// The tongue plants creep up and down a shaft; with the player in front they shoot their
+	/// tongue to the wall across (a bridge, with a spike at its tip) and pull it back once the
+	/// player has left. Touching the plant kills.
+	/// </summary>
+	static void TonguePlant(string name, bool facingRight)
+	{
+		GameObject go = NewPrefab(name, "enemy", "Spike");
+		go.GetComponent<SpriteRenderer>().sprite = Frame(name, new Vector2(0.5f, 0.5f));
+		Box(go, 12f, 12f, true, -6f);
+		Body(go, 0f, RigidbodyType2D.Kinematic);
+		go.AddComponent<SpikeIsEnemy>();
+		NewEnemyBase neb = go.AddComponent<NewEnemyBase>();
+		neb.passableEnemyTargets = new GameObject[] { go };
+		Appear(go, name, true);
+		AnimatedElement ae = go.AddComponent<AnimatedElement>();
+		ae.animationSprites = new List<Sprite>(Frames(name + "_idle", 4));
+		ae.animationFPS = 15;
+		EnemyPlayerHelper eph = go.AddComponent<EnemyPlayerHelper>();
+		eph.maxVerticalDiff = 12f;
+		eph.maxHorizontalDiff = 160f;
+
+		TonguePlant plant = go.AddComponent<TonguePlant>();
+		plant.facingRight = facingRight;
+		plant.movementSpeed = 0.3f;
+		plant.idleSprites = Frames(name + "_idle", 4);
+		plant.shootingSprites = Frames(name + "_open", 4);
+		plant.closingSprites = Frames(name + "_close", 4);
+		plant.struggleSprites = Frames(name + "_struggle", 4);
+
+		// the tongue grows from the mouth by its x scale (8 units a step); solid, so the player can
+		// stand on it
+		GameObject tongue = Child(go, "tongue", new Vector3(facingRight ? 6f : -6f, 0f, 0f), "scenery", "Default");
+		tongue.GetComponent<SpriteRenderer>().enabled = false;
+		BoxCollider2D tongueBox = tongue.AddComponent<BoxCollider2D>();
+		tongueBox.size = new Vector2(8f, 4f);
+		tongueBox.offset = new Vector2(facingRight ? -4f : 4f, 0f);
+		tongueBox.enabled = false;
+		tongue.AddComponent<Tongue>();
+		plant.tongueObject = tongue;
+
+		GameObject spike = Child(go, "tongueSpike", new Vector3(facingRight ? 6f : -6f, 0f, 0f), "deadly", "Spike");
+		spike.GetComponent<SpriteRenderer>().enabled = false;
+		BoxCollider2D spikeBox = spike.AddComponent<BoxCollider2D>();
+		spikeBox.size = new Vector2(8f, 8f);
+		spikeBox.isTrigger = true;
+		spikeBox.enabled = false;
+		plant.spikeObject = spike;
+		LevelScene.SetEnemyPrefab(go);
+	}
+
+	/// <summary>
+	/// The fruit mimics pass for the chunk's fruit and glide along their path (the chunk's path
+	/// node on their cell), fruitMimic pausing at each end of a segment, fruitMimicNoStop not. A
+	/// stomp kills one; any other touch kills the player. The pivot is the top left corner of the
+	/// cell, as the path's points are.
+	/// </summary>
+	static void Mimic(string name, GameObject stomp, bool stops)
+	{
+		GameObject go = NewPrefab(name, "enemy");
+		Body(go, 0f, RigidbodyType2D.Kinematic);
+		NewEnemyBase neb = go.AddComponent<NewEnemyBase>();
+		go.AddComponent<OnPath>().speed = 30;
+
+		GameObject sprite = Child(go, "sprite", new Vector3(2f, 2f, 1f));
+		sprite.GetComponent<SpriteRenderer>().sprite = Frame(name + "_sprite", new Vector2(0f, 1f));
+		BoxCollider2D box = sprite.AddComponent<BoxCollider2D>();
+		box.size = new Vector2(12f, 12f);
+		box.offset = new Vector2(6f, -6f);
+		AnimatedElement bob = sprite.AddComponent<AnimatedElement>();
+		bob.animationSprites = new List<Sprite>(Frames(name + "_fruit", 4));
+		bob.animationFPS = 8;
+		neb.passableEnemyTargets = new GameObject[] { go, sprite };
+
+		GameObject effect = Child(go, "effect", new Vector3(8f, -8f, 0f));
+		AnimatedElement fx = effect.AddComponent<AnimatedElement>();
+		fx.animationSprites = new List<Sprite>(Frames(name + "_effect", 4));
+		fx.animationFPS = 12;
+		fx.looping = false;
+		fx.started = false;
+
+		FruitMimic mimic = go.AddComponent<FruitMimic>();
+		mimic.DoesStopOnPathPoints = stops;
+		mimic.sprite = sprite.transform;
+		mimic.effect = fx;
+		mimic.stompEffectPrefab = stomp;
+		mimic.apple = Frames(name + "_apple", 4);
+		mimic.banana = Frames(name + "_banana", 4);
+		mimic.cherry = Frames(name + "_cherry", 4);
+		mimic.kiwi = Frames(name + "_kiwi", 4);
+		mimic.orange = Frames(name + "_orange", 4);
+		mimic.strawberry = Frames(name + "_strawberry", 4);
+		mimic.evilapple = Frames(name + "_evilapple", 4);
+		mimic.evilbanana = Frames(name + "_evilbanana", 4);
+		mimic.evilcherry = Frames(name + "_evilcherry", 4);
+		mimic.evilkiwi = Frames(name + "_evilkiwi", 4);
+		mimic.evilorange = Frames(name + "_evilorange", 4);
+		mimic.evilstrawberry = Frames(name + "_evilstrawberry", 4);
+		LevelScene.SetEnemyPrefab(go);
+	}
+
+	// ------------------------------------------------------------------ traps (tiles: pivot at the
+	// top left corner of the cell, as the tile maps place them)
+	static GameObject TilePrefab(string name, string layer, string tag = null)
+	{
+		GameObject go = NewPrefab(name, layer, tag);
+		go.GetComponent<SpriteRenderer>().sprite = Frame(name, new Vector2(0f, 1f));
+		return go;
+	}
+
+	/// <summary>saw01 (the saws group): a blade that kills on touch; with a path node on its cell
+	/// (OnPath) it runs along that path.</summary>
+	static void Saw()
+	{
+		GameObject go = TilePrefab("saw01", "deadly", "Spike");
+		CircleCollider2D circle = go.AddComponent<CircleCollider2D>();
+		circle.radius = 7f;
+		circle.offset = new Vector2(8f, -8f);
+		circle.isTrigger = true;
+		go.AddComponent<OnPath>().speed = 40;
+		go.AddComponent<SawBlade>();
+		AnimatedElement spin = go.AddComponent<AnimatedElement>();
+		spin.animationSprites = new List<Sprite>(Frames("saw01_spin", 4));
+		spin.animationFPS = 20;
+		LevelScene.SetTilePrefab(go);
+	}
+
+	/// <summary>spring01 (the springs group): a pad in the lower half of its cell that throws the
+	/// player up.</summary>
+	static void Spring()
+	{
+		GameObject go = TilePrefab("spring01", "scenery");
+		BoxCollider2D box = go.AddComponent<BoxCollider2D>();
+		box.size = new Vector2(14f, 8f);
+		box.offset = new Vector2(8f, -12f);
+		box.isTrigger = true;
+		AnimatedElement ae = go.AddComponent<AnimatedElement>();
+		ae.animationSprites = new List<Sprite>(Frames("spring01_bounce", 4));
+		ae.animationFPS = 20;
+		ae.looping = false;
+		ae.started = false;
+		Spring spring = go.AddComponent<Spring>();
+		spring.direction = Vector2.up;
+		spring.animator = ae;
+		LevelScene.SetTilePrefab(go);
+	}
+
+	/// <summary>block01 (the blocks group): a solid block that breaks in two when the player's head
+	/// hits it from below.</summary>
+	static void BreakBlock()
+	{
+		GameObject go = TilePrefab("block01", "scenery", "Default");
+		BoxCollider2D box = go.AddComponent<BoxCollider2D>();
+		box.size = new Vector2(16f, 16f);
+		box.offset = new Vector2(8f, -8f);
+		BreakBlock block = go.AddComponent<BreakBlock>();
+		block.sRenderer = go.GetComponent<SpriteRenderer>();
+		block.col = box;
+		block.leftPart = BlockPart(go, "leftPart");
+		block.rightPart = BlockPart(go, "rightPart");
+		GameObject puff = Child(go, "puff", new Vector3(8f, -8f, 0f));
+		block.puff = puff.AddComponent<AnimatedElement>();
+		block.puff.animationSprites = new List<Sprite>(Frames("block01_puff", 4));
+		block.puff.animationFPS = 20;
+		block.puff.looping = false;
+		block.puff.started = false;
+		LevelScene.SetTilePrefab(go);
+	}
+
+	static GameObject BlockPart(GameObject block, string name)
+	{
+		GameObject part = Child(block, name, new Vector3(8f, -8f, 0f));
+		part.GetComponent<SpriteRenderer>().enabled = false;
+		Body(part, EnemyGravity, RigidbodyType2D.Kinematic);
+		AnimatedElement ae = part.AddComponent<AnimatedElement>();
+		ae.animationSprites = new List<Sprite>(Frames("block01_" + name, 4));
+		ae.animationFPS = 12;
+		ae.started = false;
+		return part;
+	}
+}

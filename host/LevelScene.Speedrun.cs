@@ -1,0 +1,145 @@
+// The Level scene's speedrun part: SpeedrunMode, the SpeedrunCanvas overlay (timer, progression bar,
+// name prompt, rank), SpeedrunWatch, SpeedrunTime and the restart button; UI in screen pixels.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using StandIn;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Speedrun mode is on once Speedrun.Enable() ran (the title screen calls it on every start). The
+/// name prompt and the first place need the custom leaderboard: SpeedrunLeaderboard.IsEnabled(),
+/// the remote value or the debug panel's leaderboard toggle (its pref). Screen places (pixels,
+/// origin lower left): the name field at (540,1100), its submit button at (540,900); the restart
+/// button at (990,1830).
+/// </summary>
+public static partial class LevelScene
+{
+    public static readonly Vector2 NameFieldAt = new Vector2(540f, 1100f);
+    public static readonly Vector2 NameSubmitAt = new Vector2(540f, 900f);
+    public static readonly Vector2 SpeedrunRestartAt = new Vector2(990f, 1830f);
+
+    /// <summary>The leaderboard file that LeaderboardManager reads (src/Resources/leaderboard.json, copied beside the program).</summary>
+    public static TextAsset LeaderboardFile()
+    {
+        string file = Path.Combine(AppContext.BaseDirectory, "Resources", "leaderboard.json");
+        TextAsset asset = new TextAsset(File.Exists(file) ? File.ReadAllText(file) : "");
+        asset.name = "leaderboard";
+        return asset;
+    }
+
+    static partial void SpeedrunObjects(Level level)
+    {
+        if (LeaderboardManager.instance != null && LeaderboardManager.instance.leaderboardFile == null)
+        {
+            LeaderboardManager.instance.leaderboardFile = LeaderboardFile();
+        }
+
+        new GameObject("SpeedrunMode").AddComponent<SpeedrunMode>();
+
+        GameObject root = Engine.CreateUIObject("SpeedrunCanvas", null, 540f, 960f, 1080f, 1920f);
+        SpeedrunCanvas canvas = root.AddComponent<SpeedrunCanvas>();
+        GameObject main = Engine.CreateUIObject("Main", root.transform, 540f, 1760f, 1080f, 320f);
+        canvas.mainParentCanvas = main;
+
+        // timer
+        GameObject timer = Engine.CreateUIObject("Timer", main.transform, 540f, 1830f, 320f, 90f);
+        canvas.parentTimer = (RectTransform)timer.transform;
+        canvas.timerBG = timer.AddComponent<Image>();
+        canvas.timerBG.sprite = Engine.BlankSprite("speedrun_timer_bg");
+        canvas.timerText = UIText("TimerText", timer.transform, 540f, 1830f, 300f, 80f, "00:00:00");
+        canvas.timerFormat = Speedrun.TimeFormat.INCLUDE_FRACTION;
+        canvas.pausePunch = new DotweenHelper.PunchValues();
+        canvas.pauseAlphaValue = 0.5f;
+        canvas.pauseScale = 1f;
+        canvas.pauseDuration = 0.25f;
+        canvas.playPunch = new DotweenHelper.PunchValues();
+        canvas.playAlphaValue = 1f;
+        canvas.playScale = 1f;
+        canvas.playDuration = 0.25f;
+        canvas.initialTimerColor = Color.white;
+        canvas.targetTimerColor = new Color(1f, 1f, 1f, 0f);
+        canvas.fadeCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
+        canvas.rollbackEffect.totalDuration = 1f;
+        canvas.rollbackEffect.animationCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
+
+        // progression bar: 800 px wide, one marker per checkpoint and one for the top, evenly placed
+        GameObject bar = Engine.CreateUIObject("ProgressionBar", main.transform, 540f, 1720f, 800f, 20f);
+        canvas.startProgression = Marker("Start", bar.transform, -400f);
+        canvas.endProgression = Marker("End", bar.transform, 400f);
+        canvas.startPointProgression = canvas.startProgression;
+        canvas.endPointProgression = canvas.endProgression;
+        canvas.playerProgression = Marker("Player", bar.transform, -400f);
+        canvas.saveProgression = Marker("Save", bar.transform, -400f);
+        canvas.saveProgression.gameObject.SetActive(false);
+        canvas.allPointsProgression = new List<RectTransform>();
+        for (int i = 0; i <= Globals.CHECKPOINTS_NUMBER; i++)
+        {
+            canvas.allPointsProgression.Add(Marker("Point" + i, bar.transform, -400f + 800f * i / Globals.CHECKPOINTS_NUMBER));
+        }
+
+        // name prompt: typed text goes into the field, the button submits a name of three letters
+        GameObject prompt = Engine.CreateUIObject("NamePrompt", root.transform, 540f, 1000f, 800f, 500f);
+        canvas.namePromptParent = prompt;
+        UIText("NamePromptTitle", prompt.transform, 540f, 1220f, 700f, 80f, "NEW TIME! ENTER YOUR NAME");
+        canvas.namePromptInput = Engine.CreateUIObject("NameInput", prompt.transform, NameFieldAt.x, NameFieldAt.y, 600f, 120f).AddComponent<InputField>();
+        canvas.namePromptInput.onValueChanged.AddListener(canvas.OnValueChangedNamePrompt);
+        canvas.namePromptButton = Engine.CreateUIObject("NameSubmit", prompt.transform, NameSubmitAt.x, NameSubmitAt.y, 400f, 140f).AddComponent<Button>();
+        canvas.namePromptButton.interactable = false;
+        canvas.namePromptButton.onClick.AddListener(canvas.OnClickSubmit);
+        UIText("NameSubmitText", canvas.namePromptButton.transform, NameSubmitAt.x, NameSubmitAt.y, 380f, 120f, "OK");
+        prompt.SetActive(false);
+
+        // rank
+        GameObject rank = Engine.CreateUIObject("RankDisplay", root.transform, 540f, 1500f, 400f, 160f);
+        canvas.rankDisplayParent = rank;
+        canvas.rankNumberText = UIText("RankNumber", rank.transform, 540f, 1500f, 380f, 140f, "");
+        rank.SetActive(false);
+
+        // the stopwatch with its new-record badge and the first place's name
+        GameObject watchGo = Engine.CreateUIObject("SpeedrunWatch", main.transform, 540f, 1620f, 400f, 120f);
+        SpeedrunWatch watch = watchGo.AddComponent<SpeedrunWatch>();
+        watch.timerText = UIText("WatchText", watchGo.transform, 540f, 1620f, 380f, 80f, "00:00:00");
+        watch.newRecordParent = (RectTransform)Engine.CreateUIObject("NewRecord", watchGo.transform, 540f, 1560f, 300f, 60f).transform;
+        watch.newRecordMain = (RectTransform)Engine.CreateUIObject("NewRecordMain", watch.newRecordParent, 540f, 1560f, 300f, 60f).transform;
+        UIText("NewRecordText", watch.newRecordMain, 540f, 1560f, 300f, 60f, "NEW RECORD!");
+        watch.appearAnimationTime = 0.4f;
+        watch.tweenScaleUnit = 1.15f;
+        watch.tweenScaleDuration = 0.5f;
+        watch.firstNameText = UIText("WatchFirstName", watchGo.transform, 540f, 1670f, 380f, 40f, "");
+        watch.firstNameText.enabled = false;
+
+        // the day's record and first place (SpeedrunTime.Init(date) fills them)
+        GameObject timeGo = Engine.CreateUIObject("SpeedrunTime", main.transform, 200f, 1830f, 300f, 120f);
+        SpeedrunTime time = timeGo.AddComponent<SpeedrunTime>();
+        time.recordText = UIText("RecordText", timeGo.transform, 200f, 1850f, 280f, 50f, "--:--:---");
+        time.recordText.enabled = false;
+        time.parentFirstPosition = Engine.CreateUIObject("FirstPosition", timeGo.transform, 200f, 1800f, 280f, 50f);
+        time.nameFirstText = UIText("FirstName", time.parentFirstPosition.transform, 150f, 1800f, 120f, 50f, "");
+        time.timeFirstText = UIText("FirstTime", time.parentFirstPosition.transform, 260f, 1800f, 160f, 50f, "");
+        time.parentFirstPosition.SetActive(false);
+
+        // restart the day from the bottom
+        GameObject restartGo = Engine.CreateUIObject("RestartButtonSpeedrun", main.transform, SpeedrunRestartAt.x, SpeedrunRestartAt.y, 120f, 120f);
+        RestartButtonSpeedrun restart = restartGo.AddComponent<RestartButtonSpeedrun>();
+        restartGo.AddComponent<Image>().sprite = Engine.BlankSprite("speedrun_restart");
+        restartGo.AddComponent<Button>().onClick.AddListener(restart.Restart);
+    }
+
+    static Text UIText(string name, Transform parent, float x, float y, float w, float h, string text)
+    {
+        Text t = Engine.CreateUIObject(name, parent, x, y, w, h).AddComponent<Text>();
+        t.text = text;
+        return t;
+    }
+
+    /// <summary>A marker on the bar, placed by its local x (the bar's centre is 0).</summary>
+    static RectTransform Marker(string name, Transform bar, float localX)
+    {
+        RectTransform rt = (RectTransform)Engine.CreateUIObject(name, bar, 0f, 0f, 16f, 20f).transform;
+        rt.localPosition = new Vector3(localX, 0f, 0f);
+        rt.gameObject.AddComponent<Image>().sprite = Engine.BlankSprite("speedrun_" + name);
+        return rt;
+    }
+}
