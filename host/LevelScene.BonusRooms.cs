@@ -353,6 +353,20 @@ public static partial class LevelScene
             if (player == null) return;
 
             if (player.MagnetAnimPF == null) player.MagnetAnimPF = MakePrefab("MagnetAnim");
+            // the invincible rainbow leaves a trail of shadows, drawn from a pool on the player
+            if (player.GetComponent<ObjectPool>() == null)
+            {
+                GameObject shadow = MakePrefab("ShadowTrail");
+                ShadowEffectContainer sc = shadow.AddComponent<ShadowEffectContainer>();
+                sc.fadeTotalTime = 0.5f;
+                sc.fadeCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
+                sc.initialFadeValue = 0.5f;
+                ObjectPool pool = player.gameObject.AddComponent<ObjectPool>();
+                pool.prefab = shadow;
+                pool.size = 30;
+                pool.createCustomParent = true;
+                pool.customParentName = "ShadowTrail";
+            }
             if (player.MagnetParticlePF == null)
             {
                 player.MagnetParticlePF = MakePrefab("MagnetParticle");

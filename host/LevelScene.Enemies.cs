@@ -18,6 +18,13 @@ public static partial class LevelScene
 	{
 		EnemyKit.Build();
 	}
+
+	/// <summary>The fire skull is no theme's own enemy: chunks name it beside a ghost
+	/// ("ghostL#fireskull"), and EnemyInstancer finds it in its full list.</summary>
+	static partial void EnemyObjects(Level level)
+	{
+		Instancer.enemyFullList.Add(EnemyPrefabs["fireskull"]);
+	}
 }
 
 /// <summary>The builders of the enemy and trap prefabs (a class of their own, so their helpers
@@ -35,6 +42,7 @@ static class EnemyKit
 		Walker("cactusbig", stomp, 14f, 20f, 15f);
 		Ghost("ghostL", false);
 		Ghost("ghostR", true);
+		FireSkull("fireskull", stomp);
 		WallPlant("wallplantL", stomp, false);
 		WallPlant("wallplantR", stomp, true);
 		Wooly("woolyTrunky", stomp, 20f);
@@ -208,6 +216,43 @@ static class EnemyKit
 		LevelScene.SetEnemyPrefab(go);
 	}
 
+	/// <summary>
+	/// The fire skull flies on a slant and bounces off floors, ceilings and walls (EnemyFlying);
+	/// it cannot be stomped: touching it kills.
+	/// </summary>
+	static void FireSkull(string name, GameObject stomp)
+	{
+		GameObject go = NewPrefab(name, "enemy");
+		go.GetComponent<SpriteRenderer>().sprite = Frame(name, new Vector2(0.5f, 0.5f));
+		Box(go, 12f, 12f, false, -6f);
+		Body(go, 0f);
+
+		EnemyFlying skull = go.AddComponent<EnemyFlying>();
+		skull.shouldBounce = true;
+		skull.startingDir = new Vector2(1f, 1f).normalized;
+		skull.velocity = 40f;
+		skull.stompable = false;
+		skull.killOnTouch = true;
+		skull.goingRight = true;
+
+		EnemyAnimWalking anim = go.AddComponent<EnemyAnimWalking>();
+		AppearEffect(anim, name);
+		anim.walkingSprites = Frames(name + "_fly", 4);
+		anim.walkingFPS = 10;
+		anim.turningSprites = Frames(name + "_bounce", 2);
+		anim.turningFPS = 20;
+		anim.stompedSprites = Frames(name + "_hit", 2);
+		anim.stompedFPS = 10;
+		anim.dyingSprites = Frames(name + "_dying", 2);
+		anim.dyingFPS = 8;
+		anim.idleSprites = anim.walkingSprites;
+		anim.dizzySprites = anim.walkingSprites;
+		anim.dizzyWakeSprites = anim.walkingSprites;
+		anim.nextState = EnemyBase.STATE.WALKING;
+		anim.stompEffectPrefab = stomp;
+		LevelScene.SetEnemyPrefab(go);
+	}
+
 	/// <summary>AppearDisappear with its puff frames (played on a child), for the newer enemies.</summary>
 	static AppearDisappear Appear(GameObject go, string name, bool play)
 	{
@@ -312,6 +357,18 @@ static class EnemyKit
 		trigger.m_CastOffset = new Vector2(10f, 0f);
 		trigger.m_Event = new UnityEngine.Events.UnityEvent();
 		trigger.m_Event.AddListener(wooly.ShootWait);
+
+		// a second cast, over the whole body and clear of the floor, turns it at walls (after it
+		// turns it walks out of reach before ChangeDirection's pause is over)
+		PlayerTrigger wall = go.AddComponent<PlayerTrigger>();
+		wall.m_CastMask = LayerMask.GetMask("scenery");
+		wall.m_TargetLayer = "scenery";
+		wall.m_CastDirection = new Vector2(1f, 0f);
+		wall.m_CastDistance = 1f;
+		wall.m_CastWidth = 13f;
+		wall.m_CastOffset = new Vector2(-0.5f, 8f);
+		wall.m_Event = new UnityEngine.Events.UnityEvent();
+		wall.m_Event.AddListener(wooly.ChangeDirection);
 		LevelScene.SetEnemyPrefab(go);
 	}
 
@@ -387,6 +444,7 @@ static class EnemyKit
 		AnimatedElement bob = sprite.AddComponent<AnimatedElement>();
 		bob.animationSprites = new List<Sprite>(Frames(name + "_fruit", 4));
 		bob.animationFPS = 8;
+		bob.ignoreInitStart = true;   // FruitMimic gives it its frames
 		neb.passableEnemyTargets = new GameObject[] { go, sprite };
 
 		GameObject effect = Child(go, "effect", new Vector3(8f, -8f, 0f));

@@ -2,6 +2,7 @@
 // (CheckpointCounter, the chest room with its door and flags) and the trophy, and the player with
 // what it looks up (colliders, heels, particles, the FruitCount object), IngameUI, GameCamera,
 // Tutorial and the effects the trophy calls.
+using System;
 using System.Collections.Generic;
 using StandIn;
 using UnityEngine;
@@ -11,9 +12,11 @@ public static partial class LevelScene
 	/// <summary>The player of the scene (set by PlayObjects).</summary>
 	public static Player PlayerObject;
 
-	/// <summary>Player colliders: the body box is a little narrower than Player.halfWidth, so the player's own
-	/// grounding and wall rays (cast from x ± halfWidth) start outside it, and as tall as 2 × halfHeight.</summary>
-	const float BODY_W = 14f, BODY_H = 16f;
+	/// <summary>The player's colliders around its centre, for Player's rays (cast from x ± halfWidth (8) at its feet,
+	/// y - halfHeight, and at its sides): the body reaches a hair past x ± 8, as far as an engine's contact offset keeps
+	/// a body off a wall, so a ray going down from x ± 8 misses the wall the player leans on, and stops one unit above
+	/// the feet, so those rays miss the body itself; the heels, narrower, carry the player the last unit.</summary>
+	const float BODY_W = 16.1f, BODY_BOTTOM = -7f, BODY_TOP = 8f, HEEL_W = 6f, HEEL_H = 2f;
 
 	// ------------------------------------------------------------------ prefabs
 	static partial void PlayPrefabs()
@@ -172,26 +175,26 @@ public static partial class LevelScene
 		return chest;
 	}
 
-	/// <summary>chests01: the checkpoint room of the chunk: the ad chest and the fruit chest (20 fruit), which
-	/// unlock the checkpoint, with their lights, signs and price; the flags; and the door at its left that opens
-	/// as the player comes near and closes once the player has left the room after the unlock.</summary>
+	/// <summary>chests01: the checkpoint room of the chunk: the fruit chest (20 fruit) and, right of it, the ad chest,
+	/// either of which unlocks the checkpoint, with their lights, signs and price; the flags; and the door at its left
+	/// that opens as the player comes near and closes once the player has left the room after the unlock.</summary>
 	static GameObject ChestRoomPrefab()
 	{
 		GameObject go = new GameObject("chests01");
 		go.transform.SetParent(Prefabs.transform, false);
 		TwoChests room = go.AddComponent<TwoChests>();
-		room.adChest = MakeChest(go, "AdChest", 0f, true);
-		room.fruitChest = MakeChest(go, "FruitChest", TILE, false);
-		room.adLight = SpriteChild(go, "adLight", 8f, 24f);
-		Animated(room.adLight.gameObject, "ad_light", 2, true);
-		room.fruitLight = SpriteChild(go, "fruitLight", 24f, 24f);
+		room.fruitChest = MakeChest(go, "FruitChest", 0f, false);
+		room.adChest = MakeChest(go, "AdChest", TILE, true);
+		room.fruitLight = SpriteChild(go, "fruitLight", 8f, 24f);
 		Animated(room.fruitLight.gameObject, "fruit_light", 2, true);
-		room.adRoofTiles = new SpriteRenderer[] { SpriteChild(go, "adRoof", 8f, 40f) };
-		room.fruitRoofTiles = new SpriteRenderer[] { SpriteChild(go, "fruitRoof", 24f, 40f) };
-		room.adChestSign = SpriteChild(go, "adSign", 8f, 32f);
-		room.adChestNoAdsSign = SpriteChild(go, "noAdsSign", 8f, 32f, false);
-		room.fruitChestSign = SpriteChild(go, "fruitSign", 24f, 32f);
-		room.fruitChestFruit = SpriteChild(go, "fruitSignFruit", 20f, 32f);
+		room.adLight = SpriteChild(go, "adLight", 24f, 24f);
+		Animated(room.adLight.gameObject, "ad_light", 2, true);
+		room.fruitRoofTiles = new SpriteRenderer[] { SpriteChild(go, "fruitRoof", 8f, 40f) };
+		room.adRoofTiles = new SpriteRenderer[] { SpriteChild(go, "adRoof", 24f, 40f) };
+		room.fruitChestSign = SpriteChild(go, "fruitSign", 8f, 32f);
+		room.fruitChestFruit = SpriteChild(go, "fruitSignFruit", 4f, 32f);
+		room.adChestSign = SpriteChild(go, "adSign", 24f, 32f);
+		room.adChestNoAdsSign = SpriteChild(go, "noAdsSign", 24f, 32f, false);
 		room.unlitRoofTile = Engine.BlankSprite("roof_unlit", 16f, 16f);
 		room.litRoofTile = Engine.BlankSprite("roof_lit", 16f, 16f);
 		room.unlitNeon = Engine.BlankSprite("neon_unlit", 16f, 16f);
@@ -200,7 +203,7 @@ public static partial class LevelScene
 		room.litChest = Engine.BlankSprite("chest_lit", 16f, 16f);
 		room.textDisabledColor = new Color(0.5f, 0.5f, 0.5f, 1f);
 
-		GameObject price = Child(go, "fruitPrice", 28f, 32f);
+		GameObject price = Child(go, "fruitPrice", 12f, 32f);
 		Number(price);
 		price.AddComponent<FruitPrice>();
 		room.fruitPriceSign = price;
@@ -304,6 +307,7 @@ public static partial class LevelScene
 		shareScreen.targetRatio = new Vector2(9f, 16f);
 
 		BuildIngameUI(level, player);
+		new GameObject("PlayLog").AddComponent<PlayLog>().player = player;
 
 		// The first-play hint, off screen at the left until Tutorial slides it in, above the start.
 		GameObject hint = new GameObject("Tutorial");
@@ -340,7 +344,8 @@ public static partial class LevelScene
 		Rigidbody2D rb = go.AddComponent<Rigidbody2D>();
 		rb.gravityScale = 100f;
 		rb.constraints = RigidbodyConstraints2D.FreezeRotation;
-		BoxCollider2D body = Box(go, BODY_W, BODY_H, false);
+		BoxCollider2D body = Box(go, BODY_W, BODY_TOP - BODY_BOTTOM, false);
+		body.offset = new Vector2(0f, (BODY_TOP + BODY_BOTTOM) * 0.5f);
 		SpriteRenderer sr = go.AddComponent<SpriteRenderer>();
 		sr.sprite = Engine.BlankSprite("player", 16f, 16f);
 		PlayerEffects playerEffects = go.AddComponent<PlayerEffects>();
@@ -349,10 +354,10 @@ public static partial class LevelScene
 		List<Collider2D> colliders = new List<Collider2D> { body };
 		foreach (Side side in new[] { Side.LEFT, Side.RIGHT })
 		{
-			GameObject heel = Child(go, side == Side.LEFT ? "HeelLeft" : "HeelRight", side == Side.LEFT ? -4f : 4f, -BODY_H * 0.5f + 1f);
+			GameObject heel = Child(go, side == Side.LEFT ? "HeelLeft" : "HeelRight", (side == Side.LEFT ? -0.5f : 0.5f) * HEEL_W, -8f + HEEL_H * 0.5f);
 			heel.tag = "Player";
 			heel.layer = LayerMask.NameToLayer("heels");
-			colliders.Add(Box(heel, 5f, 2f, false));
+			colliders.Add(Box(heel, HEEL_W, HEEL_H, false));
 			heel.AddComponent<Heels>().side = side;
 		}
 		GameObject deathGo = Child(go, "DeathCollider", 0f, 0f);
@@ -453,5 +458,70 @@ public static partial class LevelScene
 		selfie.tag = "SelfieButton";
 		selfie.AddComponent<SpriteRenderer>().sprite = Engine.BlankSprite("selfie_button", 24f, 24f);
 		go.SetActive(true);
+	}
+}
+
+/// <summary>
+/// The host's trace of a run in the level (the game logs none of this itself): a line for each jump,
+/// landing, change of the fruit count, death, respawn, unlocked checkpoint, change of the day's saved
+/// result and the trophy, with the player's position and chunk.
+/// </summary>
+public class PlayLog : MonoBehaviour
+{
+	public Player player;
+	bool grounded = true;
+	int fruit;
+	int dayValue = int.MinValue;
+
+	void OnEnable()
+	{
+		Player.onJumpEvent += Jumped;
+		Player.onDeathEvent += Died;
+		Player.onRespawnEvent += Respawned;
+		Level.onSaveCheckpointIndexEvent += CheckpointSaved;
+		Trophy.onReachTopTrophyEvent += ReachedTop;
+	}
+
+	void OnDisable()
+	{
+		Player.onJumpEvent -= Jumped;
+		Player.onDeathEvent -= Died;
+		Player.onRespawnEvent -= Respawned;
+		Level.onSaveCheckpointIndexEvent -= CheckpointSaved;
+		Trophy.onReachTopTrophyEvent -= ReachedTop;
+	}
+
+	void Update()
+	{
+		if (player == null) return;
+		if (player.FruitCount != fruit)
+		{
+			fruit = player.FruitCount;
+			Print("fruit " + fruit + " (picked up " + player.fruitsPickedUp + " of " + player.fruitsTotalCount + ")");
+		}
+		bool now = player.bottomColliding;
+		if (now && !grounded && !player.dying && !player.respawning) Print("landed");
+		grounded = now;
+		string day = Globals.lastPlayedDay.ToString("yyMMdd");
+		int value = PlayerPrefs.GetInt(day, -1);
+		if (value != dayValue)
+		{
+			if (dayValue != int.MinValue) Print("day " + day + " saved as " + value + " (1 bronze, 2 silver, 3 gold, 4 fruit)");
+			dayValue = value;
+		}
+	}
+
+	void Jumped() { Print("jump (" + player.JumpAllowance + " left)"); }
+	void Died() { Print("death"); }
+	void Respawned() { Print("respawn"); }
+	void CheckpointSaved(int index) { Print("checkpoint " + index + " unlocked (saved as " + Globals.lastPlayedDay.ToString("yyMMdd") + "c)"); }
+	void ReachedTop(Trophy.Final final) { Print("trophy reached: " + Trophy.GetFinalStr(final)); }
+
+	void Print(string what)
+	{
+		Vector3 p = player.transform.position;
+		int chunk = Level.instance != null ? Level.instance.ChunkIndexAtY(p.y) : -1;
+		string name = chunk >= 0 ? Level.instance.chunks[chunk].name : "-";
+		Console.WriteLine(string.Format("[play] {0:0.00}s {1} at ({2:0},{3:0}) chunk {4} {5}", Time.timeSinceLevelLoad, what, p.x, p.y, chunk, name));
 	}
 }

@@ -1,6 +1,7 @@
 // Level scene, premium part: the VIP upsell pop-ups (VIPUpsellManager, handed to AdsManager, with
 // the info pop-up and an upsell pop-up, each with its plan buttons) and the purchase pieces on the
 // paths that show them.
+using System;
 using System.Collections.Generic;
 using StandIn;
 using UnityEngine;
@@ -9,12 +10,13 @@ using UnityEngine.UI;
 
 public static partial class LevelScene
 {
-	// Screen points (pixels) of the VIP pop-ups' buttons; every pop-up has them in the same places.
-	public static readonly Vector2 VipFreeTrialButton = new Vector2(540f, 1100f);
-	public static readonly Vector2 VipMonthlyButton = new Vector2(540f, 900f);
-	public static readonly Vector2 VipYearlyButton = new Vector2(540f, 700f);
-	public static readonly Vector2 VipInfoButton = new Vector2(540f, 500f);
-	public static readonly Vector2 VipCloseButton = new Vector2(960f, 1780f);
+	// Screen points (pixels) of the VIP pop-ups' buttons; every pop-up has them in the same places,
+	// below the no-ads banner (which comes down from the top after an interstitial).
+	public static readonly Vector2 VipFreeTrialButton = new Vector2(540f, 900f);
+	public static readonly Vector2 VipMonthlyButton = new Vector2(540f, 700f);
+	public static readonly Vector2 VipYearlyButton = new Vector2(540f, 500f);
+	public static readonly Vector2 VipInfoButton = new Vector2(540f, 300f);
+	public static readonly Vector2 VipCloseButton = new Vector2(540f, 120f);
 
 	public static VIPUpsellManager VipUpsell;
 
@@ -41,7 +43,8 @@ public static partial class LevelScene
 		VipUpsell.vipUpsellInfoPrefab = VIPPopupPrefab("VIPUpsellInfo", VIPUpsellAds.Type.INFO, assets);
 		VipUpsell.allVIPUpsellPrefabs = new GameObject[] { VIPPopupPrefab("VIPUpsellNoAds", VIPUpsellAds.Type.NO_ADS, assets) };
 
-		foreach (AdsManager ads in Object.FindObjectsOfType<AdsManager>(true)) ads.vipUpsellManager = VipUpsell;
+		foreach (AdsManager ads in UnityEngine.Object.FindObjectsOfType<AdsManager>(true)) ads.vipUpsellManager = VipUpsell;
+		go.AddComponent<PremiumScreenLog>();
 	}
 
 	static VIPUpsellPopup.Palette Palette(Color bg, Color button, Color text)
@@ -89,11 +92,38 @@ public static partial class LevelScene
 
 	static void VIPButton(Transform parent, string name, Vector2 at, UnityAction call, List<Image> images, List<Text> texts)
 	{
-		GameObject go = Engine.CreateUIObject(name, parent, at.x, at.y, 640f, 160f);
+		GameObject go = Engine.CreateUIObject(name, parent, at.x, at.y, 640f, 150f);
 		images.Add(go.AddComponent<Image>());
 		go.AddComponent<Button>().onClick.AddListener(call);
-		Text text = Engine.CreateUIObject("Text", go.transform, at.x, at.y, 640f, 160f).AddComponent<Text>();
+		Text text = Engine.CreateUIObject("Text", go.transform, at.x, at.y, 640f, 150f).AddComponent<Text>();
 		text.text = name;
 		texts.Add(text);
+	}
+}
+
+/// <summary>
+/// The host's stand-in for the screen (nothing is drawn): prints when a VIP pop-up opens (with the
+/// points of its buttons) or closes, so a run shows what a player would see.
+/// </summary>
+public class PremiumScreenLog : MonoBehaviour
+{
+	readonly Dictionary<VIPUpsellPopup, bool> shown = new Dictionary<VIPUpsellPopup, bool>();
+
+	void LateUpdate()
+	{
+		foreach (VIPUpsellPopup popup in GetComponentsInChildren<VIPUpsellPopup>(true))
+		{
+			bool was, now = popup.gameObject.activeSelf && popup.parentGO.activeSelf;
+			shown.TryGetValue(popup, out was);
+			if (now == was) continue;
+			shown[popup] = now;
+			string buttons = "";
+			foreach (Button b in popup.GetComponentsInChildren<Button>(true))
+			{
+				Vector3 p = b.transform.position;
+				buttons += (buttons.Length > 0 ? ", " : "") + b.name + " at " + p.x + "," + p.y;
+			}
+			Console.WriteLine("[screen] VIP pop-up " + popup.upsellType + (now ? " shown: tap " + buttons : " closed"));
+		}
 	}
 }

@@ -3,6 +3,7 @@
 // hidden debug switch (DebugOnOff); the debug panel (SwitchDebugButtonCanvas pages); the review
 // request manager; the screenshot share (ShareScreen, ShareScreenButton, the selfie button and its
 // pause overlay); a text that follows the language (LanguageModify).
+using System.Collections.Generic;
 using StandIn;
 using UnityEngine;
 using UnityEngine.Events;
@@ -11,17 +12,17 @@ using UnityEngine.UI;
 public static partial class LevelScene
 {
 	// Screen points (pixels, origin lower left) of the settings pop-up's parts, once it is open.
-	public static readonly Vector2 SettingsMusicButton = new Vector2(540f, 1300f);
-	public static readonly Vector2 SettingsSoundButton = new Vector2(540f, 1100f);
-	public static readonly Vector2 SettingsHapticButton = new Vector2(540f, 900f);
-	public static readonly Vector2 SettingsCheckpointButton = new Vector2(540f, 700f);
-	public static readonly Vector2 SettingsCloseButton = new Vector2(900f, 1560f);
+	public static readonly Vector2 SettingsMusicButton = new Vector2(540f, 1250f);
+	public static readonly Vector2 SettingsSoundButton = new Vector2(540f, 1080f);
+	public static readonly Vector2 SettingsHapticButton = new Vector2(540f, 910f);
+	public static readonly Vector2 SettingsCheckpointButton = new Vector2(540f, 740f);
+	public static readonly Vector2 SettingsCloseButton = new Vector2(900f, 1350f);
 	/// <summary>The pop-up's title: ten taps open the code keyboard.</summary>
-	public static readonly Vector2 SettingsCodeButton = new Vector2(440f, 1560f);
+	public static readonly Vector2 SettingsCodeButton = new Vector2(480f, 1450f);
 	/// <summary>The pop-up's bottom line: a hold of more than 5 s opens the debug panel.</summary>
-	public static readonly Vector2 SettingsDebugHold = new Vector2(540f, 480f);
-	/// <summary>Where the calendar's settings button sits, if the calendar has none of its own.</summary>
-	public static readonly Vector2 CalendarSettingsButton = new Vector2(120f, 1800f);
+	public static readonly Vector2 SettingsDebugHold = new Vector2(540f, 520f);
+	/// <summary>The calendar's settings button (its view's lower left; back is in the middle, info at the right).</summary>
+	public static readonly Vector2 CalendarSettingsButton = new Vector2(120f, 150f);
 
 	// The debug panel (screen-pixel UI): one switch a row from the top, page arrows and close at the bottom.
 	public static readonly SwitchDebugButtonCanvas.TYPE[] DebugPage1 = {
@@ -39,7 +40,8 @@ public static partial class LevelScene
 	public static Vector2 DebugRow(int i) { return new Vector2(540f, 1700f - 170f * i); }
 
 	// The share parts in the level's view (screen pixels).
-	public static readonly Vector2 SelfieButtonPoint = new Vector2(156f, 1776f);
+	/// <summary>Set when the level is built, from where the selfie button is.</summary>
+	public static Vector2 SelfieButtonPoint;
 	public static readonly Vector2 ShareButtonPoint = new Vector2(540f, 768f);
 	public static readonly Vector2 CancelShareButtonPoint = new Vector2(540f, 480f);
 
@@ -50,7 +52,7 @@ public static partial class LevelScene
 
 	static partial void SettingsObjects(Level level)
 	{
-		if (!ReviewRequestManager.instance) new GameObject("ReviewRequestManager").AddComponent<ReviewRequestManager>();
+		if (Object.FindObjectsOfType<ReviewRequestManager>(true).Length == 0) new GameObject("ReviewRequestManager").AddComponent<ReviewRequestManager>();
 		DebugPanel = BuildDebugPanel();
 		BuildSettingsPopup(level);
 		BuildShare();
@@ -66,12 +68,22 @@ public static partial class LevelScene
 	{
 		CalendarController controller = level != null && level.calendarMainPrefab != null
 			? level.calendarMainPrefab.GetComponentInChildren<CalendarController>(true) : null;
-		float size = controller != null && controller.cam != null ? controller.cam.orthographicSize : 200f;
+		Camera calendarCamera = controller != null ? controller.cam : null;
+		float size = ViewSize(calendarCamera);
+		float unit = 2f * size / Screen.height;
 
-		GameObject go = new GameObject("SettingsPopup");
+		GameObject go = new GameObject("PopupSettings");
 		go.transform.SetParent(Prefabs.transform, false);
+		go.AddComponent<SpriteRenderer>().sprite = Engine.BlankSprite("settings_panel", 911f * unit, 1215f * unit);
 		CalendarPopUp popup = go.AddComponent<CalendarPopUp>();
 		popup.ignoreDay = true;
+		GameObject background = new GameObject("PopupSettingsBackground");
+		background.transform.SetParent(Prefabs.transform, false);
+		SpriteRenderer dim = background.AddComponent<SpriteRenderer>();
+		dim.sprite = Engine.BlankSprite("settings_background", Screen.width * unit, Screen.height * unit);
+		dim.color = new Color(0f, 0f, 0f, 0.6f);
+		background.AddComponent<CalendarBackground>();
+		popup.backgroundPrefab = background;
 
 		LeapDay.Button music = PopupButton(go.transform, "Music", SettingsMusicButton, 300f, 150f, size, popup.toggleMusic);
 		Toggle(music, "music enabled", false);
@@ -84,38 +96,37 @@ public static partial class LevelScene
 		Toggle(checkpoints, PremiumCheckpoint.CHECKPOINT_MODE_KEY, true);
 		PopupButton(go.transform, "Close", SettingsCloseButton, 150f, 150f, size, popup.pressedCANCEL);
 
-		GameObject code = PopupArea(go.transform, "Title", SettingsCodeButton, 500f, 150f, size);
-		code.AddComponent<KeyboardPopup>();
-		GameObject hold = PopupArea(go.transform, "Version", SettingsDebugHold, 500f, 120f, size);
-		hold.AddComponent<DebugOnOff>().popup = DebugPanel;
+		PopupArea(go.transform, "Title", SettingsCodeButton, 500f, 120f, size).AddComponent<KeyboardPopup>();
+		PopupArea(go.transform, "Version", SettingsDebugHold, 500f, 120f, size).AddComponent<DebugOnOff>().popup = DebugPanel;
+		SettingsPopupPrefab = go;
+		if (controller == null) return;
+		controller.settingsPopupPrefab = go;
 
-		bool hasFlash = controller != null && controller.GetComponentInChildren<CalendarScreenFlash>(true) != null;
-		if (!hasFlash)
+		// The calendar's own parts the pop-up needs: the button that opens it, and the flash the codes give.
+		Transform view = calendarCamera != null ? calendarCamera.transform : controller.transform;
+		Transform calendar = controller.transform.parent != null ? controller.transform.parent : controller.transform;
+		if (!HasChild(calendar, "SettingsButton"))
 		{
-			GameObject flash = new GameObject("ScreenFlash");
-			flash.transform.SetParent(go.transform, false);
-			flash.transform.localPosition = new Vector3(0f, 0f, -5f);
-			flash.AddComponent<SpriteRenderer>().sprite = Engine.BlankSprite("flash", 2f * size * 0.5625f, 2f * size);
+			LeapDay.Button open = PopupButton(view, "SettingsButton", CalendarSettingsButton, 150f, 150f, size, controller.ShowPopUpSettings);
+			Vector3 p = open.transform.localPosition;
+			open.transform.localPosition = new Vector3(p.x, p.y, 10f);
+		}
+		if (calendar.GetComponentInChildren<CalendarScreenFlash>(true) == null)
+		{
+			GameObject flash = new GameObject("CalendarScreenFlash");
+			flash.transform.SetParent(view, false);
+			flash.transform.localPosition = new Vector3(0f, 0f, 4f);
+			flash.AddComponent<SpriteRenderer>().sprite = Engine.BlankSprite("calendar_flash", Screen.width * unit, Screen.height * unit);
 			flash.AddComponent<CalendarScreenFlash>();
 		}
+	}
 
-		SettingsPopupPrefab = go;
-		if (controller != null)
-		{
-			controller.settingsPopupPrefab = go;
-			if (!HasChild(controller.transform, "SettingsButton"))
-			{
-				LeapDay.Button open = PopupButton(controller.transform, "SettingsButton", CalendarSettingsButton, 150f, 150f, size, controller.ShowPopUpSettings);
-				Transform camera = controller.cam != null ? controller.cam.transform : null;
-				// Placed on the calendar camera's view; it scrolls with the camera if it is the camera's child.
-				if (camera != null && camera.IsChildOf(controller.transform))
-				{
-					open.transform.SetParent(camera, false);
-					Vector3 p = open.transform.localPosition;
-					open.transform.localPosition = new Vector3(p.x, p.y, 10f);
-				}
-			}
-		}
+	/// <summary>The orthographic size a camera has once it runs (GenericCamera sets its own when it starts).</summary>
+	static float ViewSize(Camera cam)
+	{
+		if (cam == null) return 200f;
+		GenericCamera g = cam.GetComponent<GenericCamera>();
+		return g != null ? 160f * ((float)Screen.height / Screen.width) / 1.5f * g.extraScaling : cam.orthographicSize;
 	}
 
 	/// <summary>Screen pixels to a position relative to the centre of a camera of this orthographic size.</summary>
@@ -125,14 +136,17 @@ public static partial class LevelScene
 		return new Vector3((screen.x - Screen.width * 0.5f) * unit, (screen.y - Screen.height * 0.5f) * unit, -1f);
 	}
 
-	/// <summary>A hidden tap area: a box collider and nothing drawn.</summary>
+	/// <summary>A hidden tap area: a box a tap reaches (a trigger on the UI layer: nothing in play bumps into it) and nothing drawn.</summary>
 	static GameObject PopupArea(Transform parent, string name, Vector2 screen, float w, float h, float size)
 	{
 		float unit = 2f * size / Screen.height;
 		GameObject go = new GameObject(name);
 		go.transform.SetParent(parent, false);
 		go.transform.localPosition = ViewOffset(screen, size);
-		go.AddComponent<BoxCollider2D>().size = new Vector2(w * unit, h * unit);
+		go.layer = LayerMask.NameToLayer("UI");
+		BoxCollider2D box = go.AddComponent<BoxCollider2D>();
+		box.size = new Vector2(w * unit, h * unit);
+		box.isTrigger = true;
 		return go;
 	}
 
@@ -200,40 +214,41 @@ public static partial class LevelScene
 
 	// ------------------------------------------------------------------ share
 	/// <summary>
-	/// ShareScreen renders the level's view through its own camera (a child of the level camera,
-	/// not the main one); the selfie button (tagged SelfieButton, which Trophy looks up) pauses and
-	/// raises the pause overlay with the share and cancel buttons.
+	/// ShareScreen renders the level's view through its own camera (a child of the level camera, not
+	/// the main one; the play part makes it, else it is made here). ShareScreenButton sits in the
+	/// level's view: the selfie button (tagged SelfieButton, which Trophy looks up) pauses and raises
+	/// the pause overlay with the share and cancel buttons; the trophy's share option shares too.
 	/// </summary>
 	static void BuildShare()
 	{
 		Camera main = LevelCamera;
-		float size = main != null ? main.orthographicSize : 200f;
+		float size = ViewSize(main);
 		Transform view = main != null ? main.transform : null;
 
-		GameObject shot = new GameObject("ShareCamera");
-		shot.transform.SetParent(view, false);
-		Camera cam = shot.AddComponent<Camera>();
-		cam.orthographic = true;
-		cam.orthographicSize = size;
-		ShareScreen share = shot.AddComponent<ShareScreen>();
-		share.preview = new RenderTexture(540, 960, 24);
-		share.final = new RenderTexture(1080, 1920, 24);
-		share.targetRatio = new Vector2(9f, 16f);
-		GameObject overlay = new GameObject("CompositionOverlay");
-		overlay.transform.SetParent(shot.transform, false);
-		overlay.AddComponent<SpriteRenderer>().sprite = Engine.BlankSprite("composition_overlay", 2f * size * 0.5625f, 2f * size);
-		share.compositionOverlay = overlay;
+		if (Object.FindObjectsOfType<ShareScreen>(true).Length == 0)
+		{
+			GameObject shot = new GameObject("ShareCamera");
+			shot.transform.SetParent(view, false);
+			shot.AddComponent<Camera>().orthographic = true;
+			ShareScreen share = shot.AddComponent<ShareScreen>();
+			share.preview = new RenderTexture(270, 480, 0);
+			share.final = new RenderTexture(1080, 1920, 0);
+			share.targetRatio = new Vector2(9f, 16f);
+			share.compositionOverlay = new GameObject("Overlay");
+			share.compositionOverlay.transform.SetParent(shot.transform, false);
+			share.compositionOverlay.SetActive(false);
+		}
 
 		GameObject go = new GameObject("ShareScreenButton");
 		go.transform.SetParent(view, false);
 		go.transform.localPosition = new Vector3(0f, 0f, 10f);
 		ShareScreenButton buttons = go.AddComponent<ShareScreenButton>();
 		ShareButtons = buttons;
-		buttons.googleShare = Engine.BlankSprite("share_google", 1f, 1f);
-		buttons.googleShareDown = Engine.BlankSprite("share_google_down", 1f, 1f);
-		buttons.appleShare = Engine.BlankSprite("share_apple", 1f, 1f);
-		buttons.appleShareDown = Engine.BlankSprite("share_apple_down", 1f, 1f);
-		buttons.optionalOverlays = new System.Collections.Generic.List<GameObject>();
+		buttons.googleShare = Engine.BlankSprite("share_google", 16f, 16f);
+		buttons.googleShareDown = Engine.BlankSprite("share_google_down", 16f, 16f);
+		buttons.appleShare = Engine.BlankSprite("share_apple", 16f, 16f);
+		buttons.appleShareDown = Engine.BlankSprite("share_apple_down", 16f, 16f);
+		buttons.optionalOverlays = new List<GameObject>();
 
 		GameObject pause = new GameObject("PauseOverlay");
 		pause.transform.SetParent(go.transform, false);
@@ -243,23 +258,66 @@ public static partial class LevelScene
 		GameObject logo = new GameObject("Logo");
 		logo.transform.SetParent(pause.transform, false);
 		logo.transform.localPosition = ViewOffset(new Vector2(540f, 1500f), size);
-		logo.AddComponent<SpriteRenderer>().sprite = Engine.BlankSprite("share_logo", 1f, 1f);
+		logo.AddComponent<SpriteRenderer>().sprite = Engine.BlankSprite("share_logo", 64f, 32f);
 		buttons.optionalOverlays.Add(logo);
 		pause.SetActive(false);
 
-		if (GameObject.FindGameObjectWithTag("SelfieButton") == null)
+		// The selfie button: the play part's tagged icon made tappable, or one made here.
+		GameObject selfie = GameObject.FindGameObjectWithTag("SelfieButton");
+		if (selfie == null)
 		{
-			LeapDay.Button selfie = PopupButton(go.transform, "SelfieButton", SelfieButtonPoint, 150f, 150f, size, buttons.InGameSelfie);
-			selfie.gameObject.tag = "SelfieButton";
-			selfie.inGameButton = true;
+			selfie = PopupButton(go.transform, "SelfieButton", new Vector2(156f, 1824f), 115f, 115f, size, buttons.InGameSelfie).gameObject;
+			selfie.tag = "SelfieButton";
 		}
-		GameObject tagged = GameObject.FindGameObjectWithTag("SelfieButton");
-		if (tagged != null) buttons.selfieButton = tagged.GetComponent<Collider2D>();
+		else if (selfie.GetComponent<LeapDay.Button>() == null)
+		{
+			SpriteRenderer sr = selfie.GetComponent<SpriteRenderer>();
+			SpriteBox(selfie, sr != null ? sr.sprite : null);
+			LeapDay.Button b = selfie.AddComponent<LeapDay.Button>();
+			b.normalIcon = sr != null ? sr.sprite : null;
+			b.pressedIcon = b.normalIcon;
+			b.myevent = new UnityEvent();
+			b.myevent.AddListener(buttons.InGameSelfie);
+		}
+		selfie.GetComponent<LeapDay.Button>().inGameButton = true;
+		buttons.selfieButton = selfie.GetComponent<Collider2D>();
+		Vector3 fromCentre = main != null ? selfie.transform.position - main.transform.position : Vector3.zero;
+		SelfieButtonPoint = new Vector2(Screen.width * 0.5f, Screen.height * 0.5f) + new Vector2(fromCentre.x, fromCentre.y) * (Screen.height / (2f * size));
 		IngameCog cog = Object.FindObjectOfType<IngameCog>();
 		if (cog != null) buttons.pauseButton = cog.GetComponent<Collider2D>();
 
 		foreach (IngameUI ui in Object.FindObjectsOfType<IngameUI>(true)) if (ui.shareScreenButton == null) ui.shareScreenButton = buttons;
 		foreach (NewLevelClock clock in Object.FindObjectsOfType<NewLevelClock>(true)) if (clock.shareButton == null) clock.shareButton = buttons;
+
+		// The trophy's share option (shown when the fruit count is done) shares the day.
+		GameObject trophy;
+		if (TilePrefabs.TryGetValue("trophy01", out trophy) && trophy.GetComponent<Trophy>() != null && trophy.GetComponent<Trophy>().fruitPercent != null)
+		{
+			foreach (ShareTag tag in trophy.GetComponent<Trophy>().fruitPercent.GetComponentsInChildren<ShareTag>(true))
+			{
+				foreach (SpriteRenderer option in tag.GetComponentsInChildren<SpriteRenderer>(true))
+				{
+					if (option.GetComponent<LeapDay.Button>() != null) continue;
+					SpriteBox(option.gameObject, option.sprite);
+					LeapDay.Button b = option.gameObject.AddComponent<LeapDay.Button>();
+					b.normalIcon = option.sprite;
+					b.pressedIcon = option.sprite;
+					b.myevent = new UnityEvent();
+					b.myevent.AddListener(buttons.Share);
+				}
+			}
+		}
+	}
+
+	/// <summary>A box over the sprite (a tap on the drawn icon reaches it; a trigger on the UI layer, as PopupArea's).</summary>
+	static void SpriteBox(GameObject go, Sprite sprite)
+	{
+		go.layer = LayerMask.NameToLayer("UI");
+		BoxCollider2D box = go.AddComponent<BoxCollider2D>();
+		box.isTrigger = true;
+		Bounds b = sprite != null ? sprite.bounds : new Bounds(Vector3.zero, new Vector3(16f, 16f, 0f));
+		box.size = new Vector2(b.size.x, b.size.y);
+		box.offset = new Vector2(b.center.x, b.center.y);
 	}
 
 	// ------------------------------------------------------------------ language

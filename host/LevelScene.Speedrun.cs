@@ -1,41 +1,33 @@
 // The Level scene's speedrun part: SpeedrunMode, the SpeedrunCanvas overlay (timer, progression bar,
-// name prompt, rank), SpeedrunWatch, SpeedrunTime and the restart button; UI in screen pixels.
+// name prompt, rank), SpeedrunWatch and SpeedrunTime (UI in screen pixels), and the calendar's
+// speedrun restart button (RestartButtonSpeedrun).
 using System;
 using System.Collections.Generic;
-using System.IO;
 using StandIn;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.UI;
 
 /// <summary>
-/// Speedrun mode is on once Speedrun.Enable() ran (the title screen calls it on every start). The
-/// name prompt and the first place need the custom leaderboard: SpeedrunLeaderboard.IsEnabled(),
-/// the remote value or the debug panel's leaderboard toggle (its pref). Screen places (pixels,
-/// origin lower left): the name field at (540,1100), its submit button at (540,900); the restart
-/// button at (990,1830).
+/// How a player gets there: the title screen calls Speedrun.Enable() on every start, so each level
+/// runs in speedrun mode (the debug panel's "speedrun unlocked" switch can lock it again). A day
+/// with no saved checkpoint runs NORMAL: the clock shows 00:00:00 and runs from the first jump; a
+/// day resumed at a checkpoint goes on from the time saved there (RESTORE), or, with none saved,
+/// shows a clock that never runs (CANCEL). The trophy stops it and stores the day's record
+/// ("yyMMddtime") when it is the first or a faster one. The name prompt, the rank and the first
+/// place need the custom leaderboard: SpeedrunLeaderboard.IsEnabled(), the remote value (off by
+/// default) or the debug panel's custom leaderboard switch (page 2). Screen places (pixels, origin
+/// lower left): the name field at (540,1100), its OK button at (540,900); in the open calendar, the
+/// speedrun restart at (120,150).
 /// </summary>
 public static partial class LevelScene
 {
     public static readonly Vector2 NameFieldAt = new Vector2(540f, 1100f);
     public static readonly Vector2 NameSubmitAt = new Vector2(540f, 900f);
-    public static readonly Vector2 SpeedrunRestartAt = new Vector2(990f, 1830f);
-
-    /// <summary>The leaderboard file that LeaderboardManager reads (src/Resources/leaderboard.json, copied beside the program).</summary>
-    public static TextAsset LeaderboardFile()
-    {
-        string file = Path.Combine(AppContext.BaseDirectory, "Resources", "leaderboard.json");
-        TextAsset asset = new TextAsset(File.Exists(file) ? File.ReadAllText(file) : "");
-        asset.name = "leaderboard";
-        return asset;
-    }
+    public static readonly Vector2 SpeedrunRestartAt = new Vector2(120f, 150f);
 
     static partial void SpeedrunObjects(Level level)
     {
-        if (LeaderboardManager.instance != null && LeaderboardManager.instance.leaderboardFile == null)
-        {
-            LeaderboardManager.instance.leaderboardFile = LeaderboardFile();
-        }
-
         new GameObject("SpeedrunMode").AddComponent<SpeedrunMode>();
 
         GameObject root = Engine.CreateUIObject("SpeedrunCanvas", null, 540f, 960f, 1080f, 1920f);
@@ -120,11 +112,29 @@ public static partial class LevelScene
         time.timeFirstText = UIText("FirstTime", time.parentFirstPosition.transform, 260f, 1800f, 160f, 50f, "");
         time.parentFirstPosition.SetActive(false);
 
-        // restart the day from the bottom
-        GameObject restartGo = Engine.CreateUIObject("RestartButtonSpeedrun", main.transform, SpeedrunRestartAt.x, SpeedrunRestartAt.y, 120f, 120f);
-        RestartButtonSpeedrun restart = restartGo.AddComponent<RestartButtonSpeedrun>();
-        restartGo.AddComponent<Image>().sprite = Engine.BlankSprite("speedrun_restart");
-        restartGo.AddComponent<Button>().onClick.AddListener(restart.Restart);
+        // the calendar's speedrun restart (it needs the open calendar's controller): a sprite button on
+        // the calendar's camera beside "back to level", shown only in speedrun mode
+        CalendarController controller = CalendarPrefab != null ? CalendarPrefab.GetComponentInChildren<CalendarController>(true) : null;
+        if (controller != null && controller.cam != null)
+        {
+            GameObject restartGo = new GameObject("RestartButtonSpeedrun");
+            restartGo.transform.SetParent(controller.cam.transform, false);
+            restartGo.transform.localPosition = new Vector3((SpeedrunRestartAt.x - 540f) / CalendarUnit, (SpeedrunRestartAt.y - 960f) / CalendarUnit, 10f);
+            restartGo.AddComponent<BoxCollider2D>().size = new Vector2(30f, 30f);
+            SpriteRenderer sr = restartGo.AddComponent<SpriteRenderer>();
+            RestartButtonSpeedrun restart = restartGo.AddComponent<RestartButtonSpeedrun>();
+            LeapDay.Button button = restartGo.AddComponent<LeapDay.Button>();
+            button.normalIcon = Engine.BlankSprite("speedrun_restart", 30f, 30f);
+            button.pressedIcon = Engine.BlankSprite("speedrun_restart_down", 30f, 30f);
+            sr.sprite = button.normalIcon;
+            button.showOnlyWhenSpeedrunEnabled = true;
+            button.myevent = new UnityEvent();
+            button.myevent.AddListener(restart.Restart);
+        }
+
+        SpeedrunScreenLog log = root.AddComponent<SpeedrunScreenLog>();
+        log.canvas = canvas;
+        log.watch = watch;
     }
 
     static Text UIText(string name, Transform parent, float x, float y, float w, float h, string text)
@@ -141,5 +151,61 @@ public static partial class LevelScene
         rt.localPosition = new Vector3(localX, 0f, 0f);
         rt.gameObject.AddComponent<Image>().sprite = Engine.BlankSprite("speedrun_" + name);
         return rt;
+    }
+}
+
+/// <summary>
+/// The host's stand-in for the screen (nothing is drawn): prints when the speedrun timer shows,
+/// runs and stands still, when the new-record badge, the name prompt (with what the field holds) and the
+/// rank appear, so a run shows what a player would see.
+/// </summary>
+public class SpeedrunScreenLog : MonoBehaviour
+{
+    public SpeedrunCanvas canvas;
+    public SpeedrunWatch watch;
+    bool shown, running, record, prompt, rank;
+    string lastTime, field;
+    int still;
+
+    void LateUpdate()
+    {
+        if (canvas.mainParentCanvas.activeSelf != shown)
+        {
+            shown = !shown;
+            Console.WriteLine("[screen] speedrun timer " + (shown ? "shown: " + canvas.timerText.text : "hidden"));
+        }
+        string time = canvas.timerText.text;
+        if (lastTime != null && time != lastTime)
+        {
+            if (!running) Console.WriteLine("[screen] speedrun timer running from " + lastTime);
+            running = true;
+            still = 0;
+        }
+        else if (running && ++still == 30)
+        {
+            running = false;
+            Console.WriteLine("[screen] speedrun timer stands at " + time);
+        }
+        lastTime = time;
+        if (!record && watch.newRecordParent.localScale.y > 0f)
+        {
+            record = true;
+            Console.WriteLine("[screen] speedrun NEW RECORD");
+        }
+        if (canvas.namePromptParent.activeSelf != prompt)
+        {
+            prompt = !prompt;
+            Console.WriteLine("[screen] speedrun name prompt " + (prompt ? "shown: type a name of three letters, then tap OK at " + LevelScene.NameSubmitAt.x + "," + LevelScene.NameSubmitAt.y : "closed"));
+        }
+        if (prompt && canvas.namePromptInput.text != field)
+        {
+            field = canvas.namePromptInput.text;
+            Console.WriteLine("[screen] speedrun name field: \"" + field + "\", OK " + (canvas.namePromptButton.interactable ? "enabled" : "disabled"));
+        }
+        if (canvas.rankDisplayParent.activeSelf != rank)
+        {
+            rank = !rank;
+            if (rank) Console.WriteLine("[screen] speedrun rank " + canvas.rankNumberText.text);
+        }
     }
 }

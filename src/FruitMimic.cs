@@ -63,7 +63,6 @@ public class FruitMimic: MonoBehaviour
                 // The sixth character of the fruit's name is read as a single digit; the name must
                 // have a digit there or int.Parse throws.
                 type = int.Parse(fruit.name[5] + "");
-                sprite.GetComponent<AnimatedElement>().setFrame(sprite.GetComponent<SpriteRenderer>(), fruit.GetComponent<AnimatedElement>().getCurrentFrame()); ;
 
             }
             
@@ -81,7 +80,11 @@ public class FruitMimic: MonoBehaviour
             case 0: spriteae.init(evilstrawberry, 8, true); break;
         }
 
-        
+        // In step with the chunk's fruit, once the frames are set (as FixedUpdate does it).
+        if (fruit != null)
+        {
+            sprite.GetComponent<AnimatedElement>().setFrame(sprite.GetComponent<SpriteRenderer>(), fruit.GetComponent<AnimatedElement>().getCurrentFrame()); ;
+        }
     }
 
     void StartBob()

@@ -33,6 +33,14 @@ namespace UnityEngine
 		}
 		static bool Ignored(Collider2D a, Collider2D b) { return (s_Ignore[a.m_GameObject.m_Layer] & (1 << b.m_GameObject.m_Layer)) != 0; }
 
+		// A cloud platform (layer "CloudPlatform") holds a body from above only: it is jumped through from below and
+		// the sides (the game's SquasherTest lets the player's squash box pass such platforms without dying).
+		static readonly int s_CloudLayer = LayerMask.NameToLayer("CloudPlatform");
+		static bool PassesCloud(Collider2D c, int axis, float d, PhysicsBox ab, PhysicsBox cb, float eps)
+		{
+			return c.m_GameObject.m_Layer == s_CloudLayer && !(axis == 1 && d < 0f && ab.y0 - d >= cb.y1 - eps);
+		}
+
 		const float Skin = 0.01f;       // gap within which two boxes still touch (contacts, IsTouching)
 		const int MaxSubsteps = 64;
 
@@ -402,7 +410,7 @@ namespace UnityEngine
 					if (Ignored(s_Cols[a], s_Cols[c])) continue;
 					PhysicsBox ab = s_Boxes[a], cb = s_Boxes[c];
 					float eps = Eps(ab);
-					if (!Penetrates(ab, cb, eps)) continue;
+					if (!Penetrates(ab, cb, eps) || PassesCloud(s_Cols[c], axis, d, ab, cb, eps)) continue;
 					float px = 0f, py = 0f;
 					PhysicsBox prev = axis == 0 ? ab.Shift(-d, 0f) : ab.Shift(0f, -d);
 					if (d != 0f && !Penetrates(prev, cb, eps))

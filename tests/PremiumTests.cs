@@ -1,0 +1,148 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine.Purchasing;
+using UnityEngine;
+using Xunit;
+
+public class PremiumTests
+{
+	const string RemoveAds = "com.ralnozo.leapday.newremoveads";
+	static readonly string Subscription = GameServices.GetSubscriptionID(PremiumSubscription.Type.WEEKLY);
+
+	static string[] Owned(bool owned, string id) { return owned ? new[] { id } : new string[0]; }
+
+	static void Tap(Vector2 at)
+	{
+		GameRun.Tap(at.x, at.y);
+		GameRun.Run(0.5f);
+	}
+
+	static void AssertNothingOwned()
+	{
+		Assert.Equal(0, AdsRun.Count("[iap] Purchase complete"));
+		Assert.False(AdsManager.instance.AreAdsRemoved());
+		Assert.False(PremiumSubscription.IsPrefsSubscriptionActive());
+		Assert.Equal(PremiumStatus.State.BASIC, PremiumStatus.GetCurrentPremiumState());
+		Assert.NotEqual("true", PlayerPrefs.GetString("AdsRemoved"));
+	}
+
+	[Fact]
+	public void PurchasesTappedOnTheNoAdsBannerAndTheVIPPopUpsFailThroughTheStoreAndUnlockNothing()
+	{
+		AdsRun.Fresh();
+		GameRun.Start("Level");
+		GameRun.Run(1f);
+
+		// four game ends bring an interstitial, after which the no-ads banner comes down
+		for (int i = 0; i < 4; i++) AdsManager.instance.EndOfGame();
+		Assert.True(GameRun.RunUntil(() => GameRun.Log.ToString().Contains("[screen] no-ads banner shown"), 8f));
+		Tap(LevelScene.NoAdsBannerAt());
+		Assert.Equal(1, AdsRun.Count("[iap] Purchase failed: " + Subscription + ","));
+
+		// the fourth ad is the VIP upsell, with its plan buttons
+		for (int ad = 2; ad <= 4; ad++)
+		{
+			for (int i = 0; i < 4; i++) AdsManager.instance.EndOfGame();
+			GameRun.Run(4f);
+		}
+		Assert.Equal(3, AdsRun.Count(AdsRun.Interstitial));
+		Assert.True(LevelScene.VipUpsell.IsAnyVIPUpsellActive());
+		Tap(LevelScene.VipFreeTrialButton);
+		Tap(LevelScene.VipMonthlyButton);
+		Tap(LevelScene.VipYearlyButton);
+		Assert.Equal(2, AdsRun.Count("[iap] Purchase failed: " + Subscription + ","));
+		Assert.Equal(1, AdsRun.Count("[iap] Purchase failed: " + GameServices.GetSubscriptionID(PremiumSubscription.Type.MONTHLY) + ","));
+		Assert.Equal(1, AdsRun.Count("[iap] Purchase failed: " + GameServices.GetSubscriptionID(PremiumSubscription.Type.YEARLY) + ","));
+
+		// its info pop-up offers the same plans; closing it ends the intermission
+		Tap(LevelScene.VipInfoButton);
+		Assert.False(LevelScene.VipUpsell.IsAnyVIPUpsellActive());
+		Assert.Contains("[screen] VIP pop-up INFO shown", GameRun.Log.ToString());
+		Tap(LevelScene.VipYearlyButton);
+		Assert.Equal(2, AdsRun.Count("[iap] Purchase failed: " + GameServices.GetSubscriptionID(PremiumSubscription.Type.YEARLY) + ","));
+		Tap(LevelScene.VipCloseButton);
+		GameRun.Run(3f);
+		Assert.Contains("[screen] VIP pop-up INFO closed", GameRun.Log.ToString());
+		Assert.False(GameServices.isIntermisisonScreenOpen);
+
+		AssertNothingOwned();
+	}
+
+	static int Interstitials(int deaths)
+	{
+		int before = AdsRun.Count(AdsRun.Interstitial);
+		for (int i = 0; i < deaths; i++) AdsRun.Die();
+		GameRun.Run(3f);
+		return AdsRun.Count(AdsRun.Interstitial) - before;
+	}
+
+	[Theory]
+	[InlineData(true)]
+	[InlineData(false)]
+	public void RemoveAdsOwnedRemovesTheInterstitialsAndGivesThePremiumCheckpoints(bool owned)
+	{
+		AdsRun.ToLevel(Owned(owned, RemoveAds));
+		Assert.Equal(owned, AdsManager.instance.AreAdsRemoved());
+		Assert.Equal(owned ? PremiumStatus.State.NEW_PREMIUM : PremiumStatus.State.BASIC, PremiumStatus.GetCurrentPremiumState());
+
+		List<string> checkpoints = new List<string>();
+		foreach (Level.CHUNK_DEF def in Level.instance.levelChunks) if (def.isCheckpoint) checkpoints.Add(def.name);
+		Assert.NotEmpty(checkpoints);
+		Assert.All(checkpoints, name => Assert.Equal(owned ? "Levels/checkpoint_premium" : "Levels/checkpoint", name));
+
+		Assert.Equal(owned ? 0 : 1, Interstitials(4));
+	}
+
+	[Theory]
+	[InlineData(true)]
+	[InlineData(false)]
+	public void AnActiveSubscriptionDoublesCupsAndOpensTheVIPRoom(bool owned)
+	{
+		AdsRun.ToLevel(Owned(owned, Subscription));
+		Assert.Equal(owned, PremiumSubscription.IsPrefsSubscriptionActive());
+		Assert.Equal(owned ? PremiumStatus.State.VIP_SUBSCRIPTION : PremiumStatus.State.BASIC, PremiumStatus.GetCurrentPremiumState());
+		Assert.Equal(owned, AdsManager.instance.AreAdsRemoved());
+
+		Assert.Equal(owned ? 2 : 1, ScoringSystem.GetTrophyMultiplier());
+
+		int vipRooms = 0;
+		foreach (Level.CHUNK_DEF def in Level.instance.levelChunks) if (def.bonusRoom == Level.BONUS_ROOM.VIP_ROOM) vipRooms++;
+		Assert.Equal(owned ? 3 : 0, vipRooms);
+	}
+
+	[Theory]
+	[InlineData(true)]
+	[InlineData(false)]
+	public void ALockedPastDayAsksForAnAdUnlessAdsAreRemoved(bool owned)
+	{
+		// a day of this month before today, never played (on the 1st there is none in view)
+		DateTime day = CalendarPath.Today.AddDays(-1);
+		if (day.Month != CalendarPath.Today.Month) return;
+
+		AdsRun.ToLevel(Owned(owned, RemoveAds));
+		CalendarPath.Open();
+		CalendarPath.TapDay(day);
+		Assert.Equal(owned ? "PopupNormal" : "PopupUnlock", CalendarPath.Popup());
+	}
+
+	[Theory]
+	[InlineData(true)]
+	[InlineData(false)]
+	public void ACharacterIsUnlockedOnlyWhenTheStoreReportsItBought(bool owned)
+	{
+		AdsRun.ToLevel();
+		CharacterManager cm = CharacterManager.instance;
+		int index = cm.characterPacks.FindIndex(p => !string.IsNullOrEmpty(p.iapName));
+		Assert.True(index > 0, "no character is sold");
+		string iap = cm.characterPacks[index].iapName;
+		Assert.DoesNotContain(index, cm.unlockedCharacters);
+
+		if (owned) TestStore.MarkOwned(iap);      // the store reports the purchase
+		else GameServices.PurchaseInApp(iap);     // what the character screen's Buy asks; the store refuses
+		GameRun.Run(0.5f);
+
+		Assert.Equal(owned, cm.unlockedCharacters.Contains(index));
+		Assert.Equal(owned, new List<string>(PlayerPrefs.GetString("ld_unlockedCharacters").Split('#')).Contains(index.ToString()));
+		Assert.Equal(owned ? 0 : 1, AdsRun.Count("[iap] Purchase failed: " + iap + ","));
+	}
+}
