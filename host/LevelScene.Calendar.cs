@@ -590,14 +590,10 @@ public static partial class LevelScene
 			return popup.gameObject;
 		}
 
-		/// <summary>
-		/// The clip's "ignore time scale" setting (the calendar pauses the game while the gift bursts), set
-		/// where the GAF stand-in has it.
-		/// </summary>
+		/// <summary>The clip's "ignore time scale" setting (the calendar pauses the game while the gift bursts).</summary>
 		static void IgnoreTimeScale(GAFBaseClip clip)
 		{
-			System.Reflection.FieldInfo f = typeof(GAFBaseClip).GetField("ignoreTimeScale");
-			if (f != null) f.SetValue(clip, true);
+			clip.ignoreTimeScale = true;
 		}
 
 		/// <summary>The checkpoint mode pop-up (shown once when ads are removed), placed where the calendar camera first looks.</summary>
@@ -678,7 +674,7 @@ public class CalendarScreenLog : MonoBehaviour
 	GameObject popup;
 	string popupName;
 	string character;
-	bool revealed;
+	bool revealed, checkpointModes;
 	int cups = -1;
 
 	void LateUpdate()
@@ -719,6 +715,14 @@ public class CalendarScreenLog : MonoBehaviour
 		{
 			revealed = true;
 			Console.WriteLine("[screen] present revealed: " + Sprite(gift.titleRenderer) + " / " + Sprite(gift.selfiebackground2) + "; tap OK at " + At(LevelScene.PresentOK));
+		}
+
+		bool modes = false;
+		foreach (CalendarPopUpCheckpointMode m in FindObjectsOfType<CalendarPopUpCheckpointMode>()) modes |= m.IsActive();
+		if (modes != checkpointModes)
+		{
+			checkpointModes = modes;
+			Console.WriteLine("[screen] checkpoint mode pop-up " + (modes ? "shown: tap Free at " + At(LevelScene.CheckpointModeFree) + ", Auto at " + At(LevelScene.CheckpointModeAuto) + ", Fruit at " + At(LevelScene.CheckpointModeFruit) : "closed"));
 		}
 
 		CharacterSelector cs = CharacterSelector.instance;

@@ -5,12 +5,14 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Enemy prefabs have their pivot at the feet, in the middle (EnemyWalking casts its rays from
-/// there; turning mirrors localScale.x about it); the tile maps put that pivot on the top left
-/// corner of the enemy's cell, and the body falls to the floor. Bodies are solid boxes on the
-/// "enemy" layer, so the player's body meets them (EnemyBase/NewEnemyBase decide stomp or death
-/// from the contact); shots and hazards are "Spike" triggers on "deadly", which kill the player on
-/// contact. Sprites are blank frames.
+/// The tile maps put an enemy's pivot on the top left corner of its cell. Walkers have it at the
+/// feet, in the middle (EnemyWalking casts its rays from there), the others in the middle of the
+/// body (the wooly trunk's player cast goes out at its height), fruit mimics at the corner of their
+/// path's cells; turning mirrors localScale.x about it, and a walker's body falls to the floor.
+/// Bodies are solid boxes on the "enemy" layer, so the player's body meets them (EnemyBase and the
+/// newer enemies decide stomp or death from the contact); ghosts, tongue plants, shots and traps
+/// that kill are "Spike" triggers. Trap tiles keep the tiles' pivot, the top left corner of the
+/// cell. Sprites are blank frames.
 /// </summary>
 public static partial class LevelScene
 {
@@ -24,6 +26,117 @@ public static partial class LevelScene
 	static partial void EnemyObjects(Level level)
 	{
 		Instancer.enemyFullList.Add(EnemyPrefabs["fireskull"]);
+		new GameObject("EnemyLog").AddComponent<EnemyLog>();
+	}
+}
+
+/// <summary>
+/// The host's trace of the level's enemies and traps (the game logs none of this itself): the day's
+/// picks, then for each kind the first time one moves, turns or bounces, every enemy's death, and
+/// what the player died on.
+/// </summary>
+public class EnemyLog : MonoBehaviour
+{
+	readonly HashSet<string> told = new HashSet<string>();
+	readonly Dictionary<Component, Vector3> last = new Dictionary<Component, Vector3>();
+	readonly Dictionary<Component, bool> facing = new Dictionary<Component, bool>();
+	readonly Dictionary<Component, float> runFrom = new Dictionary<Component, float>();
+	readonly HashSet<Component> dead = new HashSet<Component>();
+	readonly Dictionary<EnemyFlying, Vector2> flight = new Dictionary<EnemyFlying, Vector2>();
+	bool picked;
+	int step;
+
+	void OnEnable() { Player.onDeathEvent += Died; }
+	void OnDisable() { Player.onDeathEvent -= Died; }
+
+	void FixedUpdate()
+	{
+		// a look every fifth step (a tenth of a second) is enough for a trace
+		if (EnemyInstancer.instance == null || Level.instance == null || step++ % 5 != 0) return;
+		if (!picked && Time.timeSinceLevelLoad > 0.5f)
+		{
+			picked = true;
+			List<string> names = new List<string>();
+			foreach (GameObject e in EnemyInstancer.instance.preselectedEnemies) names.Add(e.name);
+			Print("the day's enemies: " + string.Join(", ", names.ToArray()) + "; traps: " + string.Join(", ", EnemyInstancer.instance.preselectedTrapGroups.ToArray()));
+		}
+		foreach (EnemyBase e in FindObjectsOfType<EnemyBase>())
+		{
+			Watch(e, e.dead, e.goingRight, e is EnemyFlying ? "flies" : e.GetComponent<StickToWall>() != null ? "clings to the wall" : "walks");
+			EnemyFlying f = e as EnemyFlying;
+			Vector2 was;
+			if (f != null && flight.TryGetValue(f, out was)) Once(e, "bounce", was != f.CurrentDirection && !f.dead, "bounces off the scenery, now flying " + f.CurrentDirection);
+			if (f != null) flight[f] = f.CurrentDirection;
+		}
+		foreach (NewEnemyBase e in FindObjectsOfType<NewEnemyBase>())
+		{
+			OnPath op = e.GetComponent<OnPath>();
+			string how = op != null && op.path != null ? "follows its path" : e.GetComponent<Ghost>() != null ? "drifts" : "walks";
+			Watch(e, e.dead, e.transform.localScale.x > 0f, how);
+		}
+		foreach (SawBlade saw in FindObjectsOfType<SawBlade>())
+		{
+			OnPath op = saw.GetComponent<OnPath>();
+			if (op != null && op.path != null) Watch(saw, false, true, "runs along its path");
+		}
+	}
+
+	/// <summary>First move of each kind, first turn of each kind (after a run of half a tile
+	/// or more), every death.</summary>
+	void Watch(Component c, bool isDead, bool right, string how)
+	{
+		Vector3 p = c.transform.position, before;
+		bool was;
+		if (last.TryGetValue(c, out before) && !isDead && (p - before).sqrMagnitude > 0.01f)
+		{
+			Once(c, "moves", true, how + " from (" + before.x.ToString("0") + "," + before.y.ToString("0") + ")");
+		}
+		if (!facing.TryGetValue(c, out was) || was != right)
+		{
+			float from;
+			if (runFrom.TryGetValue(c, out from) && !isDead && Mathf.Abs(p.x - from) >= 8f) Once(c, "turns", true, "turns " + (right ? "right" : "left") + " after walking from x " + from.ToString("0"));
+			runFrom[c] = p.x;
+		}
+		if (isDead && dead.Add(c)) Print(Name(c) + " is killed at " + At(p));
+		last[c] = p;
+		facing[c] = right;
+	}
+
+	void Once(Component c, string what, bool now, string text)
+	{
+		if (now && told.Add(Name(c) + " " + what)) Print(Name(c) + " " + text + " at " + At(c.transform.position));
+	}
+
+	void Died()
+	{
+		Player p = Player.instance;
+		if (p == null) return;
+		Bounds b = p.GetComponent<Collider2D>().bounds;
+		string by = "nothing of the enemies' or traps'";
+		foreach (Collider2D c in Physics2D.OverlapAreaAll(b.min - Vector3.one * 2f, b.max + Vector3.one * 2f, LayerMask.GetMask("enemy", "deadly")))
+		{
+			by = Name(c.attachedRigidbody != null ? (Component)c.attachedRigidbody : c);
+			break;
+		}
+		Print("the player dies on " + by + " at " + At(p.transform.position));
+	}
+
+	static string Name(Component c)
+	{
+		Transform t = c.transform;
+		while (t.parent != null && t.parent.GetComponent<TileMap>() == null && t.parent.name != "SpawnedEnemies") t = t.parent;
+		return t.name.Replace("(Clone)", "");
+	}
+
+	static string At(Vector3 p)
+	{
+		int chunk = Level.instance.ChunkIndexAtY(p.y);
+		return "(" + p.x.ToString("0") + "," + p.y.ToString("0") + ") chunk " + chunk + " " + (chunk >= 0 ? Level.instance.chunks[chunk].name : "-");
+	}
+
+	static void Print(string what)
+	{
+		System.Console.WriteLine(string.Format("[enemies] {0:0.00}s {1}", Time.timeSinceLevelLoad, what));
 	}
 }
 
@@ -327,8 +440,10 @@ static class EnemyKit
 	/// </summary>
 	static void Wooly(string name, GameObject stomp, float speed)
 	{
+		// the pivot is the middle of the body: PlayerTrigger's cast goes out at its height
 		GameObject go = NewPrefab(name, "enemy");
-		Box(go, 12f, 14f, false);
+		go.GetComponent<SpriteRenderer>().sprite = Frame(name, new Vector2(0.5f, 0.5f));
+		Box(go, 12f, 14f, false, -7f);
 		Body(go, EnemyGravity);
 		NewEnemyBase neb = go.AddComponent<NewEnemyBase>();
 		neb.passableEnemyTargets = new GameObject[] { go };
@@ -338,8 +453,8 @@ static class EnemyKit
 		wooly.Speed = speed;
 		wooly.SnowballSpeed = 150f;
 		wooly.halfWidth = 6f;
-		wooly.groundDistance = 4f;
-		wooly.SnowballSpawn = new Vector2(10f, 8f);
+		wooly.groundDistance = 10f;
+		wooly.SnowballSpawn = new Vector2(10f, 2f);
 		wooly.Snowball = Shot(name + "_snowball", 8f, 2f);
 		wooly.stompEffectPrefab = stomp;
 		wooly.walkingSprites = Frames(name + "_walk", 4);
@@ -358,7 +473,7 @@ static class EnemyKit
 		trigger.m_Event = new UnityEngine.Events.UnityEvent();
 		trigger.m_Event.AddListener(wooly.ShootWait);
 
-		// a second cast, over the whole body and clear of the floor, turns it at walls (after it
+		// a second cast, over the body and just clear of the floor, turns it at walls (after it
 		// turns it walks out of reach before ChangeDirection's pause is over)
 		PlayerTrigger wall = go.AddComponent<PlayerTrigger>();
 		wall.m_CastMask = LayerMask.GetMask("scenery");
@@ -366,7 +481,7 @@ static class EnemyKit
 		wall.m_CastDirection = new Vector2(1f, 0f);
 		wall.m_CastDistance = 1f;
 		wall.m_CastWidth = 13f;
-		wall.m_CastOffset = new Vector2(-0.5f, 8f);
+		wall.m_CastOffset = new Vector2(-0.5f, 0f);
 		wall.m_Event = new UnityEngine.Events.UnityEvent();
 		wall.m_Event.AddListener(wooly.ChangeDirection);
 		LevelScene.SetEnemyPrefab(go);
@@ -504,7 +619,7 @@ static class EnemyKit
 	/// player up.</summary>
 	static void Spring()
 	{
-		GameObject go = TilePrefab("spring01", "scenery");
+		GameObject go = TilePrefab("spring01", null);
 		BoxCollider2D box = go.AddComponent<BoxCollider2D>();
 		box.size = new Vector2(14f, 8f);
 		box.offset = new Vector2(8f, -12f);

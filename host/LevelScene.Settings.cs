@@ -57,6 +57,7 @@ public static partial class LevelScene
 		BuildSettingsPopup(level);
 		BuildShare();
 		BuildLanguageText();
+		new GameObject("SettingsScreenLog").AddComponent<SettingsScreenLog>();
 	}
 
 	// ------------------------------------------------------------------ settings pop-up
@@ -271,13 +272,7 @@ public static partial class LevelScene
 		}
 		else if (selfie.GetComponent<LeapDay.Button>() == null)
 		{
-			SpriteRenderer sr = selfie.GetComponent<SpriteRenderer>();
-			SpriteBox(selfie, sr != null ? sr.sprite : null);
-			LeapDay.Button b = selfie.AddComponent<LeapDay.Button>();
-			b.normalIcon = sr != null ? sr.sprite : null;
-			b.pressedIcon = b.normalIcon;
-			b.myevent = new UnityEvent();
-			b.myevent.AddListener(buttons.InGameSelfie);
+			SpriteButton(selfie.GetComponent<SpriteRenderer>(), buttons.InGameSelfie);
 		}
 		selfie.GetComponent<LeapDay.Button>().inGameButton = true;
 		buttons.selfieButton = selfie.GetComponent<Collider2D>();
@@ -287,7 +282,13 @@ public static partial class LevelScene
 		if (cog != null) buttons.pauseButton = cog.GetComponent<Collider2D>();
 
 		foreach (IngameUI ui in Object.FindObjectsOfType<IngameUI>(true)) if (ui.shareScreenButton == null) ui.shareScreenButton = buttons;
-		foreach (NewLevelClock clock in Object.FindObjectsOfType<NewLevelClock>(true)) if (clock.shareButton == null) clock.shareButton = buttons;
+		// The clock's checkpoint share (shown at a bronze or silver sign) shares the cup it names.
+		foreach (NewLevelClock clock in Object.FindObjectsOfType<NewLevelClock>(true))
+		{
+			if (clock.shareButton == null) clock.shareButton = buttons;
+			if (clock.shareIcon == null || clock.shareIcon.GetComponent<LeapDay.Button>() != null) continue;
+			SpriteButton(clock.shareIcon, buttons.ShareWithMessage);
+		}
 
 		// The trophy's share option (shown when the fruit count is done) shares the day.
 		GameObject trophy;
@@ -297,27 +298,31 @@ public static partial class LevelScene
 			{
 				foreach (SpriteRenderer option in tag.GetComponentsInChildren<SpriteRenderer>(true))
 				{
-					if (option.GetComponent<LeapDay.Button>() != null) continue;
-					SpriteBox(option.gameObject, option.sprite);
-					LeapDay.Button b = option.gameObject.AddComponent<LeapDay.Button>();
-					b.normalIcon = option.sprite;
-					b.pressedIcon = option.sprite;
-					b.myevent = new UnityEvent();
-					b.myevent.AddListener(buttons.Share);
+					if (option.GetComponent<LeapDay.Button>() == null) SpriteButton(option, buttons.Share);
 				}
 			}
 		}
 	}
 
-	/// <summary>A box over the sprite (a tap on the drawn icon reaches it; a trigger on the UI layer, as PopupArea's).</summary>
-	static void SpriteBox(GameObject go, Sprite sprite)
+	/// <summary>
+	/// An icon made a sprite button: a box over its sprite (a trigger on the UI layer, as PopupArea's)
+	/// and LeapDay.Button calling the action.
+	/// </summary>
+	static LeapDay.Button SpriteButton(SpriteRenderer icon, UnityAction action)
 	{
+		GameObject go = icon.gameObject;
 		go.layer = LayerMask.NameToLayer("UI");
 		BoxCollider2D box = go.AddComponent<BoxCollider2D>();
 		box.isTrigger = true;
-		Bounds b = sprite != null ? sprite.bounds : new Bounds(Vector3.zero, new Vector3(16f, 16f, 0f));
-		box.size = new Vector2(b.size.x, b.size.y);
-		box.offset = new Vector2(b.center.x, b.center.y);
+		Bounds bounds = icon.sprite != null ? icon.sprite.bounds : new Bounds(Vector3.zero, new Vector3(16f, 16f, 0f));
+		box.size = new Vector2(bounds.size.x, bounds.size.y);
+		box.offset = new Vector2(bounds.center.x, bounds.center.y);
+		LeapDay.Button b = go.AddComponent<LeapDay.Button>();
+		b.normalIcon = icon.sprite;
+		b.pressedIcon = icon.sprite;
+		b.myevent = new UnityEvent();
+		b.myevent.AddListener(action);
+		return b;
 	}
 
 	// ------------------------------------------------------------------ language
@@ -345,4 +350,42 @@ public static partial class LevelScene
 		if (position.HasValue) m.modifier.newPosition = position.Value;
 		return m;
 	}
+}
+
+/// <summary>
+/// The host's stand-in for the screen (nothing is drawn): prints when the share overlay or the debug
+/// panel opens or closes, with the points of their buttons, so a run shows what a player would see.
+/// </summary>
+public class SettingsScreenLog : MonoBehaviour
+{
+	bool share, debug;
+	GameObject page;
+
+	void LateUpdate()
+	{
+		bool nowShare = LevelScene.ShareButtons != null && LevelScene.ShareButtons.IsOpen();
+		if (nowShare != share)
+		{
+			share = nowShare;
+			System.Console.WriteLine(share ? "[screen] share overlay shown: tap Share at " + At(LevelScene.ShareButtonPoint) + ", cancel at " + At(LevelScene.CancelShareButtonPoint) : "[screen] share overlay closed");
+		}
+		bool nowDebug = LevelScene.DebugPanel != null && LevelScene.DebugPanel.activeInHierarchy;
+		GameObject nowPage = null;
+		if (nowDebug) foreach (Transform t in LevelScene.DebugPanel.transform) if (t.gameObject.activeSelf) nowPage = t.gameObject;
+		if (nowDebug != debug || nowPage != page)
+		{
+			debug = nowDebug;
+			page = nowPage;
+			if (!debug) { System.Console.WriteLine("[screen] debug panel closed"); return; }
+			string s = "";
+			foreach (SwitchDebugButtonCanvas b in page.GetComponentsInChildren<SwitchDebugButtonCanvas>())
+			{
+				RectTransform rt = (RectTransform)b.transform;
+				s += (s.Length > 0 ? ", " : "") + b.buttonType + " at " + At(rt.position);
+			}
+			System.Console.WriteLine("[screen] debug panel " + page.name + " shown: " + s);
+		}
+	}
+
+	static string At(Vector2 p) { return Mathf.RoundToInt(p.x) + "," + Mathf.RoundToInt(p.y); }
 }

@@ -109,17 +109,17 @@ public class AdsTests
 	public void ARewardedAdWatchedAtACheckpointChestOpensTheRoom()
 	{
 		AdsRun.ToLevel();
-		TwoChests room = UnityEngine.Object.FindObjectOfType<TwoChests>();
+		// the game's fast travel to the first checkpoint; the player runs into its ad chest
+		Player.instance.FastTravelToNextTrophyChunk();
+		// it pauses the game and asks for the ad on behalf of its room
+		Assert.True(GameRun.RunUntil(() => Time.timeScale == 0f, 15f), "the player never reaches an ad chest");
+		TwoChests room = IcentivizedAdListener.targetChest;
 		Assert.NotNull(room);
-		Assert.False(room.checkpointUnlocked);
-
-		// the player runs into the ad chest
-		room.adChest.openChest();
-		Assert.Equal(0f, Time.timeScale);
 		Assert.True(GameRun.RunUntil(() => room.checkpointUnlocked, 6f), "the watched ad does not open the room" + GameRun.Log);
 		Assert.Equal(1, AdsRun.Count(AdsRun.Rewarded));
 		Assert.Equal(1f, Time.timeScale);
 		Assert.True(room.isAdChestOpened());
+		Assert.True(room.isFruitChestDisabled());
 	}
 
 	/// <summary>The save as implode writes it, taken from the plug-in call that uploads it.</summary>

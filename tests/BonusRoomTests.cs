@@ -11,8 +11,12 @@ using Xunit;
 /// sets), the VIP room (a subscription), and the slot that holds a won power-up. The player starts at a
 /// checkpoint saved earlier today, beside the room, and walks into it by itself.
 /// </summary>
-public class BonusRoomTests
+public class BonusRoomTests : IDisposable
 {
+	// The machine's scripts switch every later tween to unscaled time (a static of the tween library,
+	// which a new test run does not reset): switched back for the tests that follow.
+	public void Dispose() { DG.Tweening.DOTween.defaultTimeScaleIndependent = false; }
+
 	static string Day { get { return DateTime.Now.ToString("yyMMdd"); } }
 
 	/// <summary>A save folder holding the given prefs (the day's checkpoint "c" and fruit "g", the debug switches).</summary>
@@ -51,7 +55,8 @@ public class BonusRoomTests
 		GameRun.Tap();
 	}
 
-	static FruitMachine Machine { get { return UnityEngine.Object.FindObjectOfType<FruitMachine>(); } }
+	/// <summary>The machine of the room at checkpoint 14 (the rooms at 3 and 8 have their own).</summary>
+	static FruitMachine Machine { get { return RoomAt(14).GetComponentInChildren<FruitMachine>(); } }
 
 	static FruitMachineWheelItem.SelectionType[] Reel(int wheel)
 	{
@@ -175,6 +180,8 @@ public class BonusRoomTests
 		Assert.False(PremiumSubscription.IsPrefsSubscriptionActive());
 		Assert.Empty(UnityEngine.Object.FindObjectsOfType<VIPBonusRoom>());
 		Assert.Empty(UnityEngine.Object.FindObjectsOfType<VIPPresent>());
+		// the wall where a door would open stays closed: the player keeps to the tower
+		Assert.False(GameRun.RunUntil(() => Player.instance.transform.position.x < 0f, 6f));
 	}
 
 	[Fact]

@@ -17,6 +17,13 @@ public static class CalendarPath
 	/// <summary>The first of the month before this one: every day of it is past.</summary>
 	public static DateTime LastMonth { get { DateTime m = Today.AddMonths(-1); return new DateTime(m.Year, m.Month, 1); } }
 
+	/// <summary>The level of today, loaded directly, on a new save with nothing bought and the ads plug-in new (AdsRun.Fresh).</summary>
+	public static void StartLevel()
+	{
+		AdsRun.Fresh();
+		GameRun.Start("Level");
+	}
+
 	/// <summary>
 	/// The calendar opens at the last played day's month (CalendarController.Start): as after playing
 	/// a day of that month.
@@ -87,8 +94,7 @@ public class CalendarTests
 	[Fact]
 	public void TheCogOpensTheCalendarAndAnEarlierUnplayedDayIsPlayedFromItsSeedAfterAnAd()
 	{
-		StartPath.ToLevel();	// the title screen starts the ads
-		GameRun.Run(0.5f);
+		AdsRun.ToLevel();	// from the start: the title screen starts the ads
 		List<string> todays = CalendarPath.ChunkNames();
 		DateTime day = CalendarPath.Today.AddDays(-1);
 		if (day.Month != CalendarPath.Today.Month) CalendarPath.LastPlayed(day);
@@ -122,7 +128,7 @@ public class CalendarTests
 	[Fact]
 	public void TheBackButtonClosesTheCalendarAndTheLevelGoesOn()
 	{
-		GameRun.Start("Level");
+		CalendarPath.StartLevel();
 		CalendarPath.Open();
 		Assert.False(Player.instance.AllowInput);
 		CalendarPath.Tap(LevelScene.CalendarBack);
@@ -137,7 +143,7 @@ public class CalendarTests
 	[Fact]
 	public void TheDayStatesDecideThePopUp()
 	{
-		GameRun.Start("Level");
+		CalendarPath.StartLevel();
 		DateTime m = CalendarPath.LastMonth;
 		DateTime unplayed = m.AddDays(1), played = m.AddDays(2), restart = m.AddDays(3);
 		PlayerPrefs.SetInt(CalendarPath.Key(played), 0);
@@ -170,7 +176,7 @@ public class CalendarTests
 	[Fact]
 	public void AFutureDayCannotBeOpened()
 	{
-		GameRun.Start("Level");
+		CalendarPath.StartLevel();
 		DateTime tomorrow = CalendarPath.Today.AddDays(1);
 		// The calendar shows the current month first; a day after it is not built at all.
 		if (tomorrow.Month != CalendarPath.Today.Month) return;
@@ -183,7 +189,7 @@ public class CalendarTests
 	[Fact]
 	public void APlayedDayShowsThePrizeItsSavedValueHolds()
 	{
-		GameRun.Start("Level");
+		CalendarPath.StartLevel();
 		DateTime m = CalendarPath.LastMonth;
 		string[] names = { "none", "bronze", "silver", "gold", "fruit" };
 		for (int value = 0; value <= 4; value++) PlayerPrefs.SetInt(CalendarPath.Key(m.AddDays(value)), value);
@@ -209,7 +215,7 @@ public class CalendarTests
 	[InlineData(4, true, true)]
 	public void SevenDaysInARowOfGoldOrFruitUnlockTheStreakAchievements(int value, bool goingForGold, bool fruitBasket)
 	{
-		GameRun.Start("Level");
+		CalendarPath.StartLevel();
 		DateTime m = CalendarPath.LastMonth;
 		for (int i = 0; i < 7; i++) PlayerPrefs.SetInt(CalendarPath.Key(m.AddDays(i)), value);
 		CalendarPath.LastPlayed(m);
@@ -221,7 +227,7 @@ public class CalendarTests
 	[Fact]
 	public void RestartingADayClearsItsKeysAndBuildsItAgain()
 	{
-		GameRun.Start("Level");
+		CalendarPath.StartLevel();
 		DateTime day = CalendarPath.LastMonth.AddDays(4);
 		string key = CalendarPath.Key(day);
 		PlayerPrefs.SetInt(key, 2);
@@ -245,7 +251,7 @@ public class CalendarTests
 	[Fact]
 	public void TheTvShowsTomorrowsThemeAndTheClockTheTimeLeftToday()
 	{
-		GameRun.Start("Level");
+		CalendarPath.StartLevel();
 		GameRun.Run(0.2f);
 		Tv tv = UnityEngine.Object.FindObjectOfType<Tv>();
 		Assert.NotNull(tv);
@@ -271,7 +277,7 @@ public class CalendarTests
 	[Fact]
 	public void BankedCupsReachingEightGiveAPresentThatTheGiftReveals()
 	{
-		GameRun.Start("Level");
+		CalendarPath.StartLevel();
 		CharacterManager cm = CharacterManager.instance;
 		int characters = cm.unlockedCharacters.Count, selfies = cm.unlockedSelfies.Count;
 		PlayerPrefs.SetInt("bb", 1);	// the bronze cup, as the checkpoint leaves it
@@ -296,7 +302,7 @@ public class CalendarTests
 	[Fact]
 	public void AfterTheFirstPresentEveryEighthCupGivesTheNext()
 	{
-		GameRun.Start("Level");
+		CalendarPath.StartLevel();
 		CharacterManager cm = CharacterManager.instance;
 		Assert.True(cm.AddCups(1));
 		Assert.Equal(8, cm.CurrentCups);
@@ -312,7 +318,7 @@ public class CalendarTests
 	[Fact]
 	public void ACharacterChosenOnTheCharacterScreenIsSavedAndPlaysTheNextLevel()
 	{
-		GameRun.Start("Level");
+		CalendarPath.StartLevel();
 		CharacterManager cm = CharacterManager.instance;
 		cm.unlockCharacterWithIndex(3);	// as a present gives it
 		cm.saveCharactersAndSelfies();
@@ -341,7 +347,7 @@ public class CalendarTests
 	[Fact]
 	public void BuyingACharacterFailsThroughTheStoreAndUnlocksNothing()
 	{
-		GameRun.Start("Level");
+		CalendarPath.StartLevel();
 		CharacterManager cm = CharacterManager.instance;
 		int unlocked = cm.unlockedCharacters.Count;
 		string saved = PlayerPrefs.GetString("ld_unlockedCharacters");

@@ -8,11 +8,11 @@ using Xunit;
 /// Enemies and traps of the level: EnemyInstancer picks the day's enemies, the tile maps spawn them
 /// from the chunks' enemy cells and trap tiles, and each moves and kills by its own code. The tests
 /// play a fixed day from the calendar (Globals.lastPlayedDay, then the Level scene, as the calendar
-/// does), one whose level holds walkers, ghosts, fruit mimics and the saws.
+/// does), one whose level holds cactus walkers, ghosts, a fire skull, fruit mimics and the saws.
 /// </summary>
 public class EnemyTests
 {
-	static readonly DateTime Day = new DateTime(2026, 1, 23);
+	static readonly DateTime Day = new DateTime(2026, 2, 13);
 
 	static Player P { get { return Player.instance; } }
 
@@ -44,14 +44,14 @@ public class EnemyTests
 		Assert.Contains("cactusmed", EnemyInstancer.instance.preselectedEnemies.Select(e => e.name));
 
 		EnemyWalking walker = null;
-		Ghost ghost = null;
+		EnemyFlying skull = null;
 		FruitMimic mimic = null;
 		SawBlade saw = null;
 		Assert.True(GameRun.RunUntil(() => (walker = All<EnemyWalking>().FirstOrDefault(e => e.name.StartsWith("cactus"))) != null
-			&& (ghost = All<Ghost>().FirstOrDefault()) != null
+			&& (skull = All<EnemyFlying>().FirstOrDefault()) != null
 			&& (mimic = All<FruitMimic>().FirstOrDefault(m => m.GetComponent<OnPath>().path != null)) != null
 			&& (saw = All<SawBlade>().FirstOrDefault(b => b.GetComponent<OnPath>().path != null)) != null, 3f), "the day's enemies are not all there");
-		Vector3 ghostAt = ghost.transform.position, sawAt = saw.transform.position;
+		Vector3 skullAt = skull.transform.position, sawAt = saw.transform.position;
 
 		// the walker walks one way, turns at a wall or a ledge, and walks back
 		Assert.True(GameRun.RunUntil(() => walker.grounded && walker.state == EnemyBase.STATE.WALKING, 3f), "the walker does not land");
@@ -66,8 +66,11 @@ public class EnemyTests
 		Assert.True((walker.transform.position.x > x1) == !wasRight && Mathf.Abs(walker.transform.position.x - x1) > 3f, "the walker walks back");
 		Assert.True(walker.transform.localScale.x > 0 == walker.goingRight, "the walker faces its way");
 
-		// the ghost has drifted across at its height, the mimic and the saw are on their paths
-		Assert.True(Mathf.Abs(ghost.transform.position.x - ghostAt.x) > 20f && ghost.transform.position.y == ghostAt.y);
+		// the skull has flown on a slant (and bounced: it stays about its chunk), the mimic and the
+		// saw are on their paths
+		Vector3 flown = skull.transform.position - skullAt;
+		Assert.True(Mathf.Abs(flown.x) > 10f && Mathf.Abs(flown.y) > 10f, "the skull flies: " + flown);
+		Assert.True(Mathf.Abs(skull.CurrentDirection.x) > 0.5f && Mathf.Abs(skull.CurrentDirection.y) > 0.5f);
 		Assert.NotEqual(sawAt, saw.transform.position);
 		Vector2 local = mimic.transform.position - mimic.GetComponent<NewEnemyBase>().originalPosition;
 		RalnozoPath path = mimic.GetComponent<OnPath>().path;
@@ -122,5 +125,30 @@ public class EnemyTests
 		Assert.True(GameRun.RunUntil(() => (ghost = All<Ghost>().FirstOrDefault()) != null && ghost.GetComponent<AppearDisappear>().isVisible(), 3f));
 		P.transform.position = ghost.transform.position;
 		Assert.True(GameRun.RunUntil(() => P.dying, 0.2f), "the ghost does not kill");
+	}
+
+	[Fact]
+	public void ASpringThrowsThePlayerUpAndABlockBreaksWhenHitFromBelow()
+	{
+		PlayDay(Day);
+		Assert.Contains("blocks", EnemyInstancer.instance.preselectedTrapGroups);
+		Rigidbody2D rb = P.GetComponent<Rigidbody2D>();
+
+		// a spring01 tile under the player's feet (the chunks put them on floors)
+		Vector3 p = P.transform.position;
+		GameObject spring = UnityEngine.Object.Instantiate(LevelScene.TilePrefabs["spring01"]);
+		spring.transform.position = new Vector3(p.x - 8f, p.y + 8f, 0f);
+		Assert.True(GameRun.RunUntil(() => rb.velocity.y > 400f, 0.1f), "the spring does not throw");
+		Assert.True(GameRun.RunUntil(() => P.transform.position.y > p.y + 60f, 1f));
+
+		// a block01 of the day's level, hit by the player's head while it jumps
+		BreakBlock block = null;
+		Assert.True(GameRun.RunUntil(() => (block = All<BreakBlock>().FirstOrDefault()) != null, 2f));
+		Vector3 b = block.transform.position;
+		P.transform.position = new Vector3(b.x + 8f, b.y - 16f - 8f - 2f, 0f);
+		rb.velocity = new Vector2(rb.velocity.x, 250f);
+		Assert.True(GameRun.RunUntil(() => !block.col.enabled, 0.2f), "the block does not break");
+		Assert.True(block.leftPart.GetComponent<SpriteRenderer>().enabled && !block.leftPart.GetComponent<Rigidbody2D>().isKinematic);
+		Assert.True(block.leftPart.GetComponent<Rigidbody2D>().velocity.x < 0f && block.rightPart.GetComponent<Rigidbody2D>().velocity.x > 0f);
 	}
 }

@@ -28,6 +28,8 @@ public static class GameRun
 		Engine.SavePath = save ?? Directory.CreateTempSubdirectory("game-save-").FullName;
 		Engine.ServerFolder = server ?? Path.Combine(RepoRoot, "stubs", "server");
 		Engine.Reset();
+		UnityEngine.Random.InitState(0);
+		DG.Tweening.DOTween.defaultTimeScaleIndependent = false;
 		ResetStatics(typeof(Level).Assembly);
 		ResetStatics(typeof(LevelScene).Assembly);
 		Log = new StringWriter();

@@ -82,7 +82,7 @@ public class PlayTests
 		Assert.Equal(1, P.JumpAllowance);
 		StandIn.Engine.QueueTap(Time.unscaledTime);
 		Assert.True(GameRun.RunUntil(() => P.JumpAllowance == 0, 0.2f));
-		Assert.True(P.GetComponent<Rigidbody2D>().velocity.y > 300f, "the double jump gives a new upward push");
+		Assert.Equal(P.jumpVelocity, P.DeltaVelocity.y);  // the double jump's new push (what the step set, before a ceiling stops it)
 		Assert.True(GameRun.RunUntil(() => P.bottomColliding && P.JumpAllowance == 2, 3f), "the player never lands and gets its jumps back");
 
 		Vector3 back = DieOnASpikeAndRespawn();
@@ -107,8 +107,8 @@ public class PlayTests
 		int allowance = P.JumpAllowance;
 		StandIn.Engine.QueueTap(Time.unscaledTime);
 		Assert.True(GameRun.RunUntil(() => P.JumpAllowance < allowance, 0.2f), "no jump off the wall");
-		Assert.Equal(-dir, Mathf.Sign(P.GetComponent<Rigidbody2D>().velocity.x));
-		Assert.True(P.GetComponent<Rigidbody2D>().velocity.y > 300f);
+		Assert.Equal(-dir * P.HorizontalVelocity, P.DeltaVelocity.x);
+		Assert.Equal(P.jumpVelocity, P.DeltaVelocity.y);
 	}
 
 	[Fact]
@@ -161,6 +161,20 @@ public class PlayTests
 		Assert.Equal(3, PlayerPrefs.GetInt(Day, -1));      // gold: fruit is left in the level
 		Assert.Equal(1, PlayerPrefs.GetInt("gb", 0));
 		Assert.Contains("trophy reached: Gold", GameRun.Log.ToString());
+	}
+
+	[Fact]
+	public void TheTutorialHintSlidesInOnTheFirstPlayOnly()
+	{
+		StartLevel();
+		Tutorial hint = UnityEngine.Object.FindObjectOfType<Tutorial>();
+		GameRun.Run(1.2f);
+		Assert.Equal(50f, hint.transform.position.x, 1);
+		Assert.Equal(1, PlayerPrefs.GetInt("first_play", 0));
+
+		StandIn.Engine.Shutdown();               // the run ends (the prefs are saved), and the next one
+		StartLevel(StandIn.Engine.SavePath);
+		Assert.Null(UnityEngine.Object.FindObjectOfType<Tutorial>());
 	}
 
 	static Trophy LevelTrophy()

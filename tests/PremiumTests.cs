@@ -4,8 +4,11 @@ using UnityEngine.Purchasing;
 using UnityEngine;
 using Xunit;
 
-public class PremiumTests
+public class PremiumTests : IDisposable
 {
+	// nothing marked owned here reaches the next test
+	public void Dispose() { TestStore.Clear(); }
+
 	const string RemoveAds = "com.ralnozo.leapday.newremoveads";
 	static readonly string Subscription = GameServices.GetSubscriptionID(PremiumSubscription.Type.WEEKLY);
 
@@ -96,53 +99,62 @@ public class PremiumTests
 	[Theory]
 	[InlineData(true)]
 	[InlineData(false)]
-	public void AnActiveSubscriptionDoublesCupsAndOpensTheVIPRoom(bool owned)
+	public void AnActiveSubscriptionDoublesCupsAndOpensTheVIPRoomAndTheSpecialCharacters(bool owned)
 	{
 		AdsRun.ToLevel(Owned(owned, Subscription));
 		Assert.Equal(owned, PremiumSubscription.IsPrefsSubscriptionActive());
 		Assert.Equal(owned ? PremiumStatus.State.VIP_SUBSCRIPTION : PremiumStatus.State.BASIC, PremiumStatus.GetCurrentPremiumState());
 		Assert.Equal(owned, AdsManager.instance.AreAdsRemoved());
 
-		Assert.Equal(owned ? 2 : 1, ScoringSystem.GetTrophyMultiplier());
+		// a player with a cup already, who has just earned the bronze cup at a checkpoint: the calendar banks it
+		CharacterManager cm = CharacterManager.instance;
+		cm.AddJustCups(1);
+		PlayerPrefs.SetInt("bb", 1);
+		CalendarPath.Open();
+		Assert.Equal(2, PlayerPrefs.GetInt("bb"));
+		Assert.Equal(owned ? 3 : 2, cm.CurrentCups);
 
 		int vipRooms = 0;
 		foreach (Level.CHUNK_DEF def in Level.instance.levelChunks) if (def.bonusRoom == Level.BONUS_ROOM.VIP_ROOM) vipRooms++;
 		Assert.Equal(owned ? 3 : 0, vipRooms);
+
+		List<CharacterManager.CharacterPack> special = cm.GetSpecialCharacters();
+		Assert.NotEmpty(special);
+		foreach (CharacterManager.CharacterPack pack in special) Assert.Equal(owned, !cm.IsCharacterLock(pack));
 	}
 
 	[Theory]
 	[InlineData(true)]
 	[InlineData(false)]
-	public void ALockedPastDayAsksForAnAdUnlessAdsAreRemoved(bool owned)
+	public void APastDayNeverPlayedAsksForAnAdUnlessAdsAreRemoved(bool owned)
 	{
-		// a day of this month before today, never played (on the 1st there is none in view)
-		DateTime day = CalendarPath.Today.AddDays(-1);
-		if (day.Month != CalendarPath.Today.Month) return;
-
 		AdsRun.ToLevel(Owned(owned, RemoveAds));
+		DateTime day = CalendarPath.LastMonth.AddDays(1);
+		CalendarPath.LastPlayed(CalendarPath.LastMonth);
 		CalendarPath.Open();
 		CalendarPath.TapDay(day);
 		Assert.Equal(owned ? "PopupNormal" : "PopupUnlock", CalendarPath.Popup());
 	}
 
-	[Theory]
-	[InlineData(true)]
-	[InlineData(false)]
-	public void ACharacterIsUnlockedOnlyWhenTheStoreReportsItBought(bool owned)
+	[Fact]
+	public void ACharacterTheStoreReportsBoughtIsUnlocked()
 	{
 		AdsRun.ToLevel();
 		CharacterManager cm = CharacterManager.instance;
-		int index = cm.characterPacks.FindIndex(p => !string.IsNullOrEmpty(p.iapName));
-		Assert.True(index > 0, "no character is sold");
-		string iap = cm.characterPacks[index].iapName;
-		Assert.DoesNotContain(index, cm.unlockedCharacters);
+		List<int> sold = new List<int>();
+		for (int i = 0; i < cm.characterPacks.Count; i++) if (!string.IsNullOrEmpty(cm.characterPacks[i].iapName)) sold.Add(i);
+		Assert.True(sold.Count >= 2, "no characters are sold");
+		int bought = sold[0], other = sold[1];
+		Assert.DoesNotContain(bought, cm.unlockedCharacters);
 
-		if (owned) TestStore.MarkOwned(iap);      // the store reports the purchase
-		else GameServices.PurchaseInApp(iap);     // what the character screen's Buy asks; the store refuses
+		TestStore.MarkOwned(cm.characterPacks[bought].iapName);
 		GameRun.Run(0.5f);
 
-		Assert.Equal(owned, cm.unlockedCharacters.Contains(index));
-		Assert.Equal(owned, new List<string>(PlayerPrefs.GetString("ld_unlockedCharacters").Split('#')).Contains(index.ToString()));
-		Assert.Equal(owned ? 0 : 1, AdsRun.Count("[iap] Purchase failed: " + iap + ","));
+		Assert.Contains(bought, cm.unlockedCharacters);
+		Assert.Contains(bought.ToString(), PlayerPrefs.GetString("ld_unlockedCharacters").Split('#'));
+		Assert.DoesNotContain(other, cm.unlockedCharacters);
+		// a character is no remove-ads or subscription purchase
+		Assert.False(AdsManager.instance.AreAdsRemoved());
+		Assert.False(PremiumSubscription.IsPrefsSubscriptionActive());
 	}
 }

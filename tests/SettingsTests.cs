@@ -72,6 +72,30 @@ public class SettingsTests
 		Assert.Null(SettingsPath.Toggle("AutoCheckpoints"));
 	}
 
+	[Fact]
+	public void WithAdsRemovedTheAutoCheckpointToggleSwitchesTheCheckpointMode()
+	{
+		UnityEngine.Purchasing.TestStore.Clear();
+		UnityEngine.Purchasing.TestStore.MarkOwned(GameServices.GetRemoveAdsProductID(GameServices.RemoveAdsIDs.OLD_ID));
+		try
+		{
+			GameRun.Start("Level");
+			CalendarPath.Open();
+			// the first calendar after the purchase asks for the mode once
+			Assert.True(GameRun.RunUntil(() => UnityEngine.Object.FindObjectOfType<CalendarPopUpCheckpointMode>() != null, 2f));
+			CalendarPath.Tap(LevelScene.CheckpointModeFree);
+			Assert.Equal(PremiumCheckpoint.MODE.FREE, PremiumCheckpoint.CURRENT_MODE);
+			CalendarPath.Tap(LevelScene.CalendarSettingsButton);
+			Assert.Equal("PopupSettings", CalendarPath.Popup());
+			Assert.True(SettingsPath.Toggle("AutoCheckpoints").ToggleDown);
+			CalendarPath.Tap(LevelScene.SettingsCheckpointButton);
+			Assert.Equal(PremiumCheckpoint.MODE.AUTO, PremiumCheckpoint.CURRENT_MODE);
+			Assert.Equal(1, PlayerPrefs.GetInt(PremiumCheckpoint.CHECKPOINT_MODE_KEY));
+			Assert.False(SettingsPath.Toggle("AutoCheckpoints").ToggleDown);
+		}
+		finally { UnityEngine.Purchasing.TestStore.Clear(); }
+	}
+
 	// ------------------------------------------------------------------ J17: the code keyboard
 	[Fact]
 	public void TenTapsOpenTheKeyboardAndTheTypedCodeRuns()
@@ -143,6 +167,21 @@ public class SettingsTests
 		Assert.Equal(32, PlayerPrefs.GetInt("currentCups"));
 		SettingsPath.Code("level151");
 		Assert.Equal(4, PlayerPrefs.GetInt("currentLevel"));
+	}
+
+	[Fact]
+	public void TheOldPremiumCodesOnlyAskTheStoreWhichFails()
+	{
+		GameRun.Start("Level");
+		SettingsPath.Open();
+		SettingsPath.Code("testoldpremium");
+		SettingsPath.Code("testoldpremiumdiscount");
+		GameRun.Run(0.5f);
+		string log = GameRun.Log.ToString();
+		Assert.Contains("[Store] purchase " + GameServices.GetRemoveAdsProductID(GameServices.RemoveAdsIDs.OLD_ID) + " failed", log);
+		Assert.Contains("[Store] purchase " + GameServices.GetRemoveAdsProductID(GameServices.RemoveAdsIDs.OLD_ID_DISCOUNT) + " failed", log);
+		Assert.False(AdsManager.instance.AreAdsRemoved());
+		Assert.Equal(PremiumCheckpoint.MODE.NONE, PremiumCheckpoint.CURRENT_MODE);
 	}
 
 	[Fact]

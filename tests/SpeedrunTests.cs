@@ -188,6 +188,30 @@ public class SpeedrunTests
 		Assert.False(Speedrun.HaveRecord(Globals.lastPlayedDay));
 	}
 
+	/// <summary>
+	/// A day resumed at a checkpoint with no saved time cannot be timed; the open calendar's speedrun
+	/// button clears the day's checkpoint and fruit and starts it again from the bottom, timed.
+	/// </summary>
+	[Fact]
+	public void TheCalendarsSpeedrunRestartStartsTheDayAgainTimed()
+	{
+		string save = NewSave();
+		StartLevel(save);
+		PlayerPrefs.SetInt(Day + "c", 5);
+		PlayerPrefs.SetInt(Day + "f", 3);
+		PlayerPrefs.Save();
+		StartLevel(save);
+		CalendarPath.Open();
+		int after = GameRun.Log.ToString().Length;
+		CalendarPath.Tap(LevelScene.SpeedrunRestartAt);
+		Assert.True(CalendarPath.LevelBuiltFor(Globals.lastPlayedDay, after), "the level is not built again");
+		Assert.False(PlayerPrefs.HasKey(Day + "c"));
+		Assert.False(PlayerPrefs.HasKey(Day + "f"));
+		GameRun.Run(1f);
+		Race(1f);
+		Assert.NotEqual("00:00:00", TimerText);
+	}
+
 	static int Count(string text, string part)
 	{
 		int n = 0;

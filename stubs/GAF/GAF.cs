@@ -18,6 +18,8 @@ namespace GAF.Core
 		public float length = 2f;
 		// As the clip's "play automatically" setting: play() once on Start.
 		public bool playAutomatically = true;
+		// As the clip's "ignore time scale" setting: it plays on while the game is paused.
+		public bool ignoreTimeScale;
 
 		public event Action<IGAFMovieClip> on_stop_play;
 
@@ -38,7 +40,7 @@ namespace GAF.Core
 		void Update()
 		{
 			if (!playing) return;
-			remaining -= Time.deltaTime;
+			remaining -= ignoreTimeScale ? Time.unscaledDeltaTime : Time.deltaTime;
 			if (remaining > 0.0001f) return;
 			playing = false;
 			if (on_stop_play != null) on_stop_play(this);

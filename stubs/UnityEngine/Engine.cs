@@ -725,7 +725,9 @@ namespace StandIn
 		static List<GameObject> HitColliders(Vector2 screen)
 		{
 			List<GameObject> hits = new List<GameObject>();
+			// Mouse events go through every camera; the one drawn last (highest depth) covers the others
 			Camera cam = Camera.main;
+			foreach (Camera c in Object.FindObjectsOfType<Camera>()) if (c.enabled && c.targetTexture == null && (cam == null || c.depth > cam.depth)) cam = c;
 			if (cam == null) return hits;
 			Vector3 w = cam.ScreenToWorldPoint(new Vector3(screen.x, screen.y, 0f));
 			foreach (Collider2D c in Object.FindObjectsOfType<Collider2D>())
