@@ -11,11 +11,12 @@ using UnityEngine.UI;
 public static partial class LevelScene
 {
 	// Screen points (pixels) of the VIP pop-ups' buttons; every pop-up has them in the same places,
-	// below the no-ads banner (which comes down from the top after an interstitial).
-	public static readonly Vector2 VipFreeTrialButton = new Vector2(540f, 900f);
-	public static readonly Vector2 VipMonthlyButton = new Vector2(540f, 700f);
-	public static readonly Vector2 VipYearlyButton = new Vector2(540f, 500f);
-	public static readonly Vector2 VipInfoButton = new Vector2(540f, 300f);
+	// below the no-ads banner (which comes down from the top after an interstitial) and clear of the
+	// default tap point (540,300).
+	public static readonly Vector2 VipFreeTrialButton = new Vector2(540f, 950f);
+	public static readonly Vector2 VipMonthlyButton = new Vector2(540f, 780f);
+	public static readonly Vector2 VipYearlyButton = new Vector2(540f, 610f);
+	public static readonly Vector2 VipInfoButton = new Vector2(540f, 440f);
 	public static readonly Vector2 VipCloseButton = new Vector2(540f, 120f);
 
 	public static VIPUpsellManager VipUpsell;

@@ -10,15 +10,10 @@ using Xunit;
 /// <summary>Helpers for the ad and purchase tests.</summary>
 public static class AdsRun
 {
-	/// <summary>
-	/// A new start: no product owned, and the ads plug-in as a new process has it (its client and
-	/// events are the plug-in's statics, which the game's reset does not reach).
-	/// </summary>
+	/// <summary>A new start: no product owned.</summary>
 	public static void Fresh()
 	{
 		TestStore.Clear();
-		foreach (FieldInfo f in typeof(EasyMobile.Advertising).GetFields(BindingFlags.Static | BindingFlags.NonPublic))
-			if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, null);
 	}
 
 	public static int Count(string text)
@@ -157,6 +152,7 @@ public class AdsTests
 		Assert.Contains("ld_unlockedCharacters@", saveA);
 
 		string saveB = Device(new Dictionary<string, int> { { d1, 1 }, { d2, 4 }, { d3, 2 } }, 7);
+		Assert.Contains(d1 + "#1", saveB);
 		// device B hears of the cloud copy A uploaded
 		PlayerPrefsUtil.instance.ProcessLoaded1(saveA);
 
@@ -169,7 +165,11 @@ public class AdsTests
 		Assert.DoesNotContain("5", locked);
 		Assert.DoesNotContain("7", locked);
 		Assert.Equal(unlocked.Count, new HashSet<string>(unlocked).Count);
-		// the character lists the game reads follow the merge
+		// the character lists the game reads follow the merge, and B's next upload holds it
 		Assert.Contains(5, CharacterManager.instance.unlockedCharacters);
+		PlayerPrefsUtil.Save();
+		string merged = Uploaded();
+		Assert.Contains(d1 + "#3", merged);
+		Assert.Contains(d3 + "#2", merged);
 	}
 }

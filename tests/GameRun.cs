@@ -32,6 +32,9 @@ public static class GameRun
 		DG.Tweening.DOTween.defaultTimeScaleIndependent = false;
 		ResetStatics(typeof(Level).Assembly);
 		ResetStatics(typeof(LevelScene).Assembly);
+		// the ads plug-in's client and events are its statics, as a new process has them
+		foreach (FieldInfo f in typeof(EasyMobile.Advertising).GetFields(BindingFlags.Static | BindingFlags.NonPublic))
+			if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, null);
 		Log = new StringWriter();
 		Console.SetOut(Log);
 		Program.RegisterScenes();

@@ -106,6 +106,11 @@ public class PremiumTests : IDisposable
 		Assert.Equal(owned ? PremiumStatus.State.VIP_SUBSCRIPTION : PremiumStatus.State.BASIC, PremiumStatus.GetCurrentPremiumState());
 		Assert.Equal(owned, AdsManager.instance.AreAdsRemoved());
 
+		// the VIP rooms at checkpoints 5, 10 and 15
+		int vipRooms = 0;
+		foreach (Level.CHUNK_DEF def in Level.instance.levelChunks) if (def.bonusRoom == Level.BONUS_ROOM.VIP_ROOM) vipRooms++;
+		Assert.Equal(owned ? 3 : 0, vipRooms);
+
 		// a player with a cup already, who has just earned the bronze cup at a checkpoint: the calendar banks it
 		CharacterManager cm = CharacterManager.instance;
 		cm.AddJustCups(1);
@@ -114,10 +119,7 @@ public class PremiumTests : IDisposable
 		Assert.Equal(2, PlayerPrefs.GetInt("bb"));
 		Assert.Equal(owned ? 3 : 2, cm.CurrentCups);
 
-		int vipRooms = 0;
-		foreach (Level.CHUNK_DEF def in Level.instance.levelChunks) if (def.bonusRoom == Level.BONUS_ROOM.VIP_ROOM) vipRooms++;
-		Assert.Equal(owned ? 3 : 0, vipRooms);
-
+		// the subscribers' characters
 		List<CharacterManager.CharacterPack> special = cm.GetSpecialCharacters();
 		Assert.NotEmpty(special);
 		foreach (CharacterManager.CharacterPack pack in special) Assert.Equal(owned, !cm.IsCharacterLock(pack));
@@ -132,6 +134,9 @@ public class PremiumTests : IDisposable
 		DateTime day = CalendarPath.LastMonth.AddDays(1);
 		CalendarPath.LastPlayed(CalendarPath.LastMonth);
 		CalendarPath.Open();
+		// the first calendar with ads removed asks for the checkpoint mode
+		Assert.Equal(owned, UnityEngine.Object.FindObjectOfType<CalendarPopUpCheckpointMode>() != null);
+		if (owned) CalendarPath.Tap(LevelScene.CheckpointModeFree);
 		CalendarPath.TapDay(day);
 		Assert.Equal(owned ? "PopupNormal" : "PopupUnlock", CalendarPath.Popup());
 	}
