@@ -81,7 +81,6 @@ public static partial class LevelScene
 
 	static partial void CalendarObjects(Level level)
 	{
-		CalendarKit.CharacterData();
 		IngameCog cog = CalendarKit.LevelViewParts();
 		CalendarKit.TvAndSign(level);
 		if (PlayerObject != null && PlayerObject.GetComponent<SpecialCharactersController>() == null)
@@ -192,35 +191,6 @@ public static partial class LevelScene
 		static LeapDay.Button PopupButton(Transform popup, string name, Vector2 screen, UnityAction action, float w = 60f, float h = 30f)
 		{
 			return Button(popup, name, View(screen, -1f), w, h, action);
-		}
-
-		// ---------------------------------------------------------- characters
-		/// <summary>
-		/// What the character screen reads of the packs and the start does not set: the running frames
-		/// (CharSelectButton shows frame 5) and the store products of the characters (the products
-		/// GameServices lists that are neither remove-ads nor subscriptions, in order, for the
-		/// characters after the first). Only empty values are filled. The manager's
-		/// CharacterSubscription is added if it has none.
-		/// </summary>
-		public static void CharacterData()
-		{
-			CharacterManager cm = CharacterManager.instance != null ? CharacterManager.instance : Managers.Characters;
-			if (cm == null || cm.characterPacks == null) return;
-			List<string> products = new List<string>();
-			foreach (string id in GameServices.Products.Split(';'))
-			{
-				if (id.Length > 0 && !GameServices.IsRemoveAdsID(id) && !GameServices.IsSubscriptionID(id)) products.Add(id);
-			}
-			for (int i = 0; i < cm.characterPacks.Count; i++)
-			{
-				CharacterManager.CharacterPack pack = cm.characterPacks[i];
-				if (pack.runningAnim == null || pack.runningAnim.Count < 8)
-				{
-					pack.runningAnim = new List<Sprite>(Frames(pack.characterName + "_run", 8));
-				}
-				if (string.IsNullOrEmpty(pack.iapName) && i >= 1 && i - 1 < products.Count) pack.iapName = products[i - 1];
-			}
-			if (cm.GetComponent<CharacterSubscription>() == null) cm.gameObject.AddComponent<CharacterSubscription>();
 		}
 
 		// ---------------------------------------------------------- level view

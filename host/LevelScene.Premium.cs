@@ -1,6 +1,6 @@
 // Level scene, premium part: the VIP upsell pop-ups (VIPUpsellManager, handed to AdsManager, with
-// the info pop-up and an upsell pop-up, each with its plan buttons), the subscribers' special
-// characters, and the screen log of the VIP pop-ups.
+// the info pop-up and an upsell pop-up, each with its plan buttons), and the screen log of the VIP
+// pop-ups.
 using System;
 using System.Collections.Generic;
 using StandIn;
@@ -24,36 +24,6 @@ public static partial class LevelScene
 	static partial void PremiumObjects(Level level)
 	{
 		BuildVIPUpsell();
-		SpecialCharacters(CharacterManager.instance != null ? CharacterManager.instance : Managers.Characters);
-	}
-
-	/// <summary>
-	/// The subscribers' characters (CharacterSubscription unlocks them while the subscription is
-	/// held; without it each also opens after its count of days reaching the top), after the plain
-	/// ones, their ids their places in the list. Added once, if the character manager has none.
-	/// </summary>
-	static void SpecialCharacters(CharacterManager cm)
-	{
-		if (cm == null || cm.GetSpecialCharacters().Count > 0) return;
-		string[] names = { "superyolk", "robotyolk", "muscleyolk" };
-		SpecialCharactersController.SpecialCharacter[] kinds = {
-			SpecialCharactersController.SpecialCharacter.SUPER_YOLK,
-			SpecialCharactersController.SpecialCharacter.ROBOT_YOLK,
-			SpecialCharactersController.SpecialCharacter.MUSCLE_YOLK };
-		for (int i = 0; i < names.Length; i++)
-		{
-			CharacterManager.CharacterPack pack = Managers.NewCharacter(names[i], cm.characterPacks.Count);
-			pack.isSpecialCharacter = true;
-			pack.showOnSubscriptionEnabled = true;
-			pack.specialCharacter = kinds[i];
-			pack.unlockData.prefsKey = "special_" + names[i] + "_days";
-			pack.unlockData.daysUnlock = 30;
-			cm.characterPacks.Add(pack);
-		}
-		if (cm.GetComponent<CharacterSubscription>() == null) cm.gameObject.AddComponent<CharacterSubscription>();
-		cm.InitSpecialCharactersUnlockDays();
-		// once the scene is awake: the lists read again, which runs the subscription's check (locked or granted)
-		new GameObject("SpecialCharactersCheck").AddComponent<CharactersCheck>();
 	}
 
 	/// <summary>
@@ -156,15 +126,5 @@ public class PremiumScreenLog : MonoBehaviour
 			}
 			Console.WriteLine("[screen] VIP pop-up " + popup.upsellType + (now ? " shown: tap " + buttons : " closed"));
 		}
-	}
-}
-
-/// <summary>Reads the character lists again once the scene has woken (CharacterManager.checkIfUpdated, whose event runs CharacterSubscription's check).</summary>
-public class CharactersCheck : MonoBehaviour
-{
-	void Start()
-	{
-		CharacterManager.instance.checkIfUpdated();
-		Destroy(gameObject);
 	}
 }

@@ -30,13 +30,6 @@ public static class Managers
 	public static LeaderboardManager Leaderboard;
 	public static IAPurchaser Purchaser;
 
-	/// <summary>Called with the new CharacterManager once its plain characters, selfies and frames are set (add packs, presents, special characters).</summary>
-	public static Action<CharacterManager> SetUpCharacters;
-	/// <summary>Called with the new LeaderboardManager (its entry prefab and pool, another file); its file is Resources/leaderboard.* if there is one.</summary>
-	public static Action<LeaderboardManager> SetUpLeaderboard;
-	/// <summary>Called with the new AdsManager (its VIP upsell manager).</summary>
-	public static Action<AdsManager> SetUpAds;
-
 	/// <summary>Plain characters (ids 0..n-1) and selfies: three a character, 168 in all, as the selfie ids the code adds (up to #167) need.</summary>
 	public const int CHARACTERS = 56;
 	public const int SELFIES_PER_CHARACTER = 3;
@@ -76,7 +69,6 @@ public static class Managers
 		if (Ads == null)
 		{
 			Ads = Root<AdsManager>("AdsManager");
-			if (SetUpAds != null) SetUpAds(Ads);
 		}
 		if (Updates == null) Updates = Root<UpdateChecker>("UpdateChecker");
 		if (BonusRooms == null) BonusRooms = Root<BonusRoomChecker>("BonusRoomChecker");
@@ -128,6 +120,14 @@ public static class Managers
 		cm.defaultBeamFrames = Frames("beam", 3);
 		cm.characterPacks = new List<CharacterManager.CharacterPack>();
 		for (int i = 0; i < CHARACTERS; i++) cm.characterPacks.Add(NewCharacter("character" + i.ToString("00"), i));
+		// the characters after the first are sold: the store products that are neither remove-ads
+		// nor subscriptions, in order
+		List<string> products = new List<string>();
+		foreach (string id in GameServices.Products.Split(';'))
+			if (id.Length > 0 && !GameServices.IsRemoveAdsID(id) && !GameServices.IsSubscriptionID(id)) products.Add(id);
+		for (int i = 1; i < CHARACTERS && i - 1 < products.Count; i++) cm.characterPacks[i].iapName = products[i - 1];
+		SpecialCharacters(cm);
+		cm.gameObject.AddComponent<CharacterSubscription>();
 		cm.selfieShots = new List<CharacterManager.SelfieShot>();
 		for (int i = 0; i < CHARACTERS * SELFIES_PER_CHARACTER; i++)
 		{
@@ -137,8 +137,31 @@ public static class Managers
 			cm.selfieShots.Add(shot);
 		}
 		cm.presentList = new List<CharacterManager.Present>();
-		if (SetUpCharacters != null) SetUpCharacters(cm);
 		return cm;
+	}
+
+	/// <summary>
+	/// The subscribers' characters (CharacterSubscription unlocks them while the subscription is
+	/// held; without it each also opens after its count of days reaching the top), after the plain
+	/// ones, their ids their places in the list.
+	/// </summary>
+	static void SpecialCharacters(CharacterManager cm)
+	{
+		string[] names = { "superyolk", "robotyolk", "muscleyolk" };
+		SpecialCharactersController.SpecialCharacter[] kinds = {
+			SpecialCharactersController.SpecialCharacter.SUPER_YOLK,
+			SpecialCharactersController.SpecialCharacter.ROBOT_YOLK,
+			SpecialCharactersController.SpecialCharacter.MUSCLE_YOLK };
+		for (int i = 0; i < names.Length; i++)
+		{
+			CharacterManager.CharacterPack pack = NewCharacter(names[i], cm.characterPacks.Count);
+			pack.isSpecialCharacter = true;
+			pack.showOnSubscriptionEnabled = true;
+			pack.specialCharacter = kinds[i];
+			pack.unlockData.prefsKey = "special_" + names[i] + "_days";
+			pack.unlockData.daysUnlock = 30;
+			cm.characterPacks.Add(pack);
+		}
 	}
 
 	static List<Sprite> Frames(string name, int count)
@@ -159,7 +182,8 @@ public static class Managers
 		foreach (FieldInfo f in typeof(CharacterManager.CharacterPack).GetFields(BindingFlags.Instance | BindingFlags.Public))
 		{
 			if (f.FieldType == typeof(Sprite)) f.SetValue(pack, Blank(name + "_" + f.Name));
-			else if (f.FieldType == typeof(List<Sprite>)) f.SetValue(pack, Frames(name + "_" + f.Name, 1));
+			// the character screen's button shows the sixth running frame
+			else if (f.FieldType == typeof(List<Sprite>)) f.SetValue(pack, Frames(name + "_" + f.Name, f.Name == "runningAnim" ? 8 : 1));
 			else if (f.FieldType == typeof(CharacterManager.CharacterPack.RobotHeadAnim))
 			{
 				CharacterManager.CharacterPack.RobotHeadAnim anim = new CharacterManager.CharacterPack.RobotHeadAnim();
@@ -183,7 +207,6 @@ public static class Managers
 		// the leaderboard file the game ships (Resources/leaderboard.*), as the scene's field held it; empty if there is none
 		lm.leaderboardFile = Resources.Load<TextAsset>("leaderboard") ?? new TextAsset("");
 		lm.entriesPoolNumber = 0;
-		if (SetUpLeaderboard != null) SetUpLeaderboard(lm);
 		return lm;
 	}
 

@@ -76,7 +76,7 @@ public class SettingsTests
 	public void WithAdsRemovedTheAutoCheckpointToggleSwitchesTheCheckpointMode()
 	{
 		UnityEngine.Purchasing.TestStore.Clear();
-		UnityEngine.Purchasing.TestStore.MarkOwned(GameServices.GetRemoveAdsProductID(GameServices.RemoveAdsIDs.OLD_ID));
+		UnityEngine.Purchasing.TestStore.MarkOwned(GameServices.GetRemoveAdsProductID(GameServices.RemoveAdsIDs.NEW_ID));
 		try
 		{
 			GameRun.Start("Level");
