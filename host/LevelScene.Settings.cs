@@ -2,7 +2,8 @@
 // music, sound, haptic and auto-checkpoint toggles, the hidden code keyboard (KeyboardPopup) and the
 // hidden debug switch (DebugOnOff); the debug panel (SwitchDebugButtonCanvas pages); the review
 // request manager; the screenshot share (ShareScreen, ShareScreenButton, the selfie button and its
-// pause overlay); a text that follows the language (LanguageModify).
+// pause overlay, the trophy's and the clock's share icons made buttons); a text that follows the
+// language (LanguageModify).
 using System.Collections.Generic;
 using StandIn;
 using UnityEngine;
@@ -21,8 +22,8 @@ public static partial class LevelScene
 	public static readonly Vector2 SettingsCodeButton = new Vector2(480f, 1450f);
 	/// <summary>The pop-up's bottom line: a hold of more than 5 s opens the debug panel.</summary>
 	public static readonly Vector2 SettingsDebugHold = new Vector2(540f, 520f);
-	/// <summary>The calendar's settings button (its view's lower left; back is in the middle, info at the right).</summary>
-	public static readonly Vector2 CalendarSettingsButton = new Vector2(120f, 150f);
+	/// <summary>The calendar's settings button, in its view's bottom row (left to right: speedrun restart, settings, back, info).</summary>
+	public static readonly Vector2 CalendarSettingsButton = new Vector2(300f, 150f);
 
 	// The debug panel (screen-pixel UI): one switch a row from the top, page arrows and close at the bottom.
 	public static readonly SwitchDebugButtonCanvas.TYPE[] DebugPage1 = {
@@ -359,10 +360,20 @@ public static partial class LevelScene
 public class SettingsScreenLog : MonoBehaviour
 {
 	bool share, debug;
-	GameObject page;
+	GameObject page, settings;
 
 	void LateUpdate()
 	{
+		GameObject open = CalendarController.instance != null ? CalendarController.instance.currentPopup : null;
+		if (open != null && open != settings && open.name.StartsWith("PopupSettings"))
+		{
+			string s = "";
+			foreach (TogglePrefs t in open.GetComponentsInChildren<TogglePrefs>())
+				s += (s.Length > 0 ? ", " : "") + t.name + (t.GetComponent<LeapDay.Button>().ToggleDown ? " off" : " on");
+			System.Console.WriteLine("[screen] settings: " + s + "; ten taps on the title at " + At(LevelScene.SettingsCodeButton) + " open the code keyboard");
+		}
+		settings = open;
+
 		bool nowShare = LevelScene.ShareButtons != null && LevelScene.ShareButtons.IsOpen();
 		if (nowShare != share)
 		{
