@@ -212,8 +212,11 @@ namespace UnityEngine
 					return nc;
 				}
 			}
-			// plain serializable class (inspector data, UnityEvent, ...): deep copy; anything else is shared
-			if (t.IsDefined(typeof(SerializableAttribute), false) || t.Namespace == "UnityEngine" || t.Namespace == "UnityEngine.Events" || t.Namespace == "UnityEngine.UI")
+			// plain serializable class (inspector data, UnityEvent, ...) or a script's own plain object
+			// (the engine gives each copy its own, as its field initializer makes it): deep copy;
+			// anything else (a tween, a system object) is shared
+			if (t.IsDefined(typeof(SerializableAttribute), false) || t.Namespace == "UnityEngine" || t.Namespace == "UnityEngine.Events" || t.Namespace == "UnityEngine.UI"
+				|| (t.Assembly != typeof(Cloner).Assembly && t.Assembly != typeof(object).Assembly && !(t.Namespace != null && t.Namespace.StartsWith("System"))))
 			{
 				if ((t.Namespace != null && t.Namespace.StartsWith("System")) || v is YieldInstruction || v is WWW) return v;
 				object n = RuntimeHelpers.GetUninitializedObject(t);
