@@ -32,5 +32,18 @@ public static class IntroScene
 		timed.duration = START_DELAY;
 		timed.playOnEnable = true;
 		timed.targetEvent.AddListener(Intro.startAnim);
+		clip.AddComponent<IntroSoundLog>();
+	}
+}
+
+/// <summary>Nothing is heard: prints each sound the intro starts (its timed sound sequence), with the time since the scene began.</summary>
+public class IntroSoundLog : MonoBehaviour
+{
+	void LateUpdate()
+	{
+		if (SoundManager.instance == null) return;
+		foreach (AudioSource source in SoundManager.instance.GetComponentsInChildren<AudioSource>())
+			if (source.isPlaying && source.time == 0f && source.clip != null)
+				System.Console.WriteLine("[sound] " + source.clip.name + " at " + Time.timeSinceLevelLoad.ToString("0.00") + "s");
 	}
 }
