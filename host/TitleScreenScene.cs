@@ -18,8 +18,8 @@ public static class TitleScreenScene
 	public const float CLIP_LENGTH = 2f;
 	public const float BUTTON_X = 540f, BUTTON_Y = 700f, SECOND_Y = 520f;
 	public const float BUTTON_W = 400f, BUTTON_H = 160f;
-	public const string PRIVACY_URL = "http://www.ralnozo.com/privacy/";
-	public const string TERMS_URL = "http://www.ralnozo.com/terms/";
+	public const string PRIVACY_URL = "https://example.com/privacy";
+	public const string TERMS_URL = "https://example.com/terms";
 
 	public static TitleScreen Title;
 	public static GameObject Loop;
@@ -69,7 +69,7 @@ public static class TitleScreenScene
 		Title.dateCheckPopUp = date.gameObject;
 
 		CalendarPopUpCheckVersion version = PopUp<CalendarPopUpCheckVersion>(prefabs, background, "VersionCheckPopUp");
-		version.androidURL = "https://play.google.com/store/apps/developer?id=Ralnozo";
+		version.androidURL = "https://example.com/update";
 		SpriteButton(version, "Update", BUTTON_Y, version.GoToUpdatePage);
 		SpriteButton(version, "Cancel", SECOND_Y, version.Cancel);
 		Title.versionCheckPopUp = version.gameObject;

@@ -53,7 +53,7 @@ public static class AdsRun
 			Directory.CreateDirectory(Path.GetDirectoryName(to));
 			File.Copy(file, to);
 		}
-		File.WriteAllText(Path.Combine(dir, "config.example", "dev", "leapday", "admob_config.xml"), config);
+		File.WriteAllText(Directory.GetFiles(dir, "admob_config.xml", SearchOption.AllDirectories)[0], config);
 		return dir;
 	}
 }

@@ -9,7 +9,7 @@ public class PremiumTests : IDisposable
 	// nothing marked owned here reaches the next test
 	public void Dispose() { TestStore.Clear(); }
 
-	const string RemoveAds = "com.ralnozo.leapday.newremoveads";
+	static readonly string RemoveAds = GameServices.GetRemoveAdsProductID(GameServices.RemoveAdsIDs.NEW_ID);
 	static readonly string Subscription = GameServices.GetSubscriptionID(PremiumSubscription.Type.WEEKLY);
 
 	static string[] Owned(bool owned, string id) { return owned ? new[] { id } : new string[0]; }

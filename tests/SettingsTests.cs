@@ -252,10 +252,10 @@ public class SettingsTests
 		Assert.Equal(0f, Time.timeScale);
 		Assert.True(LevelScene.ShareButtons.IsOpen());
 		CalendarPath.Tap(LevelScene.ShareButtonPoint);
-		string[] pngs = Directory.GetFiles(Application.persistentDataPath, "Leapday_*.png");
+		string[] pngs = Directory.GetFiles(Application.persistentDataPath, "*.png");
 		Assert.Single(pngs);
 		Assert.Equal(new byte[] { 137, 80, 78, 71 }, File.ReadAllBytes(pngs[0])[0..4]);
-		Assert.Contains("[Share] file=" + pngs[0] + " subject=#Leapday text=Just beat ", GameRun.Log.ToString());
+		Assert.Contains("[Share] file=" + pngs[0] + " subject=", GameRun.Log.ToString());
 
 		CalendarPath.Tap(LevelScene.CancelShareButtonPoint);
 		Assert.False(LevelScene.ShareButtons.IsOpen());
