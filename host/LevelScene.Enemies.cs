@@ -303,11 +303,8 @@ static class EnemyKit
 		LevelScene.SetEnemyPrefab(go);
 	}
 
-	/// <summary>
-	/// The ghosts drift across the tower through everything (ghostL right to left, ghostR left to
-	/// right), fade out past the edge and come back from the other side; touching one kills.
-	/// </summary>
-	static void Ghost(string name, bool leftToRight)
+	/// <summary>A kinematic enemy that kills on touch and fades in as it appears (the ghosts, the tongue plants).</summary>
+	static GameObject DeadlyFloater(string name)
 	{
 		GameObject go = NewPrefab(name, "enemy", "Spike");
 		go.GetComponent<SpriteRenderer>().sprite = Frame(name, new Vector2(0.5f, 0.5f));
@@ -317,6 +314,16 @@ static class EnemyKit
 		NewEnemyBase neb = go.AddComponent<NewEnemyBase>();
 		neb.passableEnemyTargets = new GameObject[] { go };
 		Appear(go, name, true);
+		return go;
+	}
+
+	/// <summary>
+	/// The ghosts drift across the tower through everything (ghostL right to left, ghostR left to
+	/// right), fade out past the edge and come back from the other side; touching one kills.
+	/// </summary>
+	static void Ghost(string name, bool leftToRight)
+	{
+		GameObject go = DeadlyFloater(name);
 
 		Ghost ghost = go.AddComponent<Ghost>();
 		ghost.leftToRight = leftToRight;
@@ -494,14 +501,7 @@ static class EnemyKit
 	/// </summary>
 	static void TonguePlant(string name, bool facingRight)
 	{
-		GameObject go = NewPrefab(name, "enemy", "Spike");
-		go.GetComponent<SpriteRenderer>().sprite = Frame(name, new Vector2(0.5f, 0.5f));
-		Box(go, 12f, 12f, true, -6f);
-		Body(go, 0f, RigidbodyType2D.Kinematic);
-		go.AddComponent<SpikeIsEnemy>();
-		NewEnemyBase neb = go.AddComponent<NewEnemyBase>();
-		neb.passableEnemyTargets = new GameObject[] { go };
-		Appear(go, name, true);
+		GameObject go = DeadlyFloater(name);
 		AnimatedElement ae = go.AddComponent<AnimatedElement>();
 		ae.animationSprites = new List<Sprite>(Frames(name + "_idle", 4));
 		ae.animationFPS = 15;
