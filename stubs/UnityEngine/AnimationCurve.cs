@@ -65,10 +65,5 @@ namespace UnityEngine
 			float slope = timeEnd != timeStart ? (valueEnd - valueStart) / (timeEnd - timeStart) : 0f;
 			return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, slope), new Keyframe(timeEnd, valueEnd, slope, 0f));
 		}
-
-		public static AnimationCurve Constant(float timeStart, float timeEnd, float value)
-		{
-			return new AnimationCurve(new Keyframe(timeStart, value), new Keyframe(timeEnd, value));
-		}
 	}
 }

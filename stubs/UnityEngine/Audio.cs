@@ -81,8 +81,6 @@ namespace UnityEngine
 			m_Paused = false;
 			time = m_PausedAt;
 		}
-		public void PlayOneShot(AudioClip clip) { }
-		public void PlayOneShot(AudioClip clip, float volumeScale) { }
 	}
 
 	public class AudioLowPassFilter : Behaviour

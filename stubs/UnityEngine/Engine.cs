@@ -97,17 +97,6 @@ namespace StandIn
 		public static void QueueKey(float time, KeyCode key) { s_Keys.Add(new KeyValuePair<float, KeyCode>(time, key)); }
 		public static void QueueType(float time, string text) { s_Types.Add(new KeyValuePair<float, string>(time, text)); }
 
-		/// <summary>Sends OnApplicationPause(paused) and OnApplicationFocus(!paused) to every behaviour.</summary>
-		public static void SetPaused(bool paused)
-		{
-			foreach (MonoBehaviour mb in s_Behaviours.ToArray())
-			{
-				if (mb.m_Destroyed || !mb.m_Awoken) continue;
-				CallMessage(mb, "OnApplicationPause", paused);
-				CallMessage(mb, "OnApplicationFocus", !paused);
-			}
-		}
-
 		/// <summary>End of the run: OnApplicationQuit to every behaviour, then PlayerPrefs saved.</summary>
 		public static void Shutdown()
 		{
@@ -133,8 +122,8 @@ namespace StandIn
 			PlayerPrefs.Load();
 		}
 
-		/// <summary>Runs a builder as a scene load does: Awake/OnEnable of the objects it makes run after it returns, so fields set by the builder are in place.</summary>
-		public static void Build(Action build)
+		// Runs a builder as a scene load does: Awake/OnEnable of the objects it makes run after it returns, so fields set by the builder are in place.
+		static void Build(Action build)
 		{
 			s_Loading++;
 			try { build(); }
@@ -156,9 +145,6 @@ namespace StandIn
 
 		/// <summary>A blank placeholder sprite with a name, size in world units.</summary>
 		public static Sprite BlankSprite(string name, float width = 1f, float height = 1f) { return Sprite.Create(name, width, height); }
-
-		/// <summary>Every live GameObject (for tests and builders).</summary>
-		public static GameObject[] AllGameObjects() { return new List<GameObject>(LiveGameObjects()).ToArray(); }
 
 		// ---------------------------------------------------------------- registry
 		internal static void RegisterGameObject(GameObject go) { s_Objects.Add(go); s_Version++; }

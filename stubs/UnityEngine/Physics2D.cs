@@ -25,8 +25,7 @@ namespace UnityEngine
 				if (passable >= 0 && LayerMask.NameToLayer(other) >= 0) IgnoreLayerCollision(passable, LayerMask.NameToLayer(other), true);
 		}
 
-		public static void IgnoreLayerCollision(int layer1, int layer2) { IgnoreLayerCollision(layer1, layer2, true); }
-		public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore)
+		static void IgnoreLayerCollision(int layer1, int layer2, bool ignore)
 		{
 			if (ignore) { s_Ignore[layer1] |= 1 << layer2; s_Ignore[layer2] |= 1 << layer1; }
 			else { s_Ignore[layer1] &= ~(1 << layer2); s_Ignore[layer2] &= ~(1 << layer1); }
