@@ -27,8 +27,9 @@ public static class Program
 				case "--type": types.Add(SplitAt(v)); i++; break;
 				case "--save": save = v; i++; break;
 				case "--server": server = v; serverGiven = true; i++; break;
+				case "--cloud": Engine.CloudFolder = Path.GetFullPath(v); i++; break;
 				case "--help": case "-h":
-					Console.WriteLine("usage: Host [--seconds N] [--tap T[@X,Y]]... [--key T@KEYNAME]... [--type T@TEXT]... [--save DIR] [--server DIR]");
+					Console.WriteLine("usage: Host [--seconds N] [--tap T[@X,Y]]... [--key T@KEYNAME]... [--type T@TEXT]... [--save DIR] [--server DIR] [--cloud DIR]");
 					return 0;
 				default: Console.Error.WriteLine("unknown option: " + a); return 2;
 			}

@@ -15,6 +15,8 @@ namespace StandIn
 		public static string SavePath = "save";
 		/// <summary>Folder answering http(s) requests of WWW: &lt;folder&gt;/&lt;host&gt;/&lt;path&gt;; null = real HTTP.</summary>
 		public static string ServerFolder;
+		/// <summary>Folder holding the native plug-in's two cloud save slots; null = no cloud (loadData is not answered).</summary>
+		public static string CloudFolder;
 		/// <summary>Set by Application.Quit: RunSeconds stops.</summary>
 		public static bool QuitRequested;
 
