@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using System.Text.RegularExpressions;
+using StandIn;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
@@ -117,59 +118,54 @@ public class AdsTests
 		Assert.True(room.isFruitChestDisabled());
 	}
 
-	/// <summary>The save as implode writes it, taken from the plug-in call that uploads it.</summary>
-	static string Uploaded()
-	{
-		Match m = Regex.Match(GameRun.Log.ToString(), "saveData[12]\\(\"([^\"]*)\"\\)", RegexOptions.RightToLeft);
-		Assert.True(m.Success, "nothing uploaded" + GameRun.Log);
-		return m.Groups[1].Value;
-	}
-
-	/// <summary>A device with some days and characters: the cloud plug-in answers both slots empty, the game uploads its save.</summary>
-	static string Device(Dictionary<string, int> days, int character)
+	/// <summary>A run of the level in that save folder (and cloud folder, if any) that types the day codes, then a character's code, on the code keyboard.</summary>
+	static void Device(string save, string cloud, int character, params string[] days)
 	{
 		AdsRun.Fresh();
-		GameRun.Start("Level");
-		GameRun.Run(1f);
-		foreach (KeyValuePair<string, int> day in days) PlayerPrefsUtil.SetInt(day.Key, day.Value);
-		CharacterManager.instance.unlockCharacterWithIndex(character);
-		CharacterManager.instance.saveCharactersAndSelfies();
-		PlayerPrefsUtil.instance.ProcessLoaded1("");
-		PlayerPrefsUtil.instance.ProcessLoaded2("");
-		PlayerPrefsUtil.Save();
-		return Uploaded();
+		GameRun.Start("Level", null, save, cloud);
+		SettingsPath.Open();
+		foreach (string code in days) SettingsPath.Code(code);
+		SettingsPath.Code("chars" + CharacterManager.instance.characterPacks[character].characterName);
+		Engine.Shutdown();
 	}
 
-	static List<string> List(string key) { return new List<string>(PlayerPrefs.GetString(key).Split('#')); }
+	static string Cloud(string cloud)
+	{
+		string[] slots = Directory.GetFiles(cloud);
+		Assert.True(slots.Length == 1, "one slot uploaded" + GameRun.Log);
+		return File.ReadAllText(slots[0]);
+	}
+
+	static string Pref(List<string> prefs, string key) { return prefs.Find(l => l.StartsWith(key + "\t")).Split('\t')[2]; }
 
 	[Fact]
-	public void TheCloudMergeOfTwoSavesKeepsTheHigherValueOfEachKeyAndUnitesTheLists()
+	public void TwoSavesSharingACloudFolderMergeThroughThePlugInsSlots()
 	{
-		DateTime today = Globals.getCurrentTime().Date;
-		string d1 = today.AddDays(-3).ToString("yyMMdd"), d2 = today.AddDays(-2).ToString("yyMMdd"), d3 = today.AddDays(-1).ToString("yyMMdd");
-		string saveA = Device(new Dictionary<string, int> { { d1, 3 }, { d2, 1 } }, 5);
-		Assert.Contains("|", saveA);
-		Assert.Contains("ld_unlockedCharacters@", saveA);
+		string cloud = Directory.CreateTempSubdirectory("game-cloud-").FullName;
+		string a = Directory.CreateTempSubdirectory("game-save-").FullName, b = Directory.CreateTempSubdirectory("game-save-").FullName;
+		// B's own days and character, without a cloud; then A wins days and a character and uploads its save
+		Device(b, null, 7, "days160605-160610s", "days160606f");
+		Assert.Empty(Directory.GetFiles(cloud));
+		Device(a, cloud, 5, "days160601-160605g");
+		Assert.Contains("160605#3", Cloud(cloud));
 
-		string saveB = Device(new Dictionary<string, int> { { d1, 1 }, { d2, 4 }, { d3, 2 } }, 7);
-		Assert.Contains(d1 + "#1", saveB);
-		// device B hears of the cloud copy A uploaded
-		PlayerPrefsUtil.instance.ProcessLoaded1(saveA);
-
-		Assert.Equal(3, PlayerPrefs.GetInt(d1));
-		Assert.Equal(4, PlayerPrefs.GetInt(d2));
-		Assert.Equal(2, PlayerPrefs.GetInt(d3));
-		List<string> unlocked = List("ld_unlockedCharacters"), locked = List("ld_lockedCharacters");
-		Assert.Contains("5", unlocked);
-		Assert.Contains("7", unlocked);
-		Assert.DoesNotContain("5", locked);
-		Assert.DoesNotContain("7", locked);
-		Assert.Equal(unlocked.Count, new HashSet<string>(unlocked).Count);
-		// the character lists the game reads follow the merge, and B's next upload holds it
-		Assert.Contains(5, CharacterManager.instance.unlockedCharacters);
-		PlayerPrefsUtil.Save();
-		string merged = Uploaded();
-		Assert.Contains(d1 + "#3", merged);
-		Assert.Contains(d3 + "#2", merged);
+		// B with the cloud: the plug-in answers with A's save, B merges it, B's next save uploads the merge
+		Device(b, cloud, 9);
+		List<string> prefs = new List<string>(File.ReadAllLines(Path.Combine(b, "prefs.txt")));
+		Assert.Contains("160601\ti\t3", prefs);
+		Assert.Contains("160605\ti\t3", prefs);
+		Assert.Contains("160606\ti\t4", prefs);
+		Assert.Contains("160610\ti\t2", prefs);
+		string unlocked = Pref(prefs, "ld_unlockedCharacters");
+		string[] locked = Pref(prefs, "ld_lockedCharacters").Split('#');
+		foreach (string c in new[] { "5", "7", "9" })
+		{
+			Assert.Contains(c, unlocked.Split('#'));
+			Assert.DoesNotContain(c, locked);
+		}
+		string merged = Cloud(cloud);
+		Assert.Contains("160601#3", merged);
+		Assert.Contains("160606#4", merged);
+		Assert.Contains("ld_unlockedCharacters@" + unlocked + "@", merged);
 	}
 }

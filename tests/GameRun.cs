@@ -22,11 +22,12 @@ public static class GameRun
 
 	static string ThisFile([CallerFilePath] string path = "") { return path; }
 
-	/// <summary>Starts the game at a scene (Intro, as the program does), with the server folder given (default stubs/server).</summary>
-	public static void Start(string scene = "Intro", string server = null, string save = null)
+	/// <summary>Starts the game at a scene (Intro, as the program does), with the server folder given (default stubs/server) and the cloud folder (default none).</summary>
+	public static void Start(string scene = "Intro", string server = null, string save = null, string cloud = null)
 	{
 		Engine.SavePath = save ?? Directory.CreateTempSubdirectory("game-save-").FullName;
 		Engine.ServerFolder = server ?? Path.Combine(RepoRoot, "stubs", "server");
+		Engine.CloudFolder = cloud;
 		Engine.Reset();
 		UnityEngine.Random.InitState(0);
 		DG.Tweening.DOTween.defaultTimeScaleIndependent = false;
