@@ -35,6 +35,8 @@ public static partial class LevelScene
 	public static readonly Vector2 CalendarBack = new Vector2(540f, 150f);
 	public static readonly Vector2 CalendarInfo = new Vector2(960f, 150f);
 	public static readonly Vector2 CalendarCharacters = MonthPoint(84f, 112f);
+	public static readonly Vector2 CalendarNoAds = MonthPoint(NO_ADS_X, TOP_BUTTONS_Y);
+	public static readonly Vector2 CalendarVIP = MonthPoint(VIP_X, TOP_BUTTONS_Y);
 	// A day pop-up (the unlock pop-up's UNLOCK and the normal pop-up's OK share a place)
 	public static readonly Vector2 PopupOK = new Vector2(540f, 640f);
 	public static readonly Vector2 PopupUnlock = new Vector2(540f, 640f);
@@ -65,6 +67,8 @@ public static partial class LevelScene
 	const float GRID_LEFT = -84f, GRID_TOP = 75f, CELL_W = 28f, CELL_H = 35f;
 	// The first month's centre relative to the calendar camera
 	const float MONTH_Y = -10f, CAMERA_Y = 5f;
+	// The month's no-ads and VIP buttons, above its cups bar (local to a month)
+	const float NO_ADS_X = -60f, VIP_X = 60f, TOP_BUTTONS_Y = 185f;
 
 	/// <summary>Screen point of a day's tile, for a day of the month the calendar shows first.</summary>
 	public static Vector2 CalendarDayPoint(DateTime day)
@@ -379,6 +383,10 @@ public static partial class LevelScene
 
 			LeapDay.Button chars = Button(go.transform, "CharacterButton", new Vector3(84f, 112f, -1f), 30f, 30f, cal.DisplayCharacterSelect);
 			chars.gameObject.AddComponent<CharSelectButton>().characterRenderer = Sprite(chars.transform, "Character", new Vector3(0f, 0f, -0.1f));
+
+			// above the cups bar: the one-time remove-ads purchase (gone once ads are removed) and the VIP offer (gone while subscribed)
+			Button(go.transform, "NoAdsButton", new Vector3(NO_ADS_X, TOP_BUTTONS_Y, -1f), 40f, 24f, cal.PressNewNoAdsButton).showOnlyWithNoPremium = true;
+			Button(go.transform, "VIPButton", new Vector3(VIP_X, TOP_BUTTONS_Y, -1f), 40f, 24f, cal.PressVIPSubscriptionButton).showOnlyWhenSubscriptionNotActive = true;
 			return go;
 		}
 
@@ -627,7 +635,19 @@ public static partial class LevelScene
 			vip.SetActive(false);
 			cs.canvasSpecialChar = canvas;
 			cs.upsells = new List<CharacterSelector.SpecialCharacterUpsell>();
+			cs.upsells.Add(Upsell(SpecialCharactersController.SpecialCharacter.SUPER_YOLK, VIPUpsellAds.Type.CHARACTER_GOLDEN));
+			cs.upsells.Add(Upsell(SpecialCharactersController.SpecialCharacter.ROBOT_YOLK, VIPUpsellAds.Type.CHARACTER_ROBOT));
+			cs.upsells.Add(Upsell(SpecialCharactersController.SpecialCharacter.MUSCLE_YOLK, VIPUpsellAds.Type.CHARACTER_MUSCLE));
 			return go;
+		}
+
+		/// <summary>The VIP pop-up (built in the premium part) that a subscribers' character's button opens.</summary>
+		static CharacterSelector.SpecialCharacterUpsell Upsell(SpecialCharactersController.SpecialCharacter character, VIPUpsellAds.Type type)
+		{
+			CharacterSelector.SpecialCharacterUpsell upsell = new CharacterSelector.SpecialCharacterUpsell();
+			upsell.specialChar = character;
+			upsell.upsellType = type;
+			return upsell;
 		}
 	}
 }
@@ -654,7 +674,7 @@ public class CalendarScreenLog : MonoBehaviour
 		if (!ReferenceEquals(now, calendar))
 		{
 			calendar = now;
-			if (now != null) Console.WriteLine("[screen] calendar open: " + Month(now) + "; back to the level at " + At(LevelScene.CalendarBack) + ", characters at " + At(LevelScene.CalendarCharacters) + ", info at " + At(LevelScene.CalendarInfo));
+			if (now != null) Console.WriteLine("[screen] calendar open: " + Month(now) + "; back to the level at " + At(LevelScene.CalendarBack) + ", characters at " + At(LevelScene.CalendarCharacters) + ", info at " + At(LevelScene.CalendarInfo) + ", no ads at " + At(LevelScene.CalendarNoAds) + ", VIP at " + At(LevelScene.CalendarVIP));
 			else Console.WriteLine("[screen] calendar closed");
 		}
 		if (calendar == null) { popup = null; character = null; return; }

@@ -1,6 +1,6 @@
 // Level scene, premium part: the VIP upsell pop-ups (VIPUpsellManager, handed to AdsManager, with
-// the info pop-up and an upsell pop-up, each with its plan buttons), and the screen log of the VIP
-// pop-ups.
+// the info pop-up and the upsell pop-ups: no ads and one for each subscribers' character, each with
+// its plan buttons), and the screen log of the VIP pop-ups.
 using System;
 using System.Collections.Generic;
 using StandIn;
@@ -42,7 +42,11 @@ public static partial class LevelScene
 		VipUpsell = go.AddComponent<VIPUpsellManager>();
 		VipUpsell.upsellShowMode = VIPUpsellManager.ShowMode.RANDOM;
 		VipUpsell.vipUpsellInfoPrefab = VIPPopupPrefab("VIPUpsellInfo", VIPUpsellAds.Type.INFO, assets);
-		VipUpsell.allVIPUpsellPrefabs = new GameObject[] { VIPPopupPrefab("VIPUpsellNoAds", VIPUpsellAds.Type.NO_ADS, assets) };
+		VipUpsell.allVIPUpsellPrefabs = new GameObject[] {
+			VIPPopupPrefab("VIPUpsellNoAds", VIPUpsellAds.Type.NO_ADS, assets),
+			VIPPopupPrefab("VIPUpsellCharacterGolden", VIPUpsellAds.Type.CHARACTER_GOLDEN, assets),
+			VIPPopupPrefab("VIPUpsellCharacterRobot", VIPUpsellAds.Type.CHARACTER_ROBOT, assets),
+			VIPPopupPrefab("VIPUpsellCharacterMuscle", VIPUpsellAds.Type.CHARACTER_MUSCLE, assets) };
 
 		foreach (AdsManager ads in UnityEngine.Object.FindObjectsOfType<AdsManager>(true)) ads.vipUpsellManager = VipUpsell;
 		go.AddComponent<PremiumScreenLog>();

@@ -71,6 +71,27 @@ public class PremiumTests : IDisposable
 		AssertNothingOwned();
 	}
 
+	[Fact]
+	public void ASubscribersCharactersButtonOpensItsOfferWhosePurchaseFails()
+	{
+		AdsRun.ToLevel();
+		CalendarPath.Open();
+		CalendarPath.Tap(LevelScene.CalendarCharacters);
+		// left of the first character: the last of the subscribers' characters, locked
+		CalendarPath.Tap(LevelScene.CharacterLeft);
+		Assert.Contains("[screen] character screen shows muscleyolk_portrait (locked)", GameRun.Log.ToString());
+
+		CalendarPath.Tap(LevelScene.CharacterBuy);
+		Assert.Contains("[screen] VIP pop-up CHARACTER_MUSCLE shown", GameRun.Log.ToString());
+		Assert.True(LevelScene.VipUpsell.IsAnyVIPUpsellActive());
+		Tap(LevelScene.VipMonthlyButton);
+		Assert.Equal(1, AdsRun.Count("[iap] Purchase failed: " + GameServices.GetSubscriptionID(PremiumSubscription.Type.MONTHLY) + ","));
+		Tap(LevelScene.VipCloseButton);
+		Assert.False(LevelScene.VipUpsell.IsAnyVIPUpsellActive());
+		Assert.DoesNotContain("Exception", GameRun.Log.ToString());
+		AssertNothingOwned();
+	}
+
 	static int Interstitials(int deaths)
 	{
 		int before = AdsRun.Count(AdsRun.Interstitial);
