@@ -3,8 +3,9 @@
 // (Tv on the tv01 tile), the date sign at the start (StartingChunkDate), and the calendar prefab
 // (Level.calendarMainPrefab): CalendarController with its own camera, the months (Calendar,
 // MonthCanvas, CalendarDay tiles, CalendarProgressBar, the character button), the year arrows
-// (CalendarArrow), the day pop-ups (CalendarPopUp: normal, unlock, restart, info, the present with
-// CalendarBigGift, the checkpoint mode) and the character screen (CharacterSelector, VIPCharacterCanvas).
+// (CalendarArrow), the day pop-ups (CalendarPopUp: normal, unlock, restart, each with its leaderboard
+// buttons; info, the present with CalendarBigGift, the checkpoint mode) and the character screen
+// (CharacterSelector, VIPCharacterCanvas).
 using System;
 using System.Collections.Generic;
 using GAF.Core;
@@ -43,6 +44,10 @@ public static partial class LevelScene
 	public static readonly Vector2 PopupContinue = new Vector2(330f, 640f);
 	public static readonly Vector2 PopupReset = new Vector2(750f, 640f);
 	public static readonly Vector2 PopupCancel = new Vector2(900f, 1350f);
+	// A day pop-up's leaderboards, below its buttons: the local board (with the custom leaderboard on)
+	// and the day's board through the sign-in service (on the days that have one)
+	public static readonly Vector2 PopupLeaderboard = new Vector2(340f, 450f);
+	public static readonly Vector2 PopupDayLeaderboard = new Vector2(740f, 450f);
 	public static readonly Vector2 InfoRestore = new Vector2(540f, 900f);
 	public static readonly Vector2 InfoPrivacy = new Vector2(540f, 760f);
 	public static readonly Vector2 InfoDeveloper = new Vector2(540f, 620f);
@@ -501,6 +506,8 @@ public static partial class LevelScene
 				PopupButton(t, "Reset", PopupReset, popup.pressedRESET);
 			}
 			PopupButton(t, "Cancel", PopupCancel, popup.pressedCANCEL, 30f, 30f);
+			PopupButton(t, "Leaderboard", PopupLeaderboard, popup.PressOpenLeaderboard, 60f, 24f).showOnlyWhenCustomLeaderboardEnabled = true;
+			PopupButton(t, "DayLeaderboard", PopupDayLeaderboard, popup.PressOpenDayLeaderboard, 60f, 24f).showOnlyWhenDayHaveLeaderboard = true;
 			return popup.gameObject;
 		}
 

@@ -1,6 +1,6 @@
 // The Level scene's speedrun part: SpeedrunMode, the SpeedrunCanvas overlay (timer, progression bar,
 // name prompt, rank), SpeedrunWatch and SpeedrunTime (UI in screen pixels), and the calendar's
-// speedrun restart button (RestartButtonSpeedrun).
+// speedrun restart button (RestartButtonSpeedrun); the local leaderboard's screen log.
 using System;
 using System.Collections.Generic;
 using StandIn;
@@ -25,6 +25,8 @@ public static partial class LevelScene
     public static readonly Vector2 NameFieldAt = new Vector2(540f, 1100f);
     public static readonly Vector2 NameSubmitAt = new Vector2(540f, 900f);
     public static readonly Vector2 SpeedrunRestartAt = new Vector2(120f, 150f);
+    /// <summary>The local leaderboard's way back (LeaderboardManager.Hide), at the top of the board.</summary>
+    public static readonly Vector2 LeaderboardBackAt = new Vector2(540f, 1800f);
 
     static partial void SpeedrunObjects(Level level)
     {
@@ -207,5 +209,32 @@ public class SpeedrunScreenLog : MonoBehaviour
             rank = !rank;
             if (rank) Console.WriteLine("[screen] speedrun rank " + canvas.rankNumberText.text);
         }
+    }
+}
+
+/// <summary>
+/// The host's stand-in for the screen (nothing is drawn): prints the local leaderboard's rows (rank,
+/// name, time, as each row shows them) when it is shown, and when it closes.
+/// </summary>
+public class LeaderboardScreenLog : MonoBehaviour
+{
+    bool shown;
+
+    void LateUpdate()
+    {
+        LeaderboardManager board = GetComponent<LeaderboardManager>();
+        if (board.mainParent.activeSelf == shown) return;
+        shown = !shown;
+        if (!shown)
+        {
+            Console.WriteLine("[screen] leaderboard closed");
+            return;
+        }
+        string rows = "";
+        foreach (LeaderboardEntry row in board.verticalGroup.GetComponentsInChildren<LeaderboardEntry>())
+        {
+            rows += (rows.Length > 0 ? ", " : "") + row.textRank.text.TrimStart('#') + " " + row.textName.text + " " + row.textTime.text;
+        }
+        Console.WriteLine("[screen] leaderboard: " + rows + "; back at " + LevelScene.LeaderboardBackAt.x + "," + LevelScene.LeaderboardBackAt.y);
     }
 }

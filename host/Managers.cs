@@ -204,10 +204,31 @@ public static class Managers
 		main.SetActive(false);
 		lm.mainParent = main;
 		lm.verticalGroup = Engine.CreateUIObject("Entries", main.transform, 540f, 960f, 900f, 1400f).GetComponent<RectTransform>();
+		// the way back to the calendar, at the top, clear of the calendar's and the day pop-up's buttons
+		Engine.CreateUIObject("Back", main.transform, LevelScene.LeaderboardBackAt.x, LevelScene.LeaderboardBackAt.y, 300f, 120f).AddComponent<UnityEngine.UI.Button>().onClick.AddListener(lm.Hide);
 		// the leaderboard file the game ships (Resources/leaderboard.*), as the scene's field held it; empty if there is none
 		lm.leaderboardFile = Resources.Load<TextAsset>("leaderboard") ?? new TextAsset("");
-		lm.entriesPoolNumber = 0;
+		lm.entryPrefab = LeaderboardEntryPrefab(go);
+		// a row for each entry of the file and one for the player's own (every name the player gives shares one id)
+		lm.entriesPoolNumber = JsonHelper.FromJsonList<LeaderboardEntryData>(lm.leaderboardFile.text).Count + 1;
+		go.AddComponent<LeaderboardScreenLog>();
 		return lm;
+	}
+
+	/// <summary>A row of the board (kept under an inactive holder of the manager, so it lasts as the manager does): rank, name, time and the background the player's own row lights.</summary>
+	static GameObject LeaderboardEntryPrefab(GameObject manager)
+	{
+		GameObject holder = Child(manager, "Prefabs");
+		holder.SetActive(false);
+		GameObject go = Engine.CreateUIObject("LeaderboardEntry", holder.transform, 540f, 960f, 900f, 80f);
+		LeaderboardEntry entry = go.AddComponent<LeaderboardEntry>();
+		entry.backgroundImage = go.AddComponent<UnityEngine.UI.Image>();
+		entry.textRank = Engine.CreateUIObject("Rank", go.transform, 180f, 960f, 160f, 80f).AddComponent<UnityEngine.UI.Text>();
+		entry.textName = Engine.CreateUIObject("Name", go.transform, 480f, 960f, 360f, 80f).AddComponent<UnityEngine.UI.Text>();
+		entry.textTime = Engine.CreateUIObject("Time", go.transform, 840f, 960f, 240f, 80f).AddComponent<UnityEngine.UI.Text>();
+		entry.highlightColor = new Color(1f, 0.85f, 0.2f);
+		entry.highlightCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
+		return go;
 	}
 
 	static AdTransitionDisplay MakeAdTransition()

@@ -173,6 +173,32 @@ public class SpeedrunTests
 		Assert.Equal("#3", Canvas.rankNumberText.text);
 	}
 
+	/// <summary>
+	/// After a finish and a name, the day's pop-up in the calendar opens the local board: the shipped
+	/// entries and the new name at its rank, in order; its back button closes it.
+	/// </summary>
+	[Fact]
+	public void TheDayPopUpsLeaderboardButtonShowsTheBoardWithTheNewName()
+	{
+		string save = NewSave();
+		StartLevel(save);
+		PlayerPrefs.SetInt(Day + "c", 5);
+		Speedrun.SetCurrentTime(Globals.lastPlayedDay, 250f);
+		PlayerPrefs.Save();
+		StartLevel(save);
+		Race(1f);
+		Type("you");
+		GameRun.Tap(LevelScene.NameSubmitAt.x, LevelScene.NameSubmitAt.y);
+
+		CalendarPath.Open();
+		CalendarPath.TapDay(CalendarPath.Today);
+		CalendarPath.Tap(LevelScene.PopupLeaderboard);
+		string mine = Speedrun.GetTextTimeFormat(PlayerPrefs.GetFloat(Day + "time"), Speedrun.TimeFormat.INCLUDE_FRACTION);
+		Assert.Contains("[screen] leaderboard: 1 ACE 03:05:50, 2 BOB 04:02:25, 3 YOU " + mine + ", 4 CAT 05:01:00, 5 DAN 06:05:75, 6 EVE 07:10:50;", GameRun.Log.ToString());
+		CalendarPath.Tap(LevelScene.LeaderboardBackAt);
+		Assert.False(LeaderboardManager.instance.mainParent.activeSelf);
+	}
+
 	[Fact]
 	public void AResumedDayWithoutASavedTimeShowsAClockThatNeverRuns()
 	{
