@@ -109,6 +109,12 @@ public class CalendarController : MonoBehaviour
         CheckFirstPremium();
 
         Achievements.RefreshPrefs();
+
+        // A completed day (Trophy -> ReviewRequestManager.dayCompleted) leaves a review request for the next time the calendar opens.
+        if (ReviewRequestManager.reviewRequestAvail)
+        {
+            ReviewRequestManager.instance.requestReview();
+        }
     }
 
     public IEnumerator TimeCalendarLoad(FirebasePerformanceMonitoring.Trace trace)

@@ -213,10 +213,20 @@ public class SettingsTests
 		Assert.True(GameRun.RunUntil(() => UnityEngine.Object.FindObjectOfType<Trophy>() != null, 5f));
 		GameRun.Run(0.1f);
 		Assert.False(ReviewRequestManager.reviewRequestAvail);
+		CalendarPath.Open();                            // no day completed: no request
+		Assert.DoesNotContain("Request review", GameRun.Log.ToString());
+		CalendarPath.Tap(LevelScene.CalendarBack);
 		UnityEngine.Object.FindObjectOfType<Trophy>().startPressedAnimation();
 		Assert.True(ReviewRequestManager.reviewRequestAvail);
 		Assert.Equal(1, PlayerPrefs.GetInt("rrm_completedcount"));
 		Assert.Equal(3, PlayerPrefs.GetInt("rrm_reqdays"));
+
+		// the calendar, opened next, makes the request once; opened again, not again
+		CalendarPath.Open();
+		Assert.False(ReviewRequestManager.reviewRequestAvail);
+		CalendarPath.Tap(LevelScene.CalendarBack);
+		CalendarPath.Open();
+		Assert.Equal(2, GameRun.Log.ToString().Split("Request review").Length);
 	}
 
 	[Fact]
