@@ -47,7 +47,7 @@ public static class Program
 			if (t.Length > 1)
 			{
 				string[] xy = t[1].Split(',');
-				Engine.QueueTap(time, ParseFloat(xy[0]), ParseFloat(xy[1]));
+				Engine.QueueTap(time, ParseFloat(xy[0]), ParseFloat(xy[1]), xy.Length > 2 ? ParseFloat(xy[2]) : 0f);
 			}
 			else Engine.QueueTap(time);
 		}

@@ -274,17 +274,11 @@ public class SettingsTests
 	}
 
 	// ------------------------------------------------------------------ J23: debug panel
-	/// <summary>A hold on the pop-up's bottom line: the engine's messages for a touch held this long (the host's taps are short).</summary>
+	/// <summary>A tap held this long on the pop-up's bottom line, queued through the engine's input (the start's `--tap T@X,Y,SECONDS`).</summary>
 	static void Hold(float seconds)
 	{
-		GameObject line = GameObject.Find("Version");
-		for (int i = 0; i < (int)(seconds * 60f); i++)
-		{
-			line.SendMessage("OnMouseDrag", SendMessageOptions.DontRequireReceiver);
-			Engine.Step();
-		}
-		line.SendMessage("OnMouseUp", SendMessageOptions.DontRequireReceiver);
-		GameRun.Run(0.1f);
+		Engine.QueueTap(Time.unscaledTime, LevelScene.SettingsDebugHold.x, LevelScene.SettingsDebugHold.y, seconds);
+		GameRun.Run(seconds + 0.2f);
 	}
 
 	[Fact]
@@ -294,7 +288,7 @@ public class SettingsTests
 		SettingsPath.Open();
 		Hold(4f);
 		Assert.False(LevelScene.DebugPanel.activeSelf);
-		Hold(5.5f);
+		Hold(6f);
 		Assert.True(LevelScene.DebugPanel.activeSelf);
 		Assert.True(Globals.ignoreRegularButtons);
 

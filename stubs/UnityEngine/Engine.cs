@@ -35,7 +35,7 @@ namespace StandIn
 		static List<GameObject> s_TapHits = new List<GameObject>();
 
 		class InvokeEntry { public MonoBehaviour target; public string method; public float time; }
-		class TapEntry { public float time; public float x, y; public int stage; }
+		class TapEntry { public float time; public float x, y; public float hold, until; public int stage; }
 
 		// ---------------------------------------------------------------- host API
 		public static void RegisterScene(string name, Action build) { s_Scenes[name] = build; }
@@ -88,11 +88,12 @@ namespace StandIn
 			for (int i = 0; i < frames && !QuitRequested; i++) Step();
 		}
 
-		public static void QueueTap(float time, float x = 540f, float y = 300f)
+		/// <summary>A tap at game time T; with a hold, the finger stays down (OnMouseDrag every frame) that many seconds before the release.</summary>
+		public static void QueueTap(float time, float x = 540f, float y = 300f, float hold = 0f)
 		{
 			int at = s_Taps.Count;
 			while (at > 0 && s_Taps[at - 1].time > time) at--;
-			s_Taps.Insert(at, new TapEntry { time = time, x = x, y = y });
+			s_Taps.Insert(at, new TapEntry { time = time, x = x, y = y, hold = hold });
 		}
 		public static void QueueKey(float time, KeyCode key) { s_Keys.Add(new KeyValuePair<float, KeyCode>(time, key)); }
 		public static void QueueType(float time, string text) { s_Types.Add(new KeyValuePair<float, string>(time, text)); }
@@ -674,6 +675,7 @@ namespace StandIn
 			if (s_CurTap != null)
 			{
 				s_CurTap.stage++;
+				if (s_CurTap.stage == 2 && now < s_CurTap.until - 1e-4f) s_CurTap.stage = 1;
 				Vector2 pos = new Vector2(s_CurTap.x, s_CurTap.y);
 				if (s_CurTap.stage == 1)
 				{
@@ -700,6 +702,7 @@ namespace StandIn
 			{
 				s_CurTap = s_Taps[0];
 				s_Taps.RemoveAt(0);
+				s_CurTap.until = now + s_CurTap.hold;
 				Vector2 pos = new Vector2(s_CurTap.x, s_CurTap.y);
 				Input.SetMouse(true, true, false, pos);
 				Input.SetTouch(true, TouchPhase.Began, pos);
