@@ -29,7 +29,7 @@ public static class Program
 				case "--server": server = v; serverGiven = true; i++; break;
 				case "--cloud": Engine.CloudFolder = Path.GetFullPath(v); i++; break;
 				case "--help": case "-h":
-					Console.WriteLine("usage: Host [--seconds N] [--tap T[@X,Y]]... [--key T@KEYNAME]... [--type T@TEXT]... [--save DIR] [--server DIR] [--cloud DIR]");
+					Console.WriteLine("usage: Host [--seconds N] [--tap T[@X,Y[,SECONDS]]]... [--key T@KEYNAME]... [--type T@TEXT]... [--save DIR] [--server DIR] [--cloud DIR]");
 					return 0;
 				default: Console.Error.WriteLine("unknown option: " + a); return 2;
 			}
@@ -48,7 +48,7 @@ public static class Program
 			if (t.Length > 1)
 			{
 				string[] xy = t[1].Split(',');
-				Engine.QueueTap(time, ParseFloat(xy[0]), ParseFloat(xy[1]));
+				Engine.QueueTap(time, ParseFloat(xy[0]), ParseFloat(xy[1]), xy.Length > 2 ? ParseFloat(xy[2]) : 0f);
 			}
 			else Engine.QueueTap(time);
 		}

@@ -213,10 +213,20 @@ public class SettingsTests
 		Assert.True(GameRun.RunUntil(() => UnityEngine.Object.FindObjectOfType<Trophy>() != null, 5f));
 		GameRun.Run(0.1f);
 		Assert.False(ReviewRequestManager.reviewRequestAvail);
+		CalendarPath.Open();                            // no day completed: no request
+		Assert.DoesNotContain("Request review", GameRun.Log.ToString());
+		CalendarPath.Tap(LevelScene.CalendarBack);
 		UnityEngine.Object.FindObjectOfType<Trophy>().startPressedAnimation();
 		Assert.True(ReviewRequestManager.reviewRequestAvail);
 		Assert.Equal(1, PlayerPrefs.GetInt("rrm_completedcount"));
 		Assert.Equal(3, PlayerPrefs.GetInt("rrm_reqdays"));
+
+		// the calendar, opened next, makes the request once; opened again, not again
+		CalendarPath.Open();
+		Assert.False(ReviewRequestManager.reviewRequestAvail);
+		CalendarPath.Tap(LevelScene.CalendarBack);
+		CalendarPath.Open();
+		Assert.Equal(2, GameRun.Log.ToString().Split("Request review").Length);
 	}
 
 	[Fact]
@@ -264,17 +274,11 @@ public class SettingsTests
 	}
 
 	// ------------------------------------------------------------------ J23: debug panel
-	/// <summary>A hold on the pop-up's bottom line: the engine's messages for a touch held this long (the host's taps are short).</summary>
+	/// <summary>A tap held this long on the pop-up's bottom line, queued through the engine's input (the start's `--tap T@X,Y,SECONDS`).</summary>
 	static void Hold(float seconds)
 	{
-		GameObject line = GameObject.Find("Version");
-		for (int i = 0; i < (int)(seconds * 60f); i++)
-		{
-			line.SendMessage("OnMouseDrag", SendMessageOptions.DontRequireReceiver);
-			Engine.Step();
-		}
-		line.SendMessage("OnMouseUp", SendMessageOptions.DontRequireReceiver);
-		GameRun.Run(0.1f);
+		Engine.QueueTap(Time.unscaledTime, LevelScene.SettingsDebugHold.x, LevelScene.SettingsDebugHold.y, seconds);
+		GameRun.Run(seconds + 0.2f);
 	}
 
 	[Fact]
@@ -284,7 +288,7 @@ public class SettingsTests
 		SettingsPath.Open();
 		Hold(4f);
 		Assert.False(LevelScene.DebugPanel.activeSelf);
-		Hold(5.5f);
+		Hold(6f);
 		Assert.True(LevelScene.DebugPanel.activeSelf);
 		Assert.True(Globals.ignoreRegularButtons);
 
