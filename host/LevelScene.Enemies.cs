@@ -7,12 +7,14 @@ using UnityEngine;
 /// <summary>
 /// The tile maps put an enemy's pivot on the top left corner of its cell. Walkers have it at the
 /// feet, in the middle (EnemyWalking casts its rays from there), the others in the middle of the
-/// body (the wooly trunk's player cast goes out at its height), fruit mimics at the corner of their
-/// path's cells; turning mirrors localScale.x about it, and a walker's body falls to the floor.
-/// Bodies are solid boxes on the "enemy" layer, so the player's body meets them (EnemyBase and the
-/// newer enemies decide stomp or death from the contact); ghosts, tongue plants, shots and traps
-/// that kill are "Spike" triggers. Trap tiles keep the tiles' pivot, the top left corner of the
-/// cell. Sprites are blank frames.
+/// body (the wooly trunk's player cast goes out at its height), fruit mimics and AB bots at the
+/// corner of their path's cells, eels and candle soldiers at their cell's corner (no body carries
+/// them), pots and cannons where their classes move them from it; turning mirrors localScale.x
+/// about it, and a walker's body falls to the floor. Bodies are solid boxes on the "enemy" layer,
+/// so the player's body meets them (EnemyBase and the newer enemies decide stomp or death from the
+/// contact); ghosts, tongue plants, pots, cannons, eels, shots and traps that kill are "Spike"
+/// triggers. Trap tiles keep the tiles' pivot, the top left corner of the cell. Sprites are blank
+/// frames.
 /// </summary>
 public static partial class LevelScene
 {
@@ -43,6 +45,10 @@ public class EnemyLog : MonoBehaviour
 	readonly Dictionary<Component, float> runFrom = new Dictionary<Component, float>();
 	readonly HashSet<Component> dead = new HashSet<Component>();
 	readonly Dictionary<EnemyFlying, Vector2> flight = new Dictionary<EnemyFlying, Vector2>();
+	readonly HashSet<Component> sent = new HashSet<Component>();
+	readonly Dictionary<Component, Sprite> frame = new Dictionary<Component, Sprite>();
+	readonly Dictionary<Component, bool> lit = new Dictionary<Component, bool>();
+	readonly Dictionary<Component, bool> power = new Dictionary<Component, bool>();
 	bool picked;
 	int step;
 
@@ -62,7 +68,9 @@ public class EnemyLog : MonoBehaviour
 		}
 		foreach (EnemyBase e in FindObjectsOfType<EnemyBase>())
 		{
-			Watch(e, e.dead, e.goingRight, e is EnemyFlying ? "flies" : e.GetComponent<StickToWall>() != null ? "clings to the wall" : "walks");
+			OnPath path = e.GetComponent<OnPath>();
+			Watch(e, e.dead, e.goingRight, e is EnemyFlying ? "flies" : e.GetComponent<StickToWall>() != null ? "clings to the wall"
+				: path != null && path.path != null ? "follows its path" : "walks");
 			EnemyFlying f = e as EnemyFlying;
 			Vector2 was;
 			if (f != null && flight.TryGetValue(f, out was)) Once(e, "bounce", was != f.CurrentDirection && !f.dead, "bounces off the scenery, now flying " + f.CurrentDirection);
@@ -70,15 +78,78 @@ public class EnemyLog : MonoBehaviour
 		}
 		foreach (NewEnemyBase e in FindObjectsOfType<NewEnemyBase>())
 		{
+			// the pots, cannons and eels stay in their cells; the balloon is told of below
+			CandleSoldier rider = e.GetComponent<CandleSoldier>();
+			if (e.GetComponent<HomingGhostCauldron>() != null || e.GetComponent<HomingMissileCannon>() != null || e.GetComponent<EelBodyPart>() != null
+				|| e.GetComponent<HotAirBalloon>() != null || (rider != null && rider.inBalloon)) continue;
 			OnPath op = e.GetComponent<OnPath>();
-			string how = op != null && op.path != null ? "follows its path" : e.GetComponent<Ghost>() != null ? "drifts" : "walks";
+			string how = op != null && op.path != null ? "follows its path" : e.GetComponent<Ghost>() != null ? "drifts"
+				: e.GetComponent<HomingGhost>() != null || e.GetComponent<HomingMissile>() != null ? "homes in on the player" : "walks";
 			Watch(e, e.dead, e.transform.localScale.x > 0f, how);
 		}
+		Newer();
 		foreach (SawBlade saw in FindObjectsOfType<SawBlade>())
 		{
 			OnPath op = saw.GetComponent<OnPath>();
 			if (op != null && op.path != null) Watch(saw, false, true, "runs along its path");
 		}
+	}
+
+	/// <summary>What the newer enemies do, the first time each kind does it: a pot sends its
+	/// ghost, a cannon fires its skull, an eel's pulse runs along its body, a candle soldier's
+	/// candle goes out and flares again, the balloon climbs and sinks, an AB bot switches off and
+	/// on.</summary>
+	void Newer()
+	{
+		foreach (HomingGhost g in FindObjectsOfType<HomingGhost>())
+		{
+			if (!sent.Add(g)) continue;
+			HomingGhostCauldron pot = Nearest<HomingGhostCauldron>(g.transform.position);
+			if (pot != null) Once(pot, "sends", true, "sends a homing ghost after the player");
+		}
+		foreach (HomingMissile m in FindObjectsOfType<HomingMissile>())
+		{
+			if (!sent.Add(m)) continue;
+			HomingMissileCannon cannon = Nearest<HomingMissileCannon>(m.transform.position);
+			if (cannon != null) Once(cannon, "fires", true, "fires a homing skull at the player");
+		}
+		foreach (EelBodyPart part in FindObjectsOfType<EelBodyPart>())
+		{
+			if (part.GetComponent<NewEnemyBase>() == null) continue;
+			SpriteRenderer sr = part.GetComponent<SpriteRenderer>();
+			Sprite was;
+			if (frame.TryGetValue(part, out was) && was != null && sr.sprite != null && was != sr.sprite)
+				Once(part, "pulses", true, "pulses along its body (" + part.GetComponentsInChildren<EelBodyPart>().Length + " parts, each a step behind the one before)");
+			frame[part] = sr.sprite;
+		}
+		foreach (CandleSoldier c in FindObjectsOfType<CandleSoldier>())
+		{
+			bool burning;
+			if (lit.TryGetValue(c, out burning) && burning != c.candleBurning)
+				Once(c, burning ? "out" : "lit", true, burning ? "sees its candle go out: it can be stomped now" : "sees its candle flare up again: a touch of the flame kills");
+			lit[c] = c.candleBurning;
+		}
+		foreach (HotAirBalloon b in FindObjectsOfType<HotAirBalloon>())
+		{
+			float vy = b.GetComponent<Rigidbody2D>().velocity.y;
+			Once(b, "climbs", vy > 1f, "climbs" + (b.soldier != null && b.soldier.candleBurning ? ", its soldier's candle lit" : ""));
+			Once(b, "sinks", vy < -1f, "sinks" + (b.soldier != null && !b.soldier.candleBurning ? ", its soldier's candle out" : ""));
+		}
+		foreach (BotWalkerOnPath bot in FindObjectsOfType<BotWalkerOnPath>())
+		{
+			bool on = bot.GetComponent<Collider2D>().enabled, was;
+			if (power.TryGetValue(bot, out was) && was != on)
+				Once(bot, on ? "on" : "off", true, on ? "switches on at the player's jump: a touch of it kills" : "switches off at the player's jump: it lets the player through");
+			power[bot] = on;
+		}
+	}
+
+	static T Nearest<T>(Vector3 p) where T : Component
+	{
+		T best = null;
+		foreach (T t in FindObjectsOfType<T>())
+			if (best == null || (t.transform.position - p).sqrMagnitude < (best.transform.position - p).sqrMagnitude) best = t;
+		return best;
 	}
 
 	/// <summary>First move of each kind, first turn of each kind (after a run of half a tile
@@ -164,6 +235,22 @@ static class EnemyKit
 		TonguePlant("tonguePlantR", false);
 		Mimic("fruitMimic", stomp, true);
 		Mimic("fruitMimicNoStop", stomp, false);
+
+		GameObject ghost = HomingGhostPrefab();
+		foreach (string n in new[] { "GhostPotLeft", "GhostPotRight", "GhostPotUp", "GhostPotLeftBig", "GhostPotRightBig", "GhostPotUpBig" }) GhostPot(n, ghost);
+		Eel("eelHoriFirst", new Vector2(1f, 0f), new Vector2(2f, 0f));
+		Eel("eelVertFirst", new Vector2(0f, 1f), new Vector2(0f, 2f));
+		Eel("eelTopLeftFirst", new Vector2(0f, 1f), new Vector2(-1f, 0f));
+		Eel("eelTopRightFirst", new Vector2(0f, 1f), new Vector2(1f, 0f));
+		Eel("eelBtmLeftFirst", new Vector2(0f, -1f), new Vector2(-1f, 0f));
+		Eel("eelBtmRightFirst", new Vector2(0f, -1f), new Vector2(1f, 0f));
+		GameObject missile = HomingMissilePrefab();
+		foreach (string n in new[] { "homingcannonDown", "homingcannonLeft", "homingcannonRight", "homingcannonUp" }) HomingCannon(n, missile);
+		LevelScene.SetEnemyPrefab(CandleSoldier(NewPrefab("candleSoldier", "enemy"), stomp, true));
+		LevelScene.SetEnemyPrefab(CandleSoldier(NewPrefab("candleSoldierOff", "enemy"), stomp, false));
+		Balloon("balloonWithSoldier", stomp);
+		Bot<BotWalkerOnPathBlue>("ABBlueBot", true);
+		Bot<BotWalkerOnPathRed>("ABRedBot", false);
 
 		Saw();
 		Spring();
@@ -586,6 +673,296 @@ static class EnemyKit
 		mimic.evilkiwi = Frames(name + "_evilkiwi", 4);
 		mimic.evilorange = Frames(name + "_evilorange", 4);
 		mimic.evilstrawberry = Frames(name + "_evilstrawberry", 4);
+		LevelScene.SetEnemyPrefab(go);
+	}
+
+	/// <summary>Which way a pot or a cannon faces, from its name.</summary>
+	static Vector2 FacingOf(string name)
+	{
+		if (name.Contains("Left")) return new Vector2(-1f, 0f);
+		if (name.Contains("Right")) return new Vector2(1f, 0f);
+		if (name.Contains("Up")) return new Vector2(0f, 1f);
+		return new Vector2(0f, -1f);
+	}
+
+	/// <summary>A sprite effect that plays once and goes.</summary>
+	static GameObject OneShot(string name, int frames)
+	{
+		GameObject go = NewPrefab(name, null);
+		go.GetComponent<SpriteRenderer>().sprite = Frame(name, new Vector2(0.5f, 0.5f));
+		AnimatedElement ae = go.AddComponent<AnimatedElement>();
+		ae.animationSprites = new List<Sprite>(Frames(name, frames));
+		ae.animationFPS = 15;
+		ae.looping = false;
+		ae.destroyAtEnd = true;
+		return go;
+	}
+
+	/// <summary>A piece of the homing ghost: its spine and tail kill at a touch (they trail the
+	/// head), its bones only show where it fell apart.</summary>
+	static GameObject GhostPiece(string name, bool deadly)
+	{
+		GameObject go = NewPrefab(name, deadly ? "enemy" : null, deadly ? "Spike" : null);
+		go.GetComponent<SpriteRenderer>().sprite = Frame(name, new Vector2(0.5f, 0.5f));
+		if (deadly)
+		{
+			Box(go, 8f, 8f, true, -4f);
+			go.AddComponent<SpikeIsEnemy>();
+		}
+		return go;
+	}
+
+	/// <summary>
+	/// The ghost a pot sends (HomingGhost): it leaves the mouth straight, then homes in on the
+	/// player through everything, its spine and tail trailing along its path; a touch kills. When
+	/// the player dies it falls apart into bones that pop one by one, and its pot may send another.
+	/// </summary>
+	static GameObject HomingGhostPrefab()
+	{
+		GameObject go = NewPrefab("HomingGhost", "enemy", "Spike");
+		go.GetComponent<SpriteRenderer>().sprite = Frame("HomingGhost", new Vector2(0.5f, 0.5f));
+		Box(go, 12f, 12f, true, -6f);
+		Body(go, 0f, RigidbodyType2D.Kinematic);
+		go.AddComponent<SpikeIsEnemy>();
+		go.AddComponent<NewEnemyBase>().passableEnemyTargets = new GameObject[] { go };
+
+		HomingGhost ghost = go.AddComponent<HomingGhost>();
+		ghost.normSprites = Frames("HomingGhost_float", 4);
+		ghost.hitSprites = Frames("HomingGhost_hit", 4);
+		ghost.deadSprite = Frame("HomingGhost_dead", new Vector2(0.5f, 0.5f));
+		ghost.PopAnimPF = OneShot("HomingGhost_pop", 6);
+		ghost.SpineTopPF = GhostPiece("HomingGhost_spineTop", true);
+		ghost.SpinePF = GhostPiece("HomingGhost_spine", true);
+		ghost.SpineBtmPF = GhostPiece("HomingGhost_spineBtm", true);
+		ghost.TailPF = GhostPiece("HomingGhost_tail", true);
+		ghost.SkeletonHeadPF = GhostPiece("HomingGhost_skull", false);
+		ghost.SkeletonBodyPF = GhostPiece("HomingGhost_bone", false);
+		ghost.SkeletonTailPF = GhostPiece("HomingGhost_tailBone", false);
+		return go;
+	}
+
+	/// <summary>
+	/// The ghost pots (HomingGhostCauldron) stand on their cell's floor (GhostPotUp) or lie on a
+	/// side wall, mouth the way of their name; when the player comes near the mouth they boil over
+	/// and send a homing ghost (a long one from the big pots), one at a time. Touching the pot or
+	/// its ghost kills.
+	/// </summary>
+	static void GhostPot(string name, GameObject ghost)
+	{
+		GameObject go = DeadlyFloater(name);
+		// the pot stands on its pivot; HomingGhostCauldron turns it to face fireDir
+		BoxCollider2D box = go.GetComponent<BoxCollider2D>();
+		box.size = new Vector2(20f, 20f);
+		box.offset = new Vector2(0f, 10f);
+
+		HomingGhostCauldron pot = go.AddComponent<HomingGhostCauldron>();
+		pot.fireDir = FacingOf(name);
+		pot.HomingGhostPF = ghost;
+		pot.cauldronSprites = Frames(name + "_boil", 8);
+		LevelScene.SetEnemyPrefab(go);
+	}
+
+	/// <summary>One part of an eel's body over the cell (dx, dy) from the first one; its frames
+	/// are those of the first, 'behind' frames later.</summary>
+	static void EelPart(GameObject go, Sprite[] frames, int behind)
+	{
+		go.GetComponent<SpriteRenderer>().sprite = Frame(go.name, new Vector2(0f, 1f));
+		BoxCollider2D box = go.AddComponent<BoxCollider2D>();
+		box.size = new Vector2(14f, 14f);
+		box.offset = new Vector2(8f, -8f);
+		box.isTrigger = true;
+		go.AddComponent<SpikeIsEnemy>();
+		Sprite[] mine = new Sprite[frames.Length];
+		for (int i = 0; i < frames.Length; i++) mine[i] = frames[(i - behind + frames.Length) % frames.Length];
+		go.AddComponent<EelBodyPart>().sprites = mine;
+	}
+
+	/// <summary>
+	/// The eels lie along their cell's row (eelHoriFirst: to the right), column (eelVertFirst:
+	/// upwards) or round a corner (eelTopLeftFirst: up and to the left, ...): three body parts
+	/// (EelBodyPart), each showing the frames of the one before two frames later, so the pulse runs
+	/// along the body. Touching any part kills. The pivot is the top left corner of the cell, as
+	/// the tiles have it.
+	/// </summary>
+	static void Eel(string name, Vector2 second, Vector2 third)
+	{
+		GameObject go = NewPrefab(name, "enemy", "Spike");
+		Sprite[] frames = Frames(name + "_pulse", 8);
+		EelPart(go, frames, 0);
+		go.AddComponent<NewEnemyBase>().passableEnemyTargets = new GameObject[] { go };
+		Appear(go, name, true);
+		Vector2[] cells = { second, third };
+		for (int i = 0; i < cells.Length; i++)
+		{
+			GameObject part = Child(go, "body" + (i + 1), new Vector3(cells[i].x * LevelScene.TILE, cells[i].y * LevelScene.TILE, 0f), "enemy", "Spike");
+			EelPart(part, frames, 2 * (i + 1));
+		}
+		LevelScene.SetEnemyPrefab(go);
+	}
+
+	/// <summary>
+	/// The skull a homing cannon fires (HomingMissile): it steers at the player, leaving a trail,
+	/// and bursts when it gets there; touching it kills.
+	/// </summary>
+	static GameObject HomingMissilePrefab()
+	{
+		GameObject go = NewPrefab("homingSkull", "deadly", "Spike");
+		go.GetComponent<SpriteRenderer>().sprite = Frame("homingSkull", new Vector2(0.5f, 0.5f));
+		Box(go, 16f, 16f, true, -8f);
+		Body(go, 0f, RigidbodyType2D.Kinematic);
+		go.AddComponent<SpikeIsEnemy>();
+		go.AddComponent<NewEnemyBase>().passableEnemyTargets = new GameObject[] { go };
+
+		HomingMissile skull = go.AddComponent<HomingMissile>();
+		skull.normSprites = Frames("homingSkull_fly", 4);
+		skull.hitSprites = Frames("homingSkull_burst", 6);
+		skull.detectionMask = LayerMask.GetMask("player");
+
+		GameObject trail = NewPrefab("homingSkull_trail", null);
+		trail.AddComponent<HomingMissileTrail>().sprites = Frames("homingSkull_trail", 4);
+		skull.homingSkullTrailPF = trail;
+		GameObject bits = NewPrefab("homingSkull_bits", null);
+		bits.AddComponent<HomingSkullParticle>();
+		skull.homingSkullParticlePF = bits;
+		return go;
+	}
+
+	/// <summary>
+	/// The homing cannons (HomingMissileCannon) sit in their cell, muzzle the way of their name;
+	/// at most every three seconds, with the player near the muzzle, they fire a homing skull, one
+	/// at a time. Touching the cannon or its skull kills.
+	/// </summary>
+	static void HomingCannon(string name, GameObject missile)
+	{
+		// Start moves the cannon from the cell's corner to its middle
+		GameObject go = DeadlyFloater(name);
+		HomingMissileCannon cannon = go.AddComponent<HomingMissileCannon>();
+		cannon.fireDir = FacingOf(name);
+		cannon.HomingMissilePF = missile;
+		cannon.cannonSprites = Frames(name + "_fire", 6);
+		cannon.fireAnimPF = OneShot(name + "_flash", 4);
+		LevelScene.SetEnemyPrefab(go);
+	}
+
+	/// <summary>
+	/// The candle soldiers (CandleSoldier) march along their floor a tile a step (the steps follow
+	/// their walk's frames) and turn at walls and ledges; the candle on the head burns three
+	/// seconds, then is out three seconds (candleSoldierOff starts out): lit, it kills at a touch;
+	/// out, the soldier can be stomped. A touch from the side kills. Nothing carries the soldier
+	/// down from the top left corner of its cell, where the tile maps put it, so the body hangs to
+	/// the cell's floor and the feet's ray reaches below it.
+	/// </summary>
+	static GameObject CandleSoldier(GameObject go, GameObject stomp, bool candleOn)
+	{
+		string name = go.name;
+		Box(go, 12f, 24f, false, -16f);
+		NewEnemyBase neb = go.AddComponent<NewEnemyBase>();
+		neb.passableEnemyTargets = new GameObject[] { go };
+		Appear(go, name, true);
+		AnimatedElement walk = go.AddComponent<AnimatedElement>();
+		walk.animationSprites = new List<Sprite>(Frames(name + "_walk", 18));
+		walk.animationFPS = 15;
+
+		CandleSoldier soldier = go.AddComponent<CandleSoldier>();
+		soldier.frontDistance = 10f;
+		soldier.rayLength = 24f;
+		soldier.goingRight = true;
+		soldier.candleOn = candleOn;
+		soldier.deadSprite = Frame(name + "_dead", new Vector2(0.5f, 0f));
+		soldier.stompEffectPrefab = stomp;
+		soldier.candleFlamesSprites = Frames(name + "_flame", 8);
+		soldier.candleBurstSprites = Frames(name + "_burst", 6);
+		soldier.candleOutSprites = Frames(name + "_out", 6);
+
+		GameObject candle = Child(go, "candle", new Vector3(0f, 12f, 0f), "deadly", "Spike");
+		BoxCollider2D flame = candle.AddComponent<BoxCollider2D>();
+		flame.size = new Vector2(6f, 8f);
+		flame.isTrigger = true;
+		AnimatedElement ae = candle.AddComponent<AnimatedElement>();
+		ae.animationSprites = new List<Sprite>(soldier.candleFlamesSprites);
+		ae.animationFPS = 15;
+		ae.ignoreInitStart = true;   // CandleSoldier gives it its frames
+		soldier.candle = ae;
+		return go;
+	}
+
+	static AnimatedElement Anim(GameObject go, string name, int frames, bool looping)
+	{
+		AnimatedElement ae = go.AddComponent<AnimatedElement>();
+		ae.animationSprites = new List<Sprite>(Frames(name, frames));
+		ae.animationFPS = 15;
+		ae.looping = looping;
+		return ae;
+	}
+
+	/// <summary>
+	/// The balloon with soldier (HotAirBalloon): a basket under a balloon, a candle soldier aboard
+	/// (CandleSoldier, inBalloon). While the soldier's candle burns the balloon is lit and climbs;
+	/// when it is out the balloon sinks. The player who lands in the basket lights its candle and
+	/// rides it up until jumping off. The pivot is the middle of the basket's rim.
+	/// </summary>
+	static void Balloon(string name, GameObject stomp)
+	{
+		GameObject go = NewPrefab(name, "walkableEnemy");
+		Box(go, 28f, 16f, false, -16f);
+		Box(go, 24f, 8f, true, -24f);   // under the basket: the hop off the floor
+		BoxCollider2D envelope = Box(go, 40f, 56f, false, 44f);
+		envelope.enabled = false;
+		Body(go, 5f).mass = 20f;
+		NewEnemyBase neb = go.AddComponent<NewEnemyBase>();
+		neb.passableEnemyTargets = new GameObject[] { go };
+		Appear(go, name, true);
+		Anim(go, name + "_basket", 4, true);
+
+		HotAirBalloon balloon = go.AddComponent<HotAirBalloon>();
+		balloon.box = envelope;
+		GameObject seat = Child(go, "playerPos", new Vector3(6f, 8f, 0f));
+		seat.GetComponent<SpriteRenderer>().enabled = false;
+		balloon.playerPos = seat.transform;
+		balloon.candleFlamesSprites = Frames(name + "_flame", 8);
+		balloon.candleBurstSprites = Frames(name + "_burst", 6);
+		balloon.candleOutSprites = Frames(name + "_out", 6);
+		balloon.candle = Anim(Child(go, "candle", new Vector3(0f, 20f, 0f)), name + "_light", 6, false);
+		balloon.candle.started = false;
+		balloon.flame = Anim(Child(go, "flame", new Vector3(0f, 28f, 0f)), name + "_out", 6, false);
+		balloon.balloon = Child(go, "balloon", new Vector3(0f, 72f, 0f)).GetComponent<SpriteRenderer>();
+		balloon.balloon.enabled = false;
+
+		// the soldier stands on the basket's left half
+		GameObject soldier = CandleSoldier(Child(go, "soldier", new Vector3(-7f, 16f, 0f), "enemy"), stomp, true);
+		balloon.soldier = soldier.GetComponent<CandleSoldier>();
+		balloon.soldier.inBalloon = true;
+		balloon.soldierad = soldier.GetComponent<AppearDisappear>();
+		LevelScene.SetEnemyPrefab(go);
+	}
+
+	/// <summary>
+	/// The AB bots (BotWalkerOnPath) walk the path of their cell (the chunk's path node), feet on
+	/// its floor, and switch off and on at every jump of the player, as the A/B blocks do: the
+	/// blue one starts on, the red one off (its collider off). On, a touch kills (they cannot be
+	/// stomped); off, the player passes.
+	/// </summary>
+	static void Bot<T>(string name, bool on) where T : BotWalkerOnPath
+	{
+		GameObject go = NewPrefab(name, "enemy");
+		Box(go, 14f, 14f, false).enabled = on;
+		Body(go, 0f, RigidbodyType2D.Kinematic);
+		go.AddComponent<OnPath>().speed = 30;
+		go.AddComponent<Animator>();
+		EnemyAnimBase anim = go.AddComponent<EnemyAnimBase>();
+		AppearEffect(anim, name);
+
+		T bot = go.AddComponent<T>();
+		bot.offset = new Vector2(8f, -LevelScene.TILE);   // the path's points are cells' top left corners
+		bot.stompable = false;
+		bot.killOnTouch = true;
+		bot.goingRight = true;
+		EnemyBot.Animation turn = new EnemyBot.Animation();
+		turn.totalTime = 0.5f;
+		turn.toggleCollidersTime = 0.25f;
+		bot.turnOffAnimation = turn;
+		bot.turnOnAnimation = turn;
+		bot.botSprite = Child(go, "bot", new Vector3(0f, 7f, 0f)).GetComponent<SpriteRenderer>();
 		LevelScene.SetEnemyPrefab(go);
 	}
 

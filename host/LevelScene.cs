@@ -12,7 +12,8 @@ using UnityEngine;
 /// block01 (the trap groups spikes, saws, springs, blocks), checkpoint_01, chests01, trophy01,
 /// finalchunk01, tv01, cake01, ennemy0 (an enemy cell; the enemy is picked at spawn), and fruit (one
 /// of EnemyInstancer.fruitsToSpawn). Later builders replace a placeholder through SetTilePrefab or
-/// SetEnemyPrefab before the level wakes, or add to the scene after Build's steps.
+/// add prefabs through SetEnemyPrefab (every name of EnemyNames: LevelScene.Enemies.cs) before the
+/// level wakes, or add to the scene after Build's steps.
 /// </summary>
 public static partial class LevelScene
 {
@@ -53,7 +54,6 @@ public static partial class LevelScene
         Prefabs = new GameObject("Prefabs");
         Prefabs.SetActive(false);
         BuildTilePrefabs();
-        BuildEnemyPrefabs();
         PlayPrefabs();
         EnemyPrefabsReal();
         BonusRoomPrefabs();
@@ -177,17 +177,6 @@ public static partial class LevelScene
             circle.offset = new Vector2(TILE * 0.5f, -TILE * 0.5f);
             circle.isTrigger = true;
             TilePrefabs[FruitNames[i]] = fruit;
-        }
-    }
-
-    /// <summary>Placeholder enemies: a deadly box on the enemy layer, named as the chunks name them.</summary>
-    static void BuildEnemyPrefabs()
-    {
-        foreach (string n in EnemyNames)
-        {
-            GameObject go = MakePrefab(n, "enemy", "Spike");
-            AddCellBox(go, true);
-            SetEnemyPrefab(go);
         }
     }
 

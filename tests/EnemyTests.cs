@@ -151,4 +151,93 @@ public class EnemyTests
 		Assert.True(block.leftPart.GetComponent<SpriteRenderer>().enabled && !block.leftPart.GetComponent<Rigidbody2D>().isKinematic);
 		Assert.True(block.leftPart.GetComponent<Rigidbody2D>().velocity.x < 0f && block.rightPart.GetComponent<Rigidbody2D>().velocity.x > 0f);
 	}
+
+	/// <summary>
+	/// The newer enemies, each taken from EnemyInstancer by its name (as an end chunk's enemy cell
+	/// takes it) and set down in the day's first chunks (the player runs along the floor of the
+	/// first): a pot sends a ghost (a long one from a big pot) and a cannon a skull that homes in
+	/// on the player, an eel's pulse runs along its body, and a touch of each kills; a candle
+	/// soldier marches and its candle goes out or flares up, and a touch kills; the balloon climbs
+	/// while its soldier's candle burns; an AB bot switches at the player's jump and kills when on.
+	/// </summary>
+	[Theory]
+	[InlineData("GhostPotLeft")] [InlineData("GhostPotRight")] [InlineData("GhostPotUp")]
+	[InlineData("GhostPotLeftBig")] [InlineData("GhostPotRightBig")] [InlineData("GhostPotUpBig")]
+	[InlineData("eelHoriFirst")] [InlineData("eelVertFirst")] [InlineData("eelTopLeftFirst")]
+	[InlineData("eelTopRightFirst")] [InlineData("eelBtmLeftFirst")] [InlineData("eelBtmRightFirst")]
+	[InlineData("homingcannonDown")] [InlineData("homingcannonLeft")] [InlineData("homingcannonRight")] [InlineData("homingcannonUp")]
+	[InlineData("candleSoldier")] [InlineData("candleSoldierOff")] [InlineData("balloonWithSoldier")]
+	[InlineData("ABBlueBot")] [InlineData("ABRedBot")]
+	public void TheNewerEnemiesActAsTheirClassesSay(string name)
+	{
+		PlayDay(Day);
+		GameObject prefab = EnemyInstancer.instance.getEnemyToSpawnFromRange(name, name, true);
+		Assert.Equal(name, prefab.name);
+		// the pots and cannons face the player's run along the first chunk's floor (y 16) from
+		// above it or from under the floor, the rest stand on the floors of chunks 1 and 2
+		Vector2 dir = name.Contains("Left") ? Vector2.left : name.Contains("Right") ? Vector2.right : name.Contains("Up") ? Vector2.up : Vector2.down;
+		Vector2 at = name.StartsWith("GhostPot") ? (dir.y > 0f ? new Vector2(104f, 0f) : new Vector2(104f - 72f * dir.x, 56f))
+			: name.StartsWith("homingcannon") ? new Vector2(104f - 40f * dir.x, dir.y > 0f ? -8f : 72f - 40f * dir.y) : name.StartsWith("eel") ? new Vector2(96f, 176f)
+			: name.StartsWith("AB") ? new Vector2(112f, 208f) : name.StartsWith("candle") ? new Vector2(112f, 224f) : new Vector2(112f, 416f);
+		GameObject go = UnityEngine.Object.Instantiate(prefab, at, Quaternion.identity);
+		go.transform.SetParent(GameObject.Find("SpawnedEnemies").transform);
+		Vector3 from = go.transform.position;
+		Transform deadly = null;
+		if (name.StartsWith("GhostPot") || name.StartsWith("homingcannon"))
+		{
+			Component shot = null;
+			Assert.True(GameRun.RunUntil(() => (shot = name.StartsWith("GhostPot") ? (Component)All<HomingGhost>().FirstOrDefault() : All<HomingMissile>().FirstOrDefault()) != null, 8f), name + " sends nothing");
+			Vector3 start = shot.transform.position;
+			GameRun.Run(0.3f);
+			Assert.True((shot.transform.position - start).magnitude > 10f, name + "'s shot does not fly");
+			if (name.StartsWith("GhostPot")) Assert.Equal(name.EndsWith("Big") ? 7 : 1, UnityEngine.Object.FindObjectsOfType<SpriteRenderer>().Count(r => r.name == "HomingGhost_spine(Clone)"));
+			else Assert.NotEmpty(All<HomingMissileTrail>());
+			deadly = shot.transform;
+		}
+		else if (name.StartsWith("eel"))
+		{
+			SpriteRenderer[] parts = go.GetComponentsInChildren<EelBodyPart>().Select(e => e.GetComponent<SpriteRenderer>()).ToArray();
+			Assert.Equal(3, parts.Length);
+			GameRun.Run(0.1f);
+			Sprite first = parts[0].sprite;
+			Assert.True(GameRun.RunUntil(() => parts[0].sprite != first, 0.2f), "the eel's body does not change");
+			first = parts[0].sprite;
+			Assert.True(GameRun.RunUntil(() => parts[1].sprite == first, 0.2f) && parts[0].sprite != first, "the pulse does not run along the body");
+			Assert.True(GameRun.RunUntil(() => parts[2].sprite == first, 0.2f));
+			deadly = parts[2].transform;
+		}
+		else if (name.StartsWith("candle"))
+		{
+			CandleSoldier soldier = go.GetComponent<CandleSoldier>();
+			Assert.True(GameRun.RunUntil(() => Mathf.Abs(go.transform.position.x - from.x) >= 16f, 2f), "the soldier does not march");
+			bool burning = soldier.candleBurning;
+			Assert.Equal(name == "candleSoldier", burning);
+			Assert.True(GameRun.RunUntil(() => soldier.candleBurning != burning, 4.5f), "the candle does not change");
+			P.transform.position = go.transform.position + new Vector3(-12f, -8f, 0f);
+		}
+		else if (name.StartsWith("balloon"))
+		{
+			Assert.True(GameRun.RunUntil(() => go.transform.position.y > from.y + 40f, 3f), "the balloon does not climb");
+			Assert.True(go.GetComponentInChildren<CandleSoldier>(true).candleBurning);
+			return;
+		}
+		else
+		{
+			Collider2D body = go.GetComponent<Collider2D>();
+			bool on = name == "ABBlueBot";
+			GameRun.Run(0.3f);
+			Assert.Equal(on, body.enabled);
+			GameRun.Tap();
+			Assert.True(GameRun.RunUntil(() => body.enabled != on, 1f), "the bot does not switch at the jump");
+			if (on)
+			{
+				GameRun.Run(0.5f);
+				GameRun.Tap();
+				Assert.True(GameRun.RunUntil(() => body.enabled, 1f), "the bot does not switch back on");
+			}
+			P.transform.position = go.transform.position + new Vector3(0f, 7f, 0f);
+		}
+		if (deadly != null) P.transform.position = deadly.position + (deadly.GetComponent<EelBodyPart>() != null ? new Vector3(8f, -8f, 0f) : Vector3.zero);
+		Assert.True(GameRun.RunUntil(() => P.dying, 0.2f), name + " does not kill");
+	}
 }
