@@ -143,7 +143,13 @@ public class PlayTests
 	[Fact]
 	public void ClimbingTheFinalChunkToTheTrophySavesGoldWhileFruitIsLeft()
 	{
+		// a day whose end chunk, under the final one, has an eel: the ghost pot of other days sends
+		// its ghost after the player passing by, up into the final chunk
 		StartLevel();
+		Globals.lastPlayedDay = new DateTime(2026, 12, 13);
+		UnityEngine.SceneManagement.SceneManager.LoadScene("Level");
+		GameRun.Run(0.1f);
+		Assert.True(GameRun.RunUntil(() => P != null && P.bottomColliding, 2f));
 		Assert.True(GameRun.RunUntil(() => P.transform.position.x < 60f && P.GetComponent<Rigidbody2D>().velocity.x < 0f, 4f));
 		P.FastTravelToFinalTrophyChunk();
 		Assert.True(GameRun.RunUntil(() => P.GetCurrentChunkIndex() == Level.LAST_CHUNK_INDEX && P.bottomColliding, 30f));
