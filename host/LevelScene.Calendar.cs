@@ -176,6 +176,7 @@ public static partial class LevelScene
 		static LeapDay.Button Button(Transform parent, string name, Vector3 local, float w, float h, UnityAction action)
 		{
 			GameObject go = Node(parent, name, local);
+			go.layer = LayerMask.NameToLayer("UI");
 			SpriteRenderer sr = go.AddComponent<SpriteRenderer>();
 			go.AddComponent<BoxCollider2D>().size = new Vector2(w, h);
 			LeapDay.Button b = go.AddComponent<LeapDay.Button>();
@@ -215,6 +216,7 @@ public static partial class LevelScene
 
 			Vector3 cogAt = View(CalendarCog, 10f);
 			GameObject cog = Node(cam, "IngameCog", cogAt);
+			cog.layer = LayerMask.NameToLayer("UI");
 			cog.AddComponent<SpriteRenderer>().sprite = Blank("cog", 24f, 24f);
 			cog.AddComponent<BoxCollider2D>().size = new Vector2(24f, 24f);
 			IngameCog ingameCog = cog.AddComponent<IngameCog>();
@@ -386,6 +388,7 @@ public static partial class LevelScene
 		static GameObject DayTile()
 		{
 			GameObject go = SpritePrefab("Day", 26f, 33f);
+			go.layer = LayerMask.NameToLayer("UI");
 			go.AddComponent<BoxCollider2D>().size = new Vector2(26f, 33f);
 			CalendarDay day = go.AddComponent<CalendarDay>();
 			day.startDay = Blank("day_start", 26f, 33f);
@@ -444,6 +447,7 @@ public static partial class LevelScene
 		static GameObject Arrow(string name, bool down)
 		{
 			GameObject go = SpritePrefab(name, 60f, 30f);
+			go.layer = LayerMask.NameToLayer("UI");
 			go.AddComponent<BoxCollider2D>().size = new Vector2(60f, 30f);
 			CalendarArrow arrow = go.AddComponent<CalendarArrow>();
 			arrow.arrowDown = down;
@@ -537,6 +541,7 @@ public static partial class LevelScene
 			Transform t = popup.transform;
 
 			GameObject giftGo = Node(t, "BigGift", View(PresentGift, -1f));
+			giftGo.layer = LayerMask.NameToLayer("UI");
 			giftGo.AddComponent<SpriteRenderer>().sprite = Blank("big_gift", 80f, 80f);
 			giftGo.AddComponent<BoxCollider2D>().size = new Vector2(80f, 80f);
 			CalendarBigGift gift = giftGo.AddComponent<CalendarBigGift>();

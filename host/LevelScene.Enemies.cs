@@ -619,7 +619,7 @@ static class EnemyKit
 	/// player up.</summary>
 	static void Spring()
 	{
-		GameObject go = TilePrefab("spring01", null);
+		GameObject go = TilePrefab("spring01", "Ignore Raycast");   // off the fruit mask's "Default"
 		BoxCollider2D box = go.AddComponent<BoxCollider2D>();
 		box.size = new Vector2(14f, 8f);
 		box.offset = new Vector2(8f, -12f);

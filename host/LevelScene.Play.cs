@@ -151,6 +151,7 @@ public static partial class LevelScene
 	static Chest MakeChest(GameObject room, string name, float x, bool advert)
 	{
 		GameObject go = Child(room, name, x, 0f);
+		go.layer = LayerMask.NameToLayer("Ignore Raycast");   // off the fruit mask's "Default": only fruit there
 		go.AddComponent<SpriteRenderer>().sprite = Engine.BlankSprite(name, 16f, 16f);
 		BoxCollider2D box = go.AddComponent<BoxCollider2D>();
 		box.size = new Vector2(TILE, TILE);
@@ -245,7 +246,7 @@ public static partial class LevelScene
 	/// <summary>trophy01: the trophy at the top (trigger cell) with the percentage display and its share options.</summary>
 	static GameObject TrophyPrefab()
 	{
-		GameObject go = MakePrefab("trophy01");
+		GameObject go = MakePrefab("trophy01", "Ignore Raycast");   // off the fruit mask's "Default"
 		AddCellBox(go, true);
 		Trophy trophy = go.AddComponent<Trophy>();
 		trophy.animationSprites = Frames("trophy_press", 8);
@@ -377,7 +378,7 @@ public static partial class LevelScene
 		p.deathCollider = death;
 		p.collidersToDisable = colliders.ToArray();
 		p.collidingLeftRightMask = LayerMask.GetMask("scenery");
-		p.fruitMask = LayerMask.GetMask("Default");
+		p.fruitMask = LayerMask.GetMask("Default");   // only fruit lies there: the magnets take every hit for a Fruit or FruitOnPath
 		p.invincibleCheckRadius = 24f;
 		p.invincibleCheckLayer = LayerMask.GetMask("enemy", "deadly");
 		p.playerRenderer = sr;

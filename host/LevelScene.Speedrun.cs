@@ -120,6 +120,7 @@ public static partial class LevelScene
             GameObject restartGo = new GameObject("RestartButtonSpeedrun");
             restartGo.transform.SetParent(controller.cam.transform, false);
             restartGo.transform.localPosition = new Vector3((SpeedrunRestartAt.x - 540f) / CalendarUnit, (SpeedrunRestartAt.y - 960f) / CalendarUnit, 10f);
+            restartGo.layer = LayerMask.NameToLayer("UI");
             restartGo.AddComponent<BoxCollider2D>().size = new Vector2(30f, 30f);
             SpriteRenderer sr = restartGo.AddComponent<SpriteRenderer>();
             RestartButtonSpeedrun restart = restartGo.AddComponent<RestartButtonSpeedrun>();
