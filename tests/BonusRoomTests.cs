@@ -173,6 +173,20 @@ public class BonusRoomTests : IDisposable
 	}
 
 	[Fact]
+	public void TheMagnetFromTheSlotRunsItsFullTimeBesideTheChests()
+	{
+		// at checkpoint 15 the player runs to and fro in the chest room, past the fruit chest and the ad chest
+		GameRun.Start("Level", null, SaveWith(new Dictionary<string, int> { { Day + "c", 15 } }));
+		GameRun.Run(0.5f);
+		EmptySlot.instance.addPowerUp(EmptySlot.PowerUp.MAGNET);
+		Assert.True(GameRun.RunUntil(() => SlotShows("magnet"), 2f), "no magnet in the slot");
+		TapTheSlot();
+		Assert.Equal(Player.Power.magnet, Player.instance.getCurPower());
+		Assert.True(GameRun.RunUntil(() => Player.instance.getCurPower() == Player.Power.none, 32f), "the magnet never runs out");
+		Assert.DoesNotContain("Exception", GameRun.Log.ToString());
+	}
+
+	[Fact]
 	public void WithoutASubscriptionNoCheckpointGetsAVipRoom()
 	{
 		GameRun.Start("Level", null, SaveWith(new Dictionary<string, int> { { Day + "c", 15 } }));
