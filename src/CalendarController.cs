@@ -233,7 +233,7 @@ public class CalendarController : MonoBehaviour
 
             // Months after the current one are never built; the list ends and only the lower limit
             // is set.
-            if (nextm > currentDay.Month && nexty >= currentDay.Year)
+            if (nexty > currentDay.Year || (nextm > currentDay.Month && nexty == currentDay.Year))
             {
                 maxy = pos.y - verticalDistanceBetweenMonths / 2 + cam.orthographicSize;
             }

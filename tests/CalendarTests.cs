@@ -178,12 +178,17 @@ public class CalendarTests
 	{
 		CalendarPath.StartLevel();
 		DateTime tomorrow = CalendarPath.Today.AddDays(1);
-		// The calendar shows the current month first; a day after it is not built at all.
-		if (tomorrow.Month != CalendarPath.Today.Month) return;
 		CalendarPath.Open();
-		CalendarPath.TapDay(tomorrow);
-		Assert.Null(CalendarPath.Popup());
-		Assert.True(CalendarPath.Tile(tomorrow).ignore);
+		// The calendar shows the current month first; a day after it is not built at all.
+		if (tomorrow.Month == CalendarPath.Today.Month)
+		{
+			CalendarPath.TapDay(tomorrow);
+			Assert.Null(CalendarPath.Popup());
+			Assert.True(CalendarPath.Tile(tomorrow).ignore);
+		}
+		// scrolled down to its end (key A), the current month has no arrow on to the next year
+		for (int i = 0; i < 30; i++) { StandIn.Engine.QueueKey(Time.unscaledTime, KeyCode.A); GameRun.Run(0.2f); }
+		Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<CalendarArrow>(), a => a.name.StartsWith("ArrowDown"));
 	}
 
 	[Fact]
