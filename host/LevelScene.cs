@@ -21,6 +21,9 @@ public static partial class LevelScene
 
     /// <summary>Enemies the themes draw from (base names; the chunks also use their variants).</summary>
     public static readonly string[] ThemeEnemies = { "cactusmed", "ghostL", "wallplantL", "woolyTrunky", "tonguePlantL", "fruitMimic" };
+    /// <summary>The newer enemies, each drawn by one theme in place of the last of its four (one chunk each: e_name_1).</summary>
+    static readonly Dictionary<Level.Theme, string> ThemeNewerEnemies = new Dictionary<Level.Theme, string> {
+        { Level.Theme.Castle, "homingcannonDown" }, { Level.Theme.Icetemple, "candleSoldier" }, { Level.Theme.City, "ABBlueBot" } };
     public static readonly string[] TrapGroups = { "spikes", "saws", "springs", "blocks" };
     /// <summary>Every enemy prefab name EnemyInstancer knows: the bases and their variants.</summary>
     public static readonly string[] EnemyNames = {
@@ -263,6 +266,7 @@ public static partial class LevelScene
             for (int i = 0; i < 4; i++)
             {
                 string name = ThemeEnemies[(t + i) % ThemeEnemies.Length];
+                if (i == 3 && ThemeNewerEnemies.ContainsKey((Level.Theme)t)) name = ThemeNewerEnemies[(Level.Theme)t];
                 enemies.Add(EnemyPrefabs[name]);
                 set.enemyElements.Add(Element(Level.ELEMENT_TYPE.ELEMENT_ENEMY, name));
             }
