@@ -46,7 +46,11 @@ public static partial class LevelScene
 			VIPPopupPrefab("VIPUpsellNoAds", VIPUpsellAds.Type.NO_ADS, assets),
 			VIPPopupPrefab("VIPUpsellCharacterGolden", VIPUpsellAds.Type.CHARACTER_GOLDEN, assets),
 			VIPPopupPrefab("VIPUpsellCharacterRobot", VIPUpsellAds.Type.CHARACTER_ROBOT, assets),
-			VIPPopupPrefab("VIPUpsellCharacterMuscle", VIPUpsellAds.Type.CHARACTER_MUSCLE, assets) };
+			VIPPopupPrefab("VIPUpsellCharacterMuscle", VIPUpsellAds.Type.CHARACTER_MUSCLE, assets),
+			VIPPopupPrefab("VIPUpsellPowerupInvincibility", VIPUpsellAds.Type.POWERUP_INVINCIBILITY, assets),
+			VIPPopupPrefab("VIPUpsellPowerupIronsuit", VIPUpsellAds.Type.POWERUP_IRONSUIT, assets),
+			VIPPopupPrefab("VIPUpsellPowerupYellowPet", VIPUpsellAds.Type.POWERUP_YELLOWPET, assets),
+			VIPPopupPrefab("VIPUpsellPowerupTornadoPet", VIPUpsellAds.Type.POWERUP_TORNADOPET, assets) };
 
 		foreach (AdsManager ads in UnityEngine.Object.FindObjectsOfType<AdsManager>(true)) ads.vipUpsellManager = VipUpsell;
 		go.AddComponent<PremiumScreenLog>();
