@@ -28,8 +28,9 @@ public static class Program
 				case "--save": save = v; i++; break;
 				case "--server": server = v; serverGiven = true; i++; break;
 				case "--cloud": Engine.CloudFolder = Path.GetFullPath(v); i++; break;
+				case "--server-date": Engine.ServerDate = DateTime.ParseExact(v, "yyyy-MM-dd", CultureInfo.InvariantCulture); i++; break;
 				case "--help": case "-h":
-					Console.WriteLine("usage: Host [--seconds N] [--tap T[@X,Y[,SECONDS]]]... [--key T@KEYNAME]... [--type T@TEXT]... [--save DIR] [--server DIR] [--cloud DIR]");
+					Console.WriteLine("usage: Host [--seconds N] [--tap T[@X,Y[,SECONDS]]]... [--key T@KEYNAME]... [--type T@TEXT]... [--save DIR] [--server DIR] [--server-date YYYY-MM-DD] [--cloud DIR]");
 					return 0;
 				default: Console.Error.WriteLine("unknown option: " + a); return 2;
 			}

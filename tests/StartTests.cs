@@ -102,6 +102,23 @@ public class StartTests
 	}
 
 	[Fact]
+	public void WhenTheServersDateIsADayOffTheDatePopUpHoldsTheLevelBack()
+	{
+		StandIn.Engine.ServerDate = System.DateTime.Now.Date.AddDays(-1);
+		try
+		{
+			GameRun.Start();
+			GDPR.Accept();
+			StartPath.ToTitle();
+			Assert.IsType<CalendarPopUpCheckDate>(StartPath.ShownPopUp());
+			GameRun.Tap();
+			GameRun.Run(3f);
+			Assert.Equal("TitleScreen", GameRun.Scene);
+		}
+		finally { StandIn.Engine.ServerDate = null; }
+	}
+
+	[Fact]
 	public void WhenTheConnectionComesBackRetryClosesThePopUp()
 	{
 		string server = EmptyServer();

@@ -17,6 +17,8 @@ namespace StandIn
 		public static string ServerFolder;
 		/// <summary>Folder holding the native plug-in's two cloud save slots; null = no cloud (loadData is not answered).</summary>
 		public static string CloudFolder;
+		/// <summary>The date the server folder stand-in's clock shows (the time of day stays the machine's); null = the machine's date.</summary>
+		public static DateTime? ServerDate;
 		/// <summary>Set by Application.Quit: RunSeconds stops.</summary>
 		public static bool QuitRequested;
 

@@ -75,7 +75,8 @@ namespace UnityEngine
 		{
 			m_Bytes = body;
 			m_Headers["status"] = "HTTP/1.1 200 OK";
-			m_Headers["date"] = DateTime.UtcNow.ToString("r");
+			DateTime? serverDate = StandIn.Engine.ServerDate;
+			m_Headers["date"] = (serverDate == null ? DateTime.UtcNow : serverDate.Value.Date + DateTime.UtcNow.TimeOfDay).ToString("r");
 			m_Headers["content-type"] = contentType;
 			m_Headers["content-length"] = body.Length.ToString();
 			m_Ready = true;
