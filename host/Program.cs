@@ -25,12 +25,13 @@ public static class Program
 				case "--tap": taps.Add(SplitAt(v)); i++; break;
 				case "--key": keys.Add(SplitAt(v)); i++; break;
 				case "--type": types.Add(SplitAt(v)); i++; break;
+				case "--pause": Engine.QueuePause(ParseFloat(v)); i++; break;
 				case "--save": save = v; i++; break;
 				case "--server": server = v; serverGiven = true; i++; break;
 				case "--cloud": Engine.CloudFolder = Path.GetFullPath(v); i++; break;
 				case "--server-date": Engine.ServerDate = DateTime.ParseExact(v, "yyyy-MM-dd", CultureInfo.InvariantCulture); i++; break;
 				case "--help": case "-h":
-					Console.WriteLine("usage: Host [--seconds N] [--tap T[@X,Y[,SECONDS]]]... [--key T@KEYNAME]... [--type T@TEXT]... [--save DIR] [--server DIR] [--server-date YYYY-MM-DD] [--cloud DIR]");
+					Console.WriteLine("usage: Host [--seconds N] [--tap T[@X,Y[,SECONDS]]]... [--key T@KEYNAME]... [--type T@TEXT]... [--pause T]... [--save DIR] [--server DIR] [--server-date YYYY-MM-DD] [--cloud DIR]");
 					return 0;
 				default: Console.Error.WriteLine("unknown option: " + a); return 2;
 			}

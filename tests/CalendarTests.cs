@@ -278,6 +278,17 @@ public class CalendarTests
 		return name[name.Length - 1] - '0';
 	}
 
+	[Fact]
+	public void LeavingTheGameAndComingBackOpensTheCalendarWithTheQuitAndResumeEvents()
+	{
+		StartPath.ToLevel();
+		Assert.True(GameRun.RunUntil(() => Globals.canPressCOG, 5f));
+		StandIn.Engine.QueuePause(Time.unscaledTime);
+		Assert.True(GameRun.RunUntil(() => CalendarController.instance != null, 3f), "coming back does not open the calendar" + GameRun.Log);
+		Assert.Contains("level_quit", GameRun.Log.ToString());
+		Assert.Contains("LoadedFrom=RESUME", GameRun.Log.ToString());
+	}
+
 	// ------------------------------------------------------------------ J5: cups and presents
 	[Fact]
 	public void BankedCupsReachingEightGiveAPresentThatTheGiftReveals()

@@ -32,6 +32,8 @@ namespace StandIn
 		static readonly List<TapEntry> s_Taps = new List<TapEntry>();
 		static readonly List<KeyValuePair<float, KeyCode>> s_Keys = new List<KeyValuePair<float, KeyCode>>();
 		static readonly List<KeyValuePair<float, string>> s_Types = new List<KeyValuePair<float, string>>();
+		static readonly List<float> s_Pauses = new List<float>();
+		static bool s_Paused;
 		static string s_PendingScene;
 		static int s_Loading;
 		static bool s_Started;
@@ -56,6 +58,7 @@ namespace StandIn
 		{
 			Time.BeginFrame();
 			ApplyInput();
+			ApplyPause();
 			RunStarts();
 			if (Time.timeScale > 0f)
 			{
@@ -101,6 +104,8 @@ namespace StandIn
 		}
 		public static void QueueKey(float time, KeyCode key) { s_Keys.Add(new KeyValuePair<float, KeyCode>(time, key)); }
 		public static void QueueType(float time, string text) { s_Types.Add(new KeyValuePair<float, string>(time, text)); }
+		/// <summary>The player leaves the app at game time T and comes back on the next frame.</summary>
+		public static void QueuePause(float time) { s_Pauses.Add(time); }
 
 		/// <summary>End of the run: OnApplicationQuit to every behaviour, then PlayerPrefs saved.</summary>
 		public static void Shutdown()
@@ -116,9 +121,9 @@ namespace StandIn
 			foreach (GameObject go in s_Objects.ToArray())
 				if (!go.m_Destroyed && go.m_Transform.m_Parent == null) DestroyNow(go);
 			s_Objects.Clear(); s_Behaviours.Clear(); s_Coroutines.Clear(); s_Invokes.Clear();
-			s_DestroyQueue.Clear(); s_DelayedDestroys.Clear(); s_Taps.Clear(); s_Keys.Clear(); s_Types.Clear();
+			s_DestroyQueue.Clear(); s_DelayedDestroys.Clear(); s_Taps.Clear(); s_Keys.Clear(); s_Types.Clear(); s_Pauses.Clear();
 			s_PendingScene = null; s_CurTap = null; s_TapHits.Clear(); s_Loading = 0;
-			QuitRequested = false;
+			QuitRequested = false; s_Paused = false;
 			s_Version++;
 			Time.ResetAll();
 			Input.ResetAll();
@@ -666,6 +671,30 @@ namespace StandIn
 		}
 
 		// ---------------------------------------------------------------- input
+		// As on Android: leaving, OnApplicationFocus(false) then OnApplicationPause(true); back a frame later, OnApplicationPause(false) then OnApplicationFocus(true).
+		static void ApplyPause()
+		{
+			if (s_Paused)
+			{
+				s_Paused = false;
+				SendToActive("OnApplicationPause", false);
+				SendToActive("OnApplicationFocus", true);
+				return;
+			}
+			int i = s_Pauses.FindIndex(t => t <= Time.unscaledTime + 1e-4f);
+			if (i < 0) return;
+			s_Pauses.RemoveAt(i);
+			s_Paused = true;
+			SendToActive("OnApplicationFocus", false);
+			SendToActive("OnApplicationPause", true);
+		}
+
+		static void SendToActive(string message, bool arg)
+		{
+			foreach (MonoBehaviour mb in s_Behaviours.ToArray())
+				if (!mb.m_Destroyed && mb.m_Awoken && mb.m_GameObject.activeInHierarchy) CallMessage(mb, message, arg);
+		}
+
 		static void ApplyInput()
 		{
 			Input.BeginFrame();
