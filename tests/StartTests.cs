@@ -102,6 +102,30 @@ public class StartTests
 	}
 
 	[Fact]
+	public void WhenTheRemoteSettingsTurnTheOSCheckOnTheOSPopUpHoldsTheLevelBackUntilContinue()
+	{
+		string stock = Path.Combine(GameRun.RepoRoot, "stubs", "server"), server = EmptyServer();
+		foreach (string file in Directory.GetFiles(stock, "*", SearchOption.AllDirectories))
+		{
+			string copy = Path.Combine(server, Path.GetRelativePath(stock, file));
+			Directory.CreateDirectory(Path.GetDirectoryName(copy));
+			File.Copy(file, copy);
+		}
+		File.WriteAllText(Path.Combine(server, "remote-settings.txt"), "CHECK_MINIMUM_OS_VERSION=true\n");
+		GameRun.Start("Intro", server);
+		GDPR.Accept();
+		StartPath.ToTitle();
+		Assert.IsType<CalendarPopUpCheckOS>(StartPath.ShownPopUp());
+		GameRun.Tap();
+		GameRun.Run(3f);
+		Assert.Equal("TitleScreen", GameRun.Scene);
+
+		StartPath.TapPopUpButton();
+		GameRun.Tap();
+		Assert.True(GameRun.RunUntil(() => GameRun.Scene == "Level", 3f));
+	}
+
+	[Fact]
 	public void WhenTheServersDateIsADayOffTheDatePopUpHoldsTheLevelBack()
 	{
 		StandIn.Engine.ServerDate = System.DateTime.Now.Date.AddDays(-1);
