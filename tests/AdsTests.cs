@@ -46,6 +46,14 @@ public static class AdsRun
 	/// <summary>A copy of the server folder whose ads config is the text given.</summary>
 	public static string ServerWithAdsConfig(string config)
 	{
+		string dir = ServerCopy();
+		File.WriteAllText(Directory.GetFiles(dir, "admob_config.xml", SearchOption.AllDirectories)[0], config);
+		return dir;
+	}
+
+	/// <summary>A copy of the server folder stubs/server.</summary>
+	public static string ServerCopy()
+	{
 		string dir = Directory.CreateTempSubdirectory("game-server-").FullName;
 		string from = Path.Combine(GameRun.RepoRoot, "stubs", "server");
 		foreach (string file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
@@ -54,7 +62,6 @@ public static class AdsRun
 			Directory.CreateDirectory(Path.GetDirectoryName(to));
 			File.Copy(file, to);
 		}
-		File.WriteAllText(Directory.GetFiles(dir, "admob_config.xml", SearchOption.AllDirectories)[0], config);
 		return dir;
 	}
 }

@@ -104,13 +104,7 @@ public class StartTests
 	[Fact]
 	public void WhenTheRemoteSettingsTurnTheOSCheckOnTheOSPopUpHoldsTheLevelBackUntilContinue()
 	{
-		string stock = Path.Combine(GameRun.RepoRoot, "stubs", "server"), server = EmptyServer();
-		foreach (string file in Directory.GetFiles(stock, "*", SearchOption.AllDirectories))
-		{
-			string copy = Path.Combine(server, Path.GetRelativePath(stock, file));
-			Directory.CreateDirectory(Path.GetDirectoryName(copy));
-			File.Copy(file, copy);
-		}
+		string server = AdsRun.ServerCopy();
 		File.WriteAllText(Path.Combine(server, "remote-settings.txt"), "CHECK_MINIMUM_OS_VERSION=true\n");
 		GameRun.Start("Intro", server);
 		GDPR.Accept();
