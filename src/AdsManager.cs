@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Xml;
+using System.Globalization;
 using System;
 using UnityEngine;
 using System.Collections.Generic;
@@ -49,6 +50,10 @@ public class AdsManager : MonoBehaviour
     private const string IOS_AD_RATE_STR = "AD_RATE_IOS";
     private static string GetRemoveAdRateString()
     {
+        if (Application.platform == RuntimePlatform.IPhonePlayer)
+        {
+            return IOS_AD_RATE_STR;
+        }
         return ANDROID_AD_RATE_STR;
     }
 
@@ -180,7 +185,7 @@ public class AdsManager : MonoBehaviour
 
                             if (child.Attributes.GetNamedItem("delay") != null)
                             {
-                                delayBeforeDisplayingAd = float.Parse(child.Attributes.GetNamedItem("delay").Value);
+                                delayBeforeDisplayingAd = float.Parse(child.Attributes.GetNamedItem("delay").Value, CultureInfo.InvariantCulture);
                             }
                         }
 
