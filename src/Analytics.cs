@@ -124,16 +124,27 @@ public class Blink : MonoBehaviour
 
     public bool playOnStart=false;
 
+    private Sequence blinkSequence;
+
     private void Start()
     {
         if(playOnStart)
             StartBlink();
     }
 
+    private void OnDestroy()
+    {
+        if (blinkSequence != null)
+            blinkSequence.Kill();
+    }
+
     public void StartBlink()
     {
         SpriteRenderer sr = GetComponent<SpriteRenderer>();
+        if (blinkSequence != null)
+            blinkSequence.Kill();
         Sequence sequence = DOTween.Sequence();
+        blinkSequence = sequence;
         sequence.AppendCallback(() =>
         {
             // The Unity null check keeps the loop from throwing once the renderer has been
@@ -156,7 +167,7 @@ public class Blink : MonoBehaviour
 
         sequence.AppendInterval(onTime);
 
-        // -1 makes the sequence loop forever; it is never stored, so nothing here stops it.
+        // -1 makes the sequence loop forever; it is stored and killed on restart or destroy.
         sequence.SetLoops(-1);
     }
 }
