@@ -353,9 +353,9 @@ public class BigWoolyTrunky : MonoBehaviour
                         Shake.Instance.DoShakeRotation(0.2f, 3, 100);
                         ScreenFlash.instance.flashScreen();
                         Die();
-                        // After a stomp the other contacts are still checked, and each one can
-                        // still kill the player when ShouldNewEnemyKillPlayer allows.
-                        continue;
+                        // After a stomp the other contacts are not checked, so none of them can
+                        // kill the player or kill the creature again.
+                        break;
                     }
                 }
                 if(Player.instance.ShouldNewEnemyKillPlayer()) {
