@@ -208,7 +208,7 @@ public static partial class LevelScene
 		/// On the level camera: the tile transition that opens the level (it plays backwards on start
 		/// and, when done, lets the cog be pressed) and that the cog plays forwards before the calendar
 		/// opens; the cog; the clock (tagged Clock, above the view until a checkpoint sign lowers it);
-		/// the flash the calendar's midnight refresh asks the current camera for.
+		/// the flash the calendar's midnight refresh asks the main camera for.
 		/// </summary>
 		public static IngameCog LevelViewParts()
 		{
@@ -247,7 +247,7 @@ public static partial class LevelScene
 			clock.selfieButton = Sprite(clockGo.transform, "Selfie", new Vector3(60f, -20f, 0f)).gameObject;
 
 			GameObject flash = Node(cam, "LocalScreenFlash", new Vector3(0f, 0f, 9f));
-			LocalScreenFlash lsf = flash.AddComponent<LocalScreenFlash>();
+			LocalScreenFlash lsf = cam.gameObject.AddComponent<LocalScreenFlash>();
 			lsf.sr = flash.AddComponent<SpriteRenderer>();
 			lsf.sr.sprite = Blank("local_flash", 2f * CalendarViewSize * 0.5625f, 2f * CalendarViewSize);
 			lsf.sr.enabled = false;

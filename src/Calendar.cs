@@ -426,7 +426,7 @@ public class Calendar : MonoBehaviour {
             midnight = midnight.AddDays(1);
 
             // flash screen
-            Camera.current.GetComponent<LocalScreenFlash>().flashScreen();
+            Camera.main.GetComponent<LocalScreenFlash>().flashScreen();
 
             #region refresh
             // refresh days
@@ -437,7 +437,7 @@ public class Calendar : MonoBehaviour {
                 if (cd != null)
                 {
                     // see if the day board should change..
-                    if (cd.date == currentTime.Date.AddDays(1))
+                    if (cd.date == currentTime.Date)
                     {
                         // make unlocked
                         cd.setBackgroundSprite(unlockedDay);
