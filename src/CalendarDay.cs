@@ -22,6 +22,8 @@ public class CalendarDay : MonoBehaviour {
     public SpriteRenderer daySpriteRenderer;
 
     bool dayIsLocked;
+    bool initDayIsLocked;
+    CalendarPopUp.PRIZE initPrize;
 
     public DateTime date;
     string dateString;
@@ -211,8 +213,10 @@ public class CalendarDay : MonoBehaviour {
     public void init(DateTime d, bool locked, CalendarPopUp.PRIZE p)
     {
         dayIsLocked = locked;
+        initDayIsLocked = locked;
         ChangeDate(d);
         prize = p;
+        initPrize = p;
     }
 
     public void setDaySprite(Sprite s)
@@ -271,6 +275,11 @@ public class CalendarDay : MonoBehaviour {
         {
             dayIsLocked = true;
             prize = CalendarPopUp.PRIZE.LOCKED;
+        }
+        else
+        {
+            dayIsLocked = initDayIsLocked;
+            prize = initPrize;
         }
     }
 
