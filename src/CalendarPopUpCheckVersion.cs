@@ -13,8 +13,8 @@ public class CalendarPopUpCheckVersion : CalendarPopUpCheck {
   {
 
       string url = "http://www.ralnozo.com";
-      // The Android store URL always replaces the first value.
-      url = androidURL;
+      // The store URL for the running platform replaces the first value.
+      url = Application.platform == RuntimePlatform.IPhonePlayer ? appleURL : androidURL;
 
       SoundManager.instance.playSound("menu_close",0.8f);
       Application.OpenURL(url);
