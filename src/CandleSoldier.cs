@@ -79,11 +79,11 @@ public class CandleSoldier : MonoBehaviour {
 
 				// Two horizontal probes, at 8 and 24 units above the origin, catch walls of
 				// different heights ahead.
-				hit = Physics2D.Raycast (transform.position + new Vector3 (0, 8), Vector2.right, (goingRight ? frontDistance : -frontDistance), LayerMask.GetMask ("scenery", "CloudPlatform"));
+				hit = Physics2D.Raycast (transform.position + new Vector3 (0, 8), (goingRight ? Vector2.right : Vector2.left), frontDistance, LayerMask.GetMask ("scenery", "CloudPlatform"));
 				if (hit.collider != null) {
 					switchDirection ();
 				}
-				hit = Physics2D.Raycast (transform.position + new Vector3 (0, 24), Vector2.right, (goingRight ? frontDistance : -frontDistance), LayerMask.GetMask ("scenery", "CloudPlatform"));
+				hit = Physics2D.Raycast (transform.position + new Vector3 (0, 24), (goingRight ? Vector2.right : Vector2.left), frontDistance, LayerMask.GetMask ("scenery", "CloudPlatform"));
 				if (hit.collider != null) {
 					switchDirection ();
 				}
@@ -238,6 +238,7 @@ public class CandleSoldier : MonoBehaviour {
 						Shake.Instance.DoShakeRotation (0.2f, 3, 100);
 						ScreenFlash.instance.flashScreen ();
 						Die ();
+						break;
 					} else if (Player.instance.ShouldNewEnemyKillPlayer()) {
 						Player.instance.StartDeath ();
 					}

@@ -240,4 +240,26 @@ public class EnemyTests
 		if (deadly != null) P.transform.position = deadly.position + (deadly.GetComponent<EelBodyPart>() != null ? new Vector3(8f, -8f, 0f) : Vector3.zero);
 		Assert.True(GameRun.RunUntil(() => P.dying, 0.2f), name + " does not kill");
 	}
+
+	/// <summary>A candle soldier marching on its floor turns before the side wall it walks to, left and right alike.</summary>
+	[Fact]
+	public void ACandleSoldierTurnsBeforeTheWallsOnBothSides()
+	{
+		PlayDay(Day);
+		GameObject go = UnityEngine.Object.Instantiate(EnemyInstancer.instance.getEnemyToSpawnFromRange("candleSoldier", "candleSoldier", true), new Vector2(112f, 224f), Quaternion.identity);
+		go.transform.SetParent(GameObject.Find("SpawnedEnemies").transform);
+		CandleSoldier soldier = go.GetComponent<CandleSoldier>();
+		float left = 112f, right = 112f;
+		int turns = 0;
+		bool goingRight = soldier.goingRight;
+		GameRun.RunUntil(() =>
+		{
+			left = Mathf.Min(left, go.transform.position.x);
+			right = Mathf.Max(right, go.transform.position.x);
+			if (soldier.goingRight != goingRight) { turns++; goingRight = soldier.goingRight; }
+			return turns >= 3;
+		}, 20f);
+		// the level's side walls are the tiles from x 0 to 16 and from 208 to 224
+		Assert.True(turns >= 3 && left > 16f && right < 208f, "the soldier does not turn before the walls: " + turns + " turns, " + left + ".." + right);
+	}
 }
