@@ -69,9 +69,9 @@ public class Cannon : MonoBehaviour
             bool isNetHorizontal = Mathf.Abs(m_Direction.x) > 0f;
             // The scale sign follows the direction sign, so a negative component mirrors the
             // sprite on that axis; an axis with zero direction is reset to 1.
-            float xScale = isNetHorizontal ? projectile.transform.localScale.x * m_Direction.x : 1f;
+            float xScale = isNetHorizontal ? projectile.transform.localScale.x * Mathf.Sign(m_Direction.x) : 1f;
             bool isNetVertical = Mathf.Abs(m_Direction.y) > 0f;
-            float yScale = isNetVertical ? projectile.transform.localScale.y * m_Direction.y : 1f;
+            float yScale = isNetVertical ? projectile.transform.localScale.y * Mathf.Sign(m_Direction.y) : 1f;
             projectile.transform.localScale = new Vector3(xScale, yScale);
         }
 
