@@ -1324,8 +1324,8 @@ public class CharacterManager : MonoBehaviour
         // reloadPrefs and Awake treat it as an upper bound.
         latestSelfie = unlocked;
 
-        // Player.instance is dereferenced without the null check that the character path uses.
-        GameServices.TrackEventPresentUnlocked("present_unlocked", Globals.lastPlayedDay.ToString("yyMMdd"), CheckpointCounter.lastCheckpointVisited, Player.instance.FruitCount, Globals.lastChunkWhereDied,
+        // The fruit count is -1 when no player object exists, as in the character path.
+        GameServices.TrackEventPresentUnlocked("present_unlocked", Globals.lastPlayedDay.ToString("yyMMdd"), CheckpointCounter.lastCheckpointVisited, Player.instance == null ? -1 : Player.instance.FruitCount, Globals.lastChunkWhereDied,
             instance.GetCurrentCharacter().characterName, "selfie", latestSelfie.ToString());
     }
 
