@@ -476,6 +476,7 @@ public class Cupid : MonoBehaviour
 	/// </summary>
 	private void DieByMuscleYolkAttack(Vector2 hitVector)
 	{
+		CancelInvoke();
 		neb.dead = true;
 		ae.enabled = false;
 		Collider2D[] colls = GetComponents<Collider2D>();
