@@ -147,7 +147,7 @@ public class Elevator : MonoBehaviour {
 			if (this.printing) {
 				print ("reset");
 			}
-		} else {
+		} else if (!Player.instance.dying) {
 			resetting = false;
 		}
 		if (this.printing) {
