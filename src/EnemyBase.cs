@@ -450,12 +450,11 @@ public class EnemyBase : MonoBehaviour
                              //Play animation
                             SoundManager.instance.playDelayedSound("tongue", 0.3f, 0.8f);
                             animBase.setAttackAnimation();
+                            // changeDirection is called before attackingCnt is set, because it
+                            // returns early when canUpdatePosition is false.
+                            changeDirection();
                             attackingCnt = 1;
                             attackingFront = true;
-                            // changeDirection is called after attackingCnt is set, and it returns
-                            // early when canUpdatePosition is false. As written, this turn is
-                            // therefore skipped.
-                            changeDirection();
                         }
                     }
                 }
@@ -974,7 +973,7 @@ public class EnemyBase : MonoBehaviour
             }
         }
         //laser fruit kills but doesn't bounce player
-        health = isZombie == true ? health - 1 : -1; //Kill zombies in a single hit with laser fruit to avoid the fruit stuck together
+        health = isZombie == true ? -1 : health - 1; //Kill zombies in a single hit with laser fruit to avoid the fruit stuck together
         SoundManager.instance.playSound("enemy_hit3");
 
         stompedCnt = 60;
