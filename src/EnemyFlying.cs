@@ -66,6 +66,11 @@ public class EnemyFlying : EnemyBase
 
 		Vector3 Rot = transform.rotation.eulerAngles;
 
+		if (Rot.z > 185)
+		{
+			Rot.z -= 360;
+		}
+
 		//Flip when bounce up/down or bounce left/right
 		if (state == STATE.WALKING)
 		{
