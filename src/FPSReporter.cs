@@ -48,6 +48,7 @@ public class FPSReporter : MonoBehaviour
 		// Every Granularity frames the collected samples become one fps reading.
 		if (_counter <= 0) {
 			CalcFPS ();
+			times.Clear();
 			_counter = Granularity;
 		}
 
@@ -70,7 +71,7 @@ public class FPSReporter : MonoBehaviour
             sum += time;
         } 
 
-        // Averages every sample kept since Start, e.g. an average of 0.02 s gives 50 fps.
+        // Averages every sample kept since the last reading, e.g. an average of 0.02 s gives 50 fps.
         double avg = sum / times.Count;
 		
         _fps = (1.0f / avg);
