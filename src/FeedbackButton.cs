@@ -50,7 +50,7 @@ public class FeedbackButton : MonoBehaviour
 
         Texture2D texture = ShareScreen.instance.GrabScreen();
         byte[] data = texture.EncodeToPNG();
-        string imageName = "Leapday_FeedbackButton_" + System.DateTime.Now.ToString("yyyy-MM-dd_HH:mm:ss") + ".png";
+        string imageName = "Leapday_FeedbackButton_" + System.DateTime.Now.ToString("yyyy-MM-dd_HH-mm-ss") + ".png";
         string destination = System.IO.Path.Combine(Application.persistentDataPath, imageName);
         System.IO.File.WriteAllBytes(destination, data);
 
