@@ -197,6 +197,7 @@ public class Fruit : MonoBehaviour
 			this.playerMagnetSpeed = 0.005f;
 			stopped = false;
 			transform.position = originalPosition;
+			_magnetiseToPlayer = false;
 			_magnetiseToTransform = false;
 			if( sr == null )
 			{
