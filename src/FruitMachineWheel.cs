@@ -230,7 +230,7 @@ public class FruitMachineWheel : MonoBehaviour
             _wrapper.transform.position = this.transform.position;
             _wrapper.transform.SetParent(this.transform);
         }
-        else
+        else if (_wheelItems.Count > 0)
         {
             // The first item sits at the origin and each later item one spacer higher.
             _lp.y += _spacer;
