@@ -248,8 +248,7 @@ public class FruitMimic: MonoBehaviour
             {
                 
 
-                // Every contact is handled, so one collision can apply both a stomp and damage in
-                // the same call.
+                // Contacts are handled in order until one stomps the enemy or kills the player.
                 foreach (ContactPoint2D contact in collision.contacts)
                 {
                     // Character contact reporting and debugging lines for reference
@@ -278,12 +277,16 @@ public class FruitMimic: MonoBehaviour
 							ScreenFlash.instance.flashScreen ();
 
                             Die();
+                            break;
                         }
                         else // unsuccessful stomp
                         {
 							
                             if (Player.instance.ShouldNewEnemyKillPlayer())
+                            {
                             Player.instance.StartDeath(false);
+                            break;
+                            }
 							
                         }
                     }
@@ -291,7 +294,10 @@ public class FruitMimic: MonoBehaviour
                     {
 						
                         if (Player.instance.ShouldNewEnemyKillPlayer())
+                        {
                             Player.instance.StartDeath(false);
+                            break;
+                        }
 						
                     }
                 }
