@@ -185,14 +185,14 @@ public class GiantCrab : MonoBehaviour
 
 		// Look for wall
 		h = Physics2D.Raycast(new Vector2(transform.position.x, highY), new Vector2(xDir, 0f), 200f, detectionMask);
-		if (h != null)
+		if (h.collider != null)
 		{
 			if (h.distance < curr)
 				curr = h.distance;
 		}
 
 		h = Physics2D.Raycast(new Vector2(transform.position.x, lowY), new Vector2(xDir, 0f), 200f, detectionMask);
-		if (h != null)
+		if (h.collider != null)
 		{
 			if (h.distance < curr)
 				curr = h.distance;
@@ -203,7 +203,7 @@ public class GiantCrab : MonoBehaviour
 		Vector2 pos = new Vector2(transform.position.x, (groundY - 2f));
 		float dist = 0f;
 		h = Physics2D.Raycast(new Vector2(transform.position.x, groundY), new Vector2(0, -1f), 2, detectionMask);
-		if (h != null)
+		if (h.collider != null)
 		{
 			while (isGround)
 			{
@@ -226,7 +226,7 @@ public class GiantCrab : MonoBehaviour
 		RaycastHit2D h;
 		// Counts as grounded only within 4 units below groundY.
 		h = Physics2D.Raycast(new Vector2(transform.position.x, groundY), new Vector2(0, -1f), 96, detectionMask);
-		if (h != null)
+		if (h.collider != null)
 		{
 			if (h.distance < 4f)
 				return true;
