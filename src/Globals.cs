@@ -155,7 +155,7 @@ public class Globals
     public static void UpdateDate()
     {
         DateTime cur = Globals.getCurrentTime();
-        Globals.dayToPlayTrophyAchieved = cur;
+        Globals.ChangeDayToPlayTrophyAchieved(cur);
         Globals.lastPlayedDay = Globals.lastClickedDay = cur;
         int z = Globals.getSeed(Globals.lastClickedDay);
 
