@@ -302,7 +302,7 @@ public class HomingBlock : MonoBehaviour
     }
 
     bool IsPlayerCloseEnough() {
-        if (Player.instance.dying) {
+        if (Player.instance != null && Player.instance.dying) {
             return false;
         }
         // Only the vertical gap is tested, so the player can be far away sideways and still wake
