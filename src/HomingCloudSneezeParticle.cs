@@ -85,7 +85,7 @@ public class HomingCloudSneezeParticle : MonoBehaviour
 	{
 		bool update = false;
 
-		_t -= Time.fixedDeltaTime;
+		_t -= Time.deltaTime;
 		while (_t < 0) {
 			_t += _fGap;
 			_index += 1;
