@@ -411,6 +411,7 @@ public class HomingGhost : MonoBehaviour
     private void Die()
     {
         GroupParts();
+        _state = HomingGhostState.none;
 
         // Gravity 100 and an upward velocity of 200 toss the dead ghost up before it drops;
         // colliders are disabled so it falls through everything.
