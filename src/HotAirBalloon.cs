@@ -194,6 +194,7 @@ public class HotAirBalloon : MonoBehaviour {
 				Player.instance.jumped = true;
 				Player.instance.PlayRollingAnimation = true;
 				this.rising = false;
+				this.moving = false;
 				this.balloon.enabled = false;
 				flame.init (candleOutSprites, 15, false);
 				rb.constraints = RigidbodyConstraints2D.FreezeRotation;
