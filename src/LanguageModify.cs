@@ -50,7 +50,11 @@ public class LanguageModify : MonoBehaviour {
     RectTransform rectTransform;
     Text text;
 
-    void OnEnable() { Languages.onLanguageChange += LoadLanguageModifiers; }
+    void OnEnable() {
+        Languages.onLanguageChange += LoadLanguageModifiers;
+        // The baseline sets every flag once captured; before that, Start applies the layout.
+        if (initialModifier.changeFontSize) { LoadLanguageModifiers(Languages.GetCurrentLanguage()); }
+    }
     void OnDisable() { Languages.onLanguageChange -= LoadLanguageModifiers; }
 
     void Awake() {
