@@ -162,19 +162,19 @@ public class LaserGun : MonoBehaviour
                 progress += 1f;
 
             }
-            else if (Time.time - annihilationStartTime > 3.0f)
+            else if (Time.time - annihilationStartTime > 3.0f && !IsInvoking("disappear"))
             {
                 SoundManager.instance.stopSound("laser_loop");
                 SoundManager.instance.playSoundInRange("laser_finish", transform.position, 0.8f, false, 1f, true);
 
-                // This branch repeats every tick until disappear runs, so several Invoke calls can
-                // queue; disappear ignores repeats once DISAPPEARING.
+                // This branch runs once while the disappear call is pending; disappear ignores
+                // repeats once DISAPPEARING.
                 Invoke("disappear", 0.5f);
             }
             
             // Stops the beam when the player dies or respawns so it does not keep firing over the
             // restart.
-            if (Player.instance.dying || Player.instance.respawning)
+            if ((Player.instance.dying || Player.instance.respawning) && !IsInvoking("disappear"))
             {
                 SoundManager.instance.stopSound("laser_loop");
                 SoundManager.instance.playSoundInRange("laser_finish", transform.position, 0.8f, false, 1f, true);
