@@ -15,10 +15,12 @@ public class LayerSwap : MonoBehaviour {
 	//-------------------------------------------
 	void OnDisable(){
 		this.m_Started = false;
+		this.m_Clock = 0;
+		// m_OriginalLayer is only set once a swap has happened, so the layer is restored
+		// only when a swap has occured.
+		if( this.m_Swapped == true )
+			this.gameObject.layer = LayerMask.NameToLayer( this.m_OriginalLayer );
 		this.m_Swapped = false;
-		// m_OriginalLayer is only set once a swap has happened, so disabling before any swap
-		// resolves the layer from a name never assigned here.
-		this.gameObject.layer = LayerMask.NameToLayer( this.m_OriginalLayer );
 	}
 	
 	//-------------------------------------------
@@ -34,8 +36,8 @@ public class LayerSwap : MonoBehaviour {
 	//-------------------------------------------
 	void Update(){
 		if( this.m_Started == true && this.m_Swapped == false ){
-			// m_Clock is never cleared, so after a disable and re-enable the swap fires on the
-			// next frame rather than after m_Timer again.
+			// m_Clock is cleared in OnDisable, so after a disable and re-enable the swap
+			// waits for m_Timer again.
 			this.m_Clock += Time.deltaTime;
 			if( this.m_Clock > this.m_Timer ){
 				// The current layer is captured at swap time, not on enable, so OnDisable restores
