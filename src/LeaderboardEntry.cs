@@ -23,10 +23,14 @@ public class LeaderboardEntry : MonoBehaviour
 
     private int rank;
     private RectTransform rectTransform;
+    private Color defaultColor;
+    private Vector3 defaultScale;
 
     private void Awake()
     {
         rectTransform = GetComponent<RectTransform>();
+        defaultColor = backgroundImage.color;
+        defaultScale = rectTransform.localScale;
     }
 
     public struct Dimensions
@@ -83,6 +87,9 @@ public class LeaderboardEntry : MonoBehaviour
 
     private void CheckID(LeaderboardEntryData data)
     {
+        rectTransform.DOKill();
+        rectTransform.localScale = defaultScale;
+        backgroundImage.color = defaultColor;
         if (IsIDFromCurrentUser(data.id))
         {
             backgroundImage.color = highlightColor;
