@@ -35,7 +35,9 @@ public class OnlineLevel : MonoBehaviour
 		Debug.Log("Level list downloading");
 		
 		while (!www.isDone) { yield return null; }
-		Debug.Log("Error loading level list " + www.error);
+		if (www.error != null) {
+			Debug.Log("Error loading level list " + www.error);
+		}
 
 		string[] levels = www.text.Split(' ');
 
@@ -81,6 +83,8 @@ public class OnlineLevel : MonoBehaviour
 		while (!chunkRequest.isDone) { yield return null; }
 		if (chunkRequest.error != null) {
 			Debug.Log("Error loading " + url + ":" + chunkRequest.error);
+			result(null);
+			yield break;
 		}
 		result(chunkRequest.text);
 	}
