@@ -503,14 +503,14 @@ public class LevelOutput : MonoBehaviour
     }
 
     /// <summary>
-    /// rowData is a shared field and is never cleared, so each Save method also writes the rows of
-    /// any Save method called before it.
+    /// rowData is a shared field, so each Save method clears it before adding its own rows.
     /// </summary>
     private void SaveChunkFile()
     {
         //Fill the data for the csv file
 
         //Header = Chunks
+        rowData.Clear();
         string[] chunkRow = new string[5];
         chunkRow[0] = "Chunk Name";
         chunkRow[1] = "Potential Days Must";
@@ -561,6 +561,7 @@ public class LevelOutput : MonoBehaviour
     {
         //Fill the data for the csv file
 
+        rowData.Clear();
         string[] themeRow = new string[3];
         themeRow[0] = "Theme";
         themeRow[1] = "Possible Days";
@@ -607,6 +608,7 @@ public class LevelOutput : MonoBehaviour
     {
         //Fill the data for the csv file
 
+        rowData.Clear();
         string[] elementRow = new string[4];
         elementRow[0] = "Element-Theme name";
         elementRow[1] = "Requirement Type";
