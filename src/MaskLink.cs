@@ -37,6 +37,11 @@ public class MaskLink : MonoBehaviour
     void UpdateMaterial()
     {
         
+        if (m_Material == null)
+        {
+            m_Material = GetComponent<SpriteRenderer>().material;
+        }
+
         // The shader reads the layer through its _Layer property.
         m_Material.SetInt("_Layer", m_Layer);
 
