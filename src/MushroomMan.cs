@@ -359,6 +359,7 @@ public class MushroomMan : MonoBehaviour
         gameObject.layer = LayerMask.NameToLayer("passableEnemy");
         Shake.Instance.DoShakeRotation(.2f, 3f, 100);
         ScreenFlash.instance.flashScreen();
+        CancelInvoke();
         neb.dead = true;
         ae.enabled = false;
         Collider2D[] coll = gameObject.GetComponentsInChildren<Collider2D>();
@@ -389,6 +390,7 @@ public class MushroomMan : MonoBehaviour
     private void Die()
     {
         rb.constraints = RigidbodyConstraints2D.FreezeRotation;
+        CancelInvoke();
         neb.dead = true;
         rb.gravityScale = 100;
         // isKinematic is cleared so the death velocity and gravity actually move the body.
@@ -413,6 +415,7 @@ public class MushroomMan : MonoBehaviour
     {
         // NONE matches no case in FixedUpdate, so no state logic drives the body after this.
         state = STATE.NONE;
+        CancelInvoke();
         StopMovementCompletely();
     }
 
@@ -438,6 +441,7 @@ public class MushroomMan : MonoBehaviour
 
     private void DieByMuscleYolkAttack(Vector2 hitVector)
     {
+        CancelInvoke();
         neb.dead = true;
         ae.enabled = false;
         Collider2D[] coll = gameObject.GetComponentsInChildren<Collider2D>();
