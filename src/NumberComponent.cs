@@ -56,6 +56,7 @@ public class NumberComponent : MonoBehaviour
             }
 
             SetDigitSprite(0, digits[0]);
+            digitIndex++;
         }
         else
         {
