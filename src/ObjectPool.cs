@@ -23,7 +23,7 @@ public class ObjectPool : MonoBehaviour
 
     void InitializePool()
     {
-        // The parent is chosen once, and DestroyPool destroys it with every pooled child.
+        // The parent is chosen once, and DestroyPool destroys it with every pooled child unless it is the shared level object.
         currentParentObject = GetNewParent();
 
         for (var i = 0; i < size; i++)
@@ -76,6 +76,16 @@ public class ObjectPool : MonoBehaviour
 
     public void DestroyPool()
     {
+        if (!thisObjectIsParent && !createCustomParent)
+        {
+            foreach (var pooledObject in pool)
+            {
+                Destroy(pooledObject);
+            }
+            pool.Clear();
+            return;
+        }
+
         Destroy(currentParentObject);
     }
 }
