@@ -140,6 +140,7 @@ public class Particles : MonoBehaviour
 					v.alphaTimer = 0.0f;
 					v.alphaColor = new Color(v.initialColor.r, v.initialColor.g, v.initialColor.b, 0.0f );
 					v.spriteRenderer = v.obj.GetComponent<SpriteRenderer>();
+					v.spriteRenderer.color = v.initialColor;
 					v.spriteRenderer.enabled = true;
 					v.obj.SetActive(true);
 					// Particle is a struct, so the edited copy must be written back or the changes
