@@ -114,6 +114,9 @@ public class PlayerPrefsUtil : MonoBehaviour {
 						continue;
 					}
 					PlayerPrefs.SetInt(p.Key, p.Value);
+					if (pp.ContainsKey(p.Key)) {
+						pp[p.Key] = p.Value;
+					}
 				} else {
 					
 				}
