@@ -60,7 +60,9 @@ public class PoisonMeter : MonoBehaviour
             else { // Gas mined (skull to poison)
                 // When time in gas drops, only the current unit is reset before the index jumps
                 // down.
-                _units[_index].resetSprite();
+                if (_index >= 0 && _index < _units.Count) {
+                    _units[_index].resetSprite();
+                }
                 _index = ti;
             }
         }
