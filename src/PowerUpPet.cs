@@ -352,7 +352,7 @@ public class PowerUpPet : MonoBehaviour
 		if (_state != State.bite) {
 			// Skipped while biting so the bite animation can finish even if the target is switched
 			// off meanwhile.
-			if (_targetObjT.gameObject.activeSelf == false) {
+			if (_targetObjT == null || _targetObjT.gameObject.activeSelf == false) {
 				setState(State.walk, true);
 				_hasTarget = false;
 			}
