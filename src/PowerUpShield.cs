@@ -117,7 +117,7 @@ public class PowerUpShield : MonoBehaviour
                 { // Ran out of lives
                     // Frame 13 of the destroy animation is where the last hidden ball is released;
                     // that frame's sprite is never shown.
-                    if (_overlayIndex == 13)
+                    if (_overlayIndex >= 13 && _balls.Count > 0)
                     { // one ball left
                         delayPingBall();
                     }
