@@ -200,7 +200,8 @@ public class RalnozoPath
 		speed = newSpeed;
 
         resetStartTime();
-        pathTimer = (currentTime + (startTime * speed)) / speed;
+        if (speed != 0)
+            pathTimer = (currentTime + (startTime * speed)) / speed;
     }
 
 	/// <summary>
@@ -562,7 +563,7 @@ public class RalnozoPath
         {
             if (loop)
             {
-                i = segments.Count - (i + 1);
+                i = (i % segments.Count + segments.Count) % segments.Count;
             }
             else
             {
