@@ -49,11 +49,11 @@ public class ShadowEffectContainer : MonoBehaviour
     {
         currentFadeTime += Time.deltaTime;
 
-        // The fade always ends at -1 and always writes to the HSV adjust parameter, whichever mode
-        // Load chose. Example: with initialFadeValue -0.5 and a curve value of 0.5, alpha is
-        // -0.75.
-        currentColor.a = Mathf.Lerp(initialFadeValue, -1f, fadeCurve.Evaluate(currentFadeTime / fadeTotalTime));
-        rend.material.SetColor(parameterHSLAA, currentColor);
+        // The fade runs from the mode's starting alpha down to the mode's minimum and writes to the
+        // parameter Load chose. Example: in tween mode with initialFadeValue -0.5 and a curve value
+        // of 0.5, alpha is -0.75.
+        currentColor.a = Mathf.Lerp(initialFadeValue + minFadeValue + 1f, minFadeValue, fadeCurve.Evaluate(currentFadeTime / fadeTotalTime));
+        rend.material.SetColor(param, currentColor);
 
         if (currentFadeTime >= fadeTotalTime)
         {
