@@ -40,7 +40,7 @@ public class SmallBlob : BaseBlob
     protected override void StartSpawnState()
     {
         TurnInvisible();
-        ChangeEnemyState(EnemyState.ALIVE);
+        enemyStatesTimer = 0f;
     }
 
     protected override void StartAliveState()
