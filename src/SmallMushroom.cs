@@ -32,6 +32,7 @@ public class SmallMushroom : EnemyBase
     private State currentState;
     private Directions.Direction currentDirection;
     private Animator anim;
+    private bool hasLeftGround;
 
     private void OnEnable()
     {
@@ -124,16 +125,17 @@ public class SmallMushroom : EnemyBase
     private void ReadyStateEnter()
     {
         anim.SetBool("Ready", true);
-        // The final true makes the delay ignore Time.timeScale. The callback still runs if the
-        // state has changed meanwhile.
+        // The final true makes the delay ignore Time.timeScale. The callback does nothing if the
+        // state has changed meanwhile or the enemy was destroyed.
         DOVirtual.DelayedCall(readyJumpTime, 
-            delegate{ChangeState(State.HOP);}, 
+            delegate{ if(this != null && currentState.Equals(State.READY)) ChangeState(State.HOP);}, 
             true);
     }
 
     private void HopStateEnter()
     {
         anim.SetBool("Jump", true);
+        hasLeftGround = false;
         SoundManager.instance.playSound("rubber", .8f);
         HopJump();
     }
@@ -144,7 +146,7 @@ public class SmallMushroom : EnemyBase
         // After landTime the state returns to IDLE, which is the only state in which CanHop
         // accepts a new hop.
         DOVirtual.DelayedCall(landTime,
-            delegate{ChangeState(State.IDLE);},
+            delegate{ if(this != null && currentState.Equals(State.LAND)) ChangeState(State.IDLE);},
             true);
     }
 
@@ -252,9 +254,10 @@ public class SmallMushroom : EnemyBase
 
     private bool HasLand()
     {
-        // This is also true on the first frame of HOP if the impulse has not yet moved the body,
-        // so landing can register immediately.
-        return Mathf.Approximately(rb.velocity.y, 0);
+        // Landing only counts once the body has moved vertically since the hop began.
+        if(!Mathf.Approximately(rb.velocity.y, 0))
+            hasLeftGround = true;
+        return hasLeftGround && Mathf.Approximately(rb.velocity.y, 0);
     }
 
     private void CheckWall()
