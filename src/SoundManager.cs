@@ -112,7 +112,15 @@ public class SoundManager : MonoBehaviour
 
             if (musicCurrentVolume <= fadeTarget) // FADES OUT THE MUSIC
             {
-                stopMusic();
+                if (fadeTarget > 0f)
+                {
+                    musicCurrentVolume = fadeTarget;
+                    musicFadingOut = false;
+                }
+                else
+                {
+                    stopMusic();
+                }
             }
 
             musicAudioSource.volume = musicCurrentVolume;
@@ -212,10 +220,10 @@ public class SoundManager : MonoBehaviour
 
     public void playSoundLooped(string clipName, float time, float volume = 0.8f)
     {
+        int channel = indexSound;
         playSound(clipName, volume, true);
-        // indexSound has already advanced past the channel used by playSound, so the delayed stop
-        // targets the next channel.
-        StartCoroutine(stopSoundDelayed(time, indexSound));
+        // The delayed stop targets the channel chosen before playSound advanced indexSound.
+        StartCoroutine(stopSoundDelayed(time, channel));
     }
 
     private IEnumerator stopSoundDelayed(float delay, int index)
@@ -276,6 +284,7 @@ public class SoundManager : MonoBehaviour
             if (!audioSources[indexSound].isPlaying)
             {
                 audioSources[indexSound].volume = v;
+                audioSources[indexSound].loop = false;
                 audioSources[indexSound].clip = clip;
 
                 if (loop == true)
@@ -283,8 +292,8 @@ public class SoundManager : MonoBehaviour
                     audioSources[indexSound].loop = true;
                 }
 
-                // Ducking only lowers the music to duck_music and restores it to 1.0 after the
-                // clip length, whatever the previous volume was.
+                // Ducking only lowers the music to duck_music and restores it to the current music
+                // volume after the clip length.
                 if (musicIsPlaying && duck_music < 1.0f)
                 {
                     musicAudioSource.volume = duck_music;
@@ -325,6 +334,7 @@ public class SoundManager : MonoBehaviour
             if (!audioSources[indexSound].isPlaying)
             {
                 audioSources[indexSound].volume = v;
+                audioSources[indexSound].loop = false;
                 audioSources[indexSound].clip = clip;
 
                 if (loop == true)
@@ -372,7 +382,7 @@ public class SoundManager : MonoBehaviour
     IEnumerator RestoreMusicVolume(float time)
     {
         yield return new WaitForSeconds(time);
-        musicAudioSource.volume = 1.0f;
+        musicAudioSource.volume = musicCurrentVolume;
     }
 
     public void stopSound(AudioClip clip)
