@@ -138,9 +138,9 @@ public class TileMap : MonoBehaviour {
 		tilesToInstantiate.RemoveAt(tilesToInstantiate.Count - 1);
 		
 		if(tileDef.isEnemy == true) {
-			// While the queue is long, an enemy is put back at index 0. Each call still removes
-			// one entry, so the loop always ends.
-			if(tilesToInstantiate.Count < 14) { // IMPORTANT! This check is to spread out instantiating trap and enemies
+			// While the queue is long and still holds other tiles, an enemy is put back at index 0.
+			// Once only enemies remain, they spawn, so the loop always ends.
+			if(tilesToInstantiate.Count < 14 || tilesToInstantiate.TrueForAll(t => t.isEnemy)) { // IMPORTANT! This check is to spread out instantiating trap and enemies
 				tileDef.prefab = EnemyInstancer.instance.getEnemyToSpawnFromRange(tileDef.enemyAttrs, preferredEnemyName, endChunk);
 				
 				GameObject instance = Instantiate(tileDef.prefab) as GameObject;
