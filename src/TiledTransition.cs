@@ -30,9 +30,9 @@ public class TiledTransition : MonoBehaviour {
         Vector3 diff = scrPos2 - scrPos;
 
         Debug.Log("w:"+diff.x+" h:"+diff.y);
-        // Width is fixed at 4 columns and does not depend on the screen; the height follows it,
+        // Width and height both follow the screen in 64-unit tiles,
         // e.g. 600 units tall gives 1+9=10 rows.
-        int t_w = 1+Mathf.FloorToInt(1.5f+2f);
+        int t_w = 1+Mathf.FloorToInt(diff.x/64f);
         int t_h = 1+Mathf.FloorToInt(diff.y/64f);
 
         // Integer division before the cast, so 4 columns give 2 and 5 rows give 2, not 2.5.
