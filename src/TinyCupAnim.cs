@@ -17,8 +17,8 @@ public class TinyCupAnim : MonoBehaviour
 
     public void startSequence(finishedCallback f)
     {
-        cb = null;
-        animatedOverlay.cb = null;
+        cb = f;
+        animatedOverlay.cb = finishedOverlay;
         animatedOverlay.start();
     }
 
@@ -30,7 +30,7 @@ public class TinyCupAnim : MonoBehaviour
 
     public void startDisappearSequence(finishedCallback f)
     {
-        // Only this path stores a callback; finishedCup runs it once, then clears it.
+        // This path stores a callback; finishedCup runs it once, then clears it.
         cb = f;
         animatedCup.cb = finishedCup;
         animatedCup.start();
