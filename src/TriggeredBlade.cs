@@ -31,8 +31,8 @@ public class TriggeredBlade : MonoBehaviour
         if (r.collider != null)
         {
             int targetLayer = LayerMask.NameToLayer(m_TargetLayer);
-            // Fires once per entry of the target layer; the flag clears only when the nearest hit
-            // is some other layer, not when nothing is hit.
+            // Fires once per entry of the target layer; the flag clears when the nearest hit
+            // is some other layer or when nothing is hit.
             if (r.collider.gameObject.layer == targetLayer)
             {
                 if (!m_DeltaColliding)
@@ -44,6 +44,8 @@ public class TriggeredBlade : MonoBehaviour
             else
                 m_DeltaColliding = false;
         }
+        else
+            m_DeltaColliding = false;
     }
 
 }
