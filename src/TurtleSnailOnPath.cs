@@ -104,6 +104,7 @@ public class TurtleSnailOnPath : WalkerOnPath
 
     private void OnDestroy()
     {
+        DOTween.Kill(this);
         spikesPool.DestroyPool();
     }
 
@@ -178,12 +179,12 @@ public class TurtleSnailOnPath : WalkerOnPath
     {
         onPath.Stop();
 
-        // The delayed calls are not tied to this object, so they can fire after a later state
-        // change and force the next state.
+        // The delayed calls are killed only when this object is destroyed, so they can fire after
+        // a later state change and force the next state.
         DOVirtual.DelayedCall(stopTime, () =>
         {
             ChangeState(State.SHOOT);
-        });
+        }).SetId(this);
     }
 
     private void ShootStateEnter()
@@ -196,12 +197,12 @@ public class TurtleSnailOnPath : WalkerOnPath
         {
             ShootSpikes();
             TurnWalkable();
-        });
+        }).SetId(this);
         
         DOVirtual.DelayedCall(shootTime, () =>
         {
             ChangeState(State.RECOVER);
-        });
+        }).SetId(this);
     }
     
     private void RecoverStateEnter()
@@ -211,7 +212,7 @@ public class TurtleSnailOnPath : WalkerOnPath
         DOVirtual.DelayedCall(recoverTime, () =>
         {
             ChangeState(State.RESUME);
-        });
+        }).SetId(this);
     }
     
     private void ResumeStateEnter()
@@ -223,12 +224,12 @@ public class TurtleSnailOnPath : WalkerOnPath
         DOVirtual.DelayedCall(resumeTime - 0.2f, () =>
         {
             SoundManager.instance.playSound("turtle_reload" ,0.8f ,false ,1f);
-        });
+        }).SetId(this);
         
         DOVirtual.DelayedCall(resumeTime, () =>
         {
             ChangeState(State.MOVE);
-        });
+        }).SetId(this);
     }
 	
 	private void TurnStateEnter()
@@ -240,7 +241,7 @@ public class TurtleSnailOnPath : WalkerOnPath
 		DOVirtual.DelayedCall(turnTime, () =>
         {
             ChangeState(State.MOVE);
-        });
+        }).SetId(this);
     }
 
     private void ExitState(State state)

@@ -91,6 +91,19 @@ namespace DG.Tweening
 			return false;
 		}
 
+		/// <summary>Kills the tweens whose id or target is this object; returns how many.</summary>
+		public static int Kill(object targetOrId, bool complete = false)
+		{
+			int n = 0;
+			foreach (Tween t in tweens.ToArray())
+			{
+				if (t.killed || t.parent != null || !(ReferenceEquals(t.id, targetOrId) || ReferenceEquals(t.target, targetOrId))) continue;
+				n++;
+				t.Kill(complete);
+			}
+			return n;
+		}
+
 		public static int KillAll(bool complete = false)
 		{
 			int n = 0;

@@ -16,6 +16,7 @@ namespace DG.Tweening
 		public static T SetLoops<T>(this T t, int loops, LoopType loopType) where T : Tween { t.loops = loops; t.loopType = loopType; return t; }
 		public static T SetDelay<T>(this T t, float delay) where T : Tween { t.delay = delay; return t; }
 		public static T SetUpdate<T>(this T t, bool isIndependentUpdate) where T : Tween { t.unscaled = isIndependentUpdate; return t; }
+		public static T SetId<T>(this T t, object objectId) where T : Tween { t.id = objectId; return t; }
 
 		public static Sequence Append(this Sequence s, Tween t)
 		{

@@ -16,7 +16,7 @@ namespace DG.Tweening
 	/// <summary>Base of every tween: timing (delay, duration, loops), ease, state and the completion callback.</summary>
 	public abstract class Tween
 	{
-		internal object target;
+		internal object target, id;
 		internal float delay, duration;
 		internal int loops = 1;
 		internal LoopType loopType = LoopType.Restart;
