@@ -17,7 +17,7 @@ public static class UnityAnalyticsWrapper
 
 	public static bool IsActive()
 	{
-		return IS_ENABLED;
+		return IS_ENABLED && ARE_ANALYTICS_EVENTS_ACTIVE;
 	}
 
 	public static void LoadRemoteValue()

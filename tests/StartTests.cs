@@ -105,7 +105,7 @@ public class StartTests
 	public void WhenTheRemoteSettingsTurnTheOSCheckOnTheOSPopUpHoldsTheLevelBackUntilContinue()
 	{
 		string server = AdsRun.ServerCopy();
-		File.WriteAllText(Path.Combine(server, "remote-settings.txt"), "CHECK_MINIMUM_OS_VERSION=true\n");
+		File.WriteAllText(Path.Combine(server, "remote-settings.txt"), "CHECK_MINIMUM_OS_VERSION=true\nUNITY_ANALYTICS_EVENTS_ACTIVE=false\n");
 		GameRun.Start("Intro", server);
 		GDPR.Accept();
 		StartPath.ToTitle();
@@ -117,6 +117,10 @@ public class StartTests
 		StartPath.TapPopUpButton();
 		GameRun.Tap();
 		Assert.True(GameRun.RunUntil(() => GameRun.Scene == "Level", 3f));
+		// the analytics switch turned off: no event after the settings came
+		GameRun.Run(1f);
+		string log = GameRun.Log.ToString();
+		Assert.DoesNotContain("[Analytics]", log.Substring(log.IndexOf("[RemoteSettings] completed")));
 	}
 
 	[Fact]
