@@ -38,9 +38,9 @@ public class UpdatePopup : MonoBehaviour
     {
         string url = "http://www.games.example";
 
-        // The placeholder is always replaced, so androidURL opens on every platform and appleURL
-        // is not read.
-        url = androidURL;
+        // The placeholder is always replaced, by appleURL on Apple devices and androidURL
+        // elsewhere.
+        url = Application.platform == RuntimePlatform.IPhonePlayer ? appleURL : androidURL;
 
         SoundManager.instance.playSound("menu_close", 0.8f, false, 1f);
 
