@@ -95,11 +95,16 @@ public class VIPUpsellManager : MonoBehaviour
 
     public void ShowPopup()
     {
+        VIPUpsellPopup nextPopup = GetVIPUpsellPopup();
+        if (currentVIPUpsellPopup == nextPopup)
+        {
+            return;
+        }
         if (currentVIPUpsellPopup != null)
         {
             ClosingPopup(false);
         }
-        ShowUpsell(GetVIPUpsellPopup());
+        ShowUpsell(nextPopup);
     }
 
     public void ShowPopup(VIPUpsellAds.Type upsellType)
@@ -110,6 +115,10 @@ public class VIPUpsellManager : MonoBehaviour
 
     public void ShowInfo()
     {
+        if (currentVIPUpsellPopup == vipUpsellInfo)
+        {
+            return;
+        }
         if (currentVIPUpsellPopup != null)
         {
             ClosingPopup(false);
