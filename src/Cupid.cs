@@ -403,8 +403,8 @@ public class Cupid : MonoBehaviour
 						Shake.Instance.DoShakeRotation(0.2f,3.0f);
 						ScreenFlash.instance.flashScreen();
 						Die();
-						// Skips the kill check for this contact after a stomp.
-						continue;
+						// Stops after a stomp, so no other contact is checked.
+						break;
 					}
 				}
 				if(Player.instance.ShouldNewEnemyKillPlayer()) {

@@ -263,6 +263,7 @@ public class IceBlob : MonoBehaviour
                     Shake.Instance.DoShakeRotation(0.2f, 3, 100);
                     ScreenFlash.instance.flashScreen();
                     Die();
+                    break;
                 }
 
                 else

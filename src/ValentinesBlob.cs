@@ -250,9 +250,10 @@ public class ValentinesBlob : MonoBehaviour
                     PlayerStomp();
                     Shake.Instance.DoShakeRotation(0.2f, 3, 100);
                     ScreenFlash.instance.flashScreen();
-                    // Die disables all colliders, so the remaining contacts of this loop cannot
-                    // also kill the player.
+                    // The loop stops after Die, so the remaining contacts cannot also kill the
+                    // player.
                     Die();
+                    break;
                 }
                 //The player hits blob and restarts game
                 else if (Player.instance.ShouldNewEnemyKillPlayer())

@@ -200,6 +200,7 @@ public class WoolyTrunky : MonoBehaviour
                     Shake.Instance.DoShakeRotation(0.2f, 3, 100);
                     ScreenFlash.instance.flashScreen();
                     Die();
+                    break;
                 } else if (Player.instance.ShouldNewEnemyKillPlayer())
                     Player.instance.StartDeath(false);
             }

@@ -325,6 +325,7 @@ public class Worm : MonoBehaviour {
                         Shake.Instance.DoShakeRotation(0.2f, 3f, 100);
                         ScreenFlash.instance.flashScreen();
                         Die();
+                        break;
                     }
                     else if (Player.instance.ShouldNewEnemyKillPlayer())
                     { Player.instance.StartDeath(false); }
