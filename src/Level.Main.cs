@@ -5,8 +5,8 @@ using UnityEngine;
 /// <summary>
 /// The main part of the level: its types and inspector data, the day's start (theme, chunk
 /// selection and the tower of TileMaps), checkpoints and their saved state, and the respawn.
-/// Level.cs fills and overrides the 49 chunk slots, Level.2.cs scans the chunk XML and replays saved
-/// days.
+/// Level.cs fills and overrides the 49 chunk slots, Level.ChunkScan.cs scans the chunk XML and
+/// replays saved days.
 /// </summary>
 public partial class Level : MonoBehaviour
 {
