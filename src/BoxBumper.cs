@@ -16,7 +16,7 @@ public abstract class BoxBumper : BaseBumper
 
     protected virtual void Bounce(Vector3 _velocity)
     {
-        ((Component)Player.instance).GetComponent<Rigidbody2D>().velocity = (Vector2)_velocity;
+        Player.instance.GetComponent<Rigidbody2D>().velocity = _velocity;
         Player.instance.jumped = true;
         // Leaves the player one jump short of the maximum after a bounce.
         Player.instance.JumpAllowance = Player.instance.MaxJumpAllowance - 1;

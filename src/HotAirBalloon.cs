@@ -179,9 +179,9 @@ public class HotAirBalloon : MonoBehaviour {
 		// During the ride the player is snapped to playerPos every step and the balloon climbs at
 		// a fixed speed of 70.
 		if (rising || moving) {
-			((Component)Player.instance).transform.position = this.playerPos.position;
+			Player.instance.transform.position = this.playerPos.position;
 			rb.velocity = new Vector2 (0f, 70f);
-			((Component)Player.instance).GetComponent<Rigidbody2D> ().velocity = Vector2.zero;
+			Player.instance.GetComponent<Rigidbody2D> ().velocity = Vector2.zero;
 			this.gameObject.tag = "Untagged";
 			// Dismount: a jump made while rising, or death, frees the player, puts out the flame
 			// and starts the 30-step board cooldown.
