@@ -266,6 +266,7 @@ public class AdsManager : MonoBehaviour
     private void CheckInterstitialFrequency()
     {
         if (AreAdsRemoved()) return;
+        if (!isEnabled) return;
 
         if (CanShowInterstitialAd())
         {

@@ -193,7 +193,7 @@ public class CalendarController : MonoBehaviour
             }
 
             // Before the launch month only the scroll limit is set, with no month or arrow added.
-            if (prevm < launchDate.Month && prevy <= launchDate.Year)
+            if (prevy < launchDate.Year || (prevm < launchDate.Month && prevy == launchDate.Year))
             {
                 miny = pos.y + verticalDistanceBetweenMonths / 2 - EDGEDIST;
                 miny = pos.y + verticalDistanceBetweenMonths / 2 - cam.orthographicSize;

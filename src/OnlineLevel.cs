@@ -302,7 +302,7 @@ public class OnlineLevel : MonoBehaviour
 							aux = "ABBlueBot";
 							if (!EnemyInstancer.instance.isEnemyPreselected("ABRedBot") && EnemyInstancer.instance.isEnemyPreselected("ABBlueBot"))
 							{
-								EnemyInstancer.instance.preselectedEnemies.Add(EnemyInstancer.instance.EelHori);
+								EnemyInstancer.instance.preselectedEnemies.Add(EnemyInstancer.instance.ABRedBot);
 							}
 						}
 

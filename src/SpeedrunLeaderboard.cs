@@ -163,7 +163,13 @@ public static class SpeedrunLeaderboard
     //Return leaderboardID given dateString
     public static string GetLeaderboardID(string dateString)
     {
-        return ANDROID_DAY_ID[GetDayEventIndex(dateString)];
+        int index = GetDayEventIndex(dateString);
+        if(index < 0)
+        {
+            return string.Empty;
+        }
+
+        return (Application.platform == RuntimePlatform.IPhonePlayer ? IOS_DAY_ID : ANDROID_DAY_ID)[index];
     }
 
     public static bool DoesCurrentDayHaveLeaderboard()

@@ -127,6 +127,7 @@ public class TweenAnimatedElement : MonoBehaviour {
     if(destroyOnComplete){
 	    // Tiles are removed half a second after the callbacks run; the delay ignores time scale.
 	    DOVirtual.DelayedCall(0.5f,removeTiles,true);
+    }
 
       if(callback != null) {
         callback();
@@ -137,6 +138,5 @@ public class TweenAnimatedElement : MonoBehaviour {
       if(OnComplete != null){
         OnComplete.Invoke();
       }
-    }
   }
 }

@@ -445,17 +445,17 @@ public class WalkerOnPath : EnemyBase
 		}
 		if( isTileLeft() )
 		{
-			targetRotation = 90;
+			targetRotation = -90;
 
-			transform.eulerAngles = new Vector3( 0, 0, 90 );
+			transform.eulerAngles = new Vector3( 0, 0, -90 );
 
 			lastOrientation = LAST_ORIENTATION.TILE_LEFT;
 		}
 		if( isTileRight() )
 		{
-			targetRotation = -90;
+			targetRotation = 90;
 
-			transform.eulerAngles = new Vector3( 0, 0, -90 );
+			transform.eulerAngles = new Vector3( 0, 0, 90 );
 
 			lastOrientation = LAST_ORIENTATION.TILE_RIGHT;
 		}

@@ -109,6 +109,17 @@ public class AdsTests
 	}
 
 	[Fact]
+	public void AnAdsConfigThatTurnsAdsOffStopsTheInterstitials()
+	{
+		AdsRun.Fresh();
+		GameRun.Start("Level", AdsRun.ServerWithAdsConfig("<ads>\n<config platform=\"android\">\n<enabled>false</enabled>\n</config>\n</ads>\n"));
+		GameRun.Run(1f);
+		for (int i = 0; i < 4; i++) AdsManager.instance.EndOfGame();
+		GameRun.Run(3f);
+		Assert.Equal(0, AdsRun.Count(AdsRun.Interstitial));
+	}
+
+	[Fact]
 	public void ARewardedAdWatchedAtACheckpointChestOpensTheRoom()
 	{
 		AdsRun.ToLevel();

@@ -141,6 +141,15 @@ public class CalendarTests
 	}
 
 	[Fact]
+	public void TheCogOpensTheCalendarWhenTheFadeKeepsItsTiles()
+	{
+		CalendarPath.StartLevel();
+		Assert.True(GameRun.RunUntil(() => Globals.canPressCOG, 5f));
+		UnityEngine.Object.FindObjectOfType<IngameCog>().fadeoutObject.destroyOnComplete = false;
+		CalendarPath.Open();
+	}
+
+	[Fact]
 	public void TheDayStatesDecideThePopUp()
 	{
 		CalendarPath.StartLevel();

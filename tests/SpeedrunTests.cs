@@ -141,6 +141,12 @@ public class SpeedrunTests
 	}
 
 	[Fact]
+	public void ADayWithoutAnEventHasNoLeaderboard()
+	{
+		Assert.Equal(string.Empty, SpeedrunLeaderboard.GetLeaderboardID("190301"));
+	}
+
+	[Fact]
 	public void WithoutTheCustomLeaderboardAFinishAsksForNoName()
 	{
 		StartLevel(NewSave(), false);
